@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+
+public sealed partial class CryptoHelper
+{
+	#region Settings
+
+	public int KeyLength;
+	public int IterationCount;
+	public int Index;
+	public byte[] Salt;
+	public byte[] Iv;
+	public byte[] Key;
+	public bool Enabled;
+	private int readCount;
+	private int writeCount;
+	public int KeySizeBits = 128;
+	public int DefaultRounds = 4;
+	private Dictionary<string, string> encryptedNames = new Dictionary<string, string>();
+	private Dictionary<string, string> decryptedNames = new Dictionary<string, string>();
+	private Dictionary<string, string> encryptedPaths = new Dictionary<string, string>();
+	private Dictionary<string, string> decryptedPaths = new Dictionary<string, string>();
+	private Stopwatch readWatch = new Stopwatch();
+	private Stopwatch writeWatch = new Stopwatch();
+
+	#endregion
+
+	#region Constructors
+
+	public CryptoHelper(int keyLength, int iterationCount, int index, bool enabled)
+	{
+		KeyLength = keyLength;
+		IterationCount = iterationCount;
+		Index = index;
+		Enabled = enabled;
+		Key = new byte[20];
+		RNGCryptoServiceProvider random = new RNGCryptoServiceProvider();
+		random.GetBytes(Key);
+		InitializeConfig();
+	}
+
+	public CryptoHelper(
+		string inputPath,
+		string password,
+		int keyLength,
+		int iterationCount,
+		byte[] key,
+		int index,
+		bool enabled)
+	{
+		KeyLength = keyLength;
+		IterationCount = iterationCount;
+		Key = key;
+		Index = index;
+		Enabled = enabled;
+
+		PasswordToXKey_start(inputPath, password, enabled);
+		AppHelper.Log(StringTable.GetString(-231603376));
+
+		System.Threading.Thread xKeyCalculation;
+		System.Threading.Thread threadX = new System.Threading.Thread(new System.Threading.ThreadStart(PasswordToXKey_end));
+		threadX.IsBackground = true;
+		xKeyCalculation = threadX;
+		xKeyCalculation.Start();
+	}
+	#endregion
+
+	#region Aes algorithm
+
+	private static RijndaelManaged aesProvForEnc = new RijndaelManaged();
+	private static AesCryptoServiceProvider aesProvForCall = new AesCryptoServiceProvider();
+	private static byte[] s_bEntropy = System.Text.Encoding.ASCII.GetBytes(StringTable.GetString(-231603778));
+	#endregion
+
+	#region Public, Private and less data
+
+	public static string Signature = GetSHA1HashHex(StringTable.GetString(-231603723));
+	public static byte[] PublicExponent = new byte[] { 1, 0, 1 };
+	#endregion
+
+	private static char[] charsOfHex = StringTable.GetString(-231604212).ToCharArray();
+	private static char[] hexChars = StringTable.GetString(-231604193).ToCharArray();
+	private static Dictionary<string, uint> crc32Table = null;
+}

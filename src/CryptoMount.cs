@@ -1,0 +1,841 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.Windows.Forms;
+using System.Linq;
+using CallbackFS;
+using System.Threading;
+using System.Runtime.InteropServices;
+using System.Diagnostics;
+using DirectoryInfo = Alphaleonis.Win32.Filesystem.DirectoryInfo;
+using Directory = Alphaleonis.Win32.Filesystem.Directory;
+using File = Alphaleonis.Win32.Filesystem.File;
+using Path = Alphaleonis.Win32.Filesystem.Path;
+
+public sealed partial class CryptoMount
+{
+    private CryptorSettings key;
+    public CryptoHelper ActiveCryptor;
+
+    public bool UnmountOnFailure;
+    public Watcher FileWatcher;
+
+    private Thread refreshThread;
+    private string sessionKeyPath;
+
+    public CryptoMount() { }
+
+    /// <summary>
+    /// Stores the folder path and drive letter through the setters below, so when this is the
+    /// current mount with command-line overrides set, those override values are updated as well.
+    /// </summary>
+    public CryptoMount(string e, string f)
+    {
+        LocalPath(e);
+        DriveLetter(f);
+    }
+
+    private string _LocalPath = string.Empty;
+    private string _DriveLetter = string.Empty;
+    private string _CryptorSetting = string.Empty;
+    private string _NetworkHost = StringTable.Get(-231588979);
+
+    private static int processedCount = 0;
+
+    /// <summary>
+    /// When this instance is the current mount and the command-line options supply a value, that
+    /// value wins over the stored field. The same rule applies to the other accessor pairs below.
+    /// </summary>
+    public string LocalPath()
+    {
+        if (this == Program.MainContext.CurrentMount() &&
+            !String.IsNullOrEmpty(Program.Options.LocalPath)) { return Program.Options.LocalPath; };
+        return _LocalPath;
+    }
+
+    /// <summary>
+    /// The option is overwritten only when it already holds a value, so an empty option stays empty
+    /// and the stored field keeps deciding. The field is always updated.
+    /// </summary>
+    public void LocalPath(string e)
+    {
+        if (this == Program.MainContext.CurrentMount() &&
+            !String.IsNullOrEmpty(Program.Options.LocalPath)) { Program.Options.LocalPath = e; };
+        _LocalPath = e;
+    }
+
+    public string DriveLetter()
+    {
+        if (this == Program.MainContext.CurrentMount() &&
+            !String.IsNullOrEmpty(Program.Options.DriveLetter)) { return Program.Options.DriveLetter; };
+        return _DriveLetter;
+    }
+
+    public void DriveLetter(string e)
+    {
+        if (this == Program.MainContext.CurrentMount() &&
+            !String.IsNullOrEmpty(Program.Options.DriveLetter)) { Program.Options.DriveLetter = e; };
+        _DriveLetter = e;
+    }
+
+    public string CryptorSetting()
+    {
+        if (this == Program.MainContext.CurrentMount() &&
+            !String.IsNullOrEmpty(Program.Options.CryptorSetting)) { return Program.Options.CryptorSetting; };
+        return _CryptorSetting;
+    }
+        
+    public void CryptorSetting(string e)
+    {
+        if (this == Program.MainContext.CurrentMount() &&
+            !String.IsNullOrEmpty(Program.Options.CryptorSetting)) { Program.Options.CryptorSetting = e; };
+        _CryptorSetting = e;
+    }
+
+    public string NetworkHost()
+    {
+        if (this == Program.MainContext.CurrentMount() &&
+            !String.IsNullOrEmpty(Program.Options.NetworkHost)) { return Program.Options.NetworkHost; };
+        return _NetworkHost;
+    }
+
+    public void NetworkHost(string e)
+    {
+        if (this == Program.MainContext.CurrentMount() &&
+            !String.IsNullOrEmpty(Program.Options.NetworkHost)) { Program.Options.NetworkHost = e; };
+        _NetworkHost = e;
+    }
+
+    /// <summary>
+    /// Loads lazily and caches the result. Any load failure is swallowed and leaves the cached
+    /// value null, so callers must allow for a null return and a retry on the next call.
+    /// </summary>
+    public CryptorSettings Volume()
+    {
+        if (key == null) try
+            {
+                // If the primary config file is missing but the backup one exists, the backup path
+                // becomes the mount point before loading.
+                if (!File.Exists(MountPoint()) && File.Exists(FallbackMountPoint())) MountPoint(FallbackMountPoint());
+                key = CryptorSettings.Load(MountPoint());
+            }
+            catch (Exception) { };
+        return key;
+    }
+    
+    public void Volume(CryptorSettings e)
+    {
+        key = e;
+    }
+
+    public bool CanEncryptNames()
+    {
+        // A command-line switch can turn name encryption off for every volume, but it cannot turn
+        // it on when this volume has it off.
+        return encryptNames && !Program.Options.DisableNameEncryption;
+    }
+    public void EncryptNames(bool e)
+    {
+        encryptNames = e;
+    }
+
+    /// <summary>
+    /// The stored flag and the global option are OR-ed, so either one alone forces the mode. The
+    /// same holds for the fixed, removable and system-mount flags below.
+    /// </summary>
+    public bool ForceNetworkMode()
+    {
+        return forceNetworkMode || Program.Options.ForceNetworkMode;
+    }
+    public void ForceNetworkMode(bool e)
+    {
+        forceNetworkMode = e;
+    }
+
+    public bool ForceFixedMode()
+    {
+        return forceFixedMode || Program.Options.ForceFixedMode;
+    }
+    public void ForceFixedMode(bool e)
+    {
+        forceFixedMode = e;
+    }
+
+    public bool ForceRemovableMode()
+    {
+        return forceRemovableMode || Program.Options.ForceRemovableMode;
+    }
+    public void ForceRemovableMode(bool e)
+    {
+        forceRemovableMode = e;
+    }
+
+    public bool UseSystemMount()
+    {
+        return useSystemMount || Program.Options.UseSystemMount;
+    }
+    public void UseSystemMount(bool e)
+    {
+        useSystemMount = e;
+    }
+
+    /// <summary>
+    /// When a local path override is active for the current mount, the key path lives in a separate
+    /// session field. This keeps the saved keyPath, which SaveSettings writes out, unchanged by the
+    /// override.
+    /// </summary>
+    private string KeyPath()
+    {
+        if (this == Program.MainContext.CurrentMount() && !String.IsNullOrEmpty(Program.Options.LocalPath)) return sessionKeyPath;
+        return keyPath;
+    }
+    private void KeyPath(string e)
+    {
+        if (this == Program.MainContext.CurrentMount() && !String.IsNullOrEmpty(Program.Options.LocalPath))
+        {
+            sessionKeyPath = e;
+            return;
+        }
+        keyPath = e;
+    }
+
+    /// <summary>
+    /// Resolves the settings file path once and remembers it. The default is the primary config
+    /// file in the local folder. If that file is missing and the folder lies inside the Box sync
+    /// folder, the backup config file name is used instead.
+    /// </summary>
+    public string MountPoint()
+    {
+        if (this == Program.MainContext.CurrentMount() && !String.IsNullOrEmpty(Program.Options.MountPoint)) return Program.Options.MountPoint;
+        if (String.IsNullOrEmpty(KeyPath()))
+        {
+            KeyPath(LocalPath() + System.IO.Path.DirectorySeparatorChar + CryptorSettings.PrimaryConfigFileName);
+            // Lookup errors are swallowed, so the primary path chosen above stays in place.
+            try
+            {
+                if (!AppHelper.FileExists(KeyPath()))
+                {
+                    RenteVia.CloudStorageProvider.Box cStorage = new RenteVia.CloudStorageProvider.Box();
+                    if (LocalPath().Contains(cStorage.GetFolder()))
+                    {
+                        KeyPath(LocalPath() + System.IO.Path.DirectorySeparatorChar + CryptorSettings.BackupConfigFileName);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+        return KeyPath();
+    }
+    public void MountPoint(string e)
+    {
+        if (this == Program.MainContext.CurrentMount() && !String.IsNullOrEmpty(Program.Options.MountPoint)) Program.Options.MountPoint = e;
+        KeyPath(e);
+    }
+    public string FallbackMountPoint()
+    {
+        return AppHelper.CombinePath(LocalPath(), CryptorSettings.BackupConfigFileName);
+    }
+
+    public void MountHidden()
+    {
+        MountVolume(false);
+    }
+
+    /// <summary>
+    /// Mount sequence: load the settings, reject a drive letter that is already in use, build the
+    /// cryptor, create and mount the storage, start watching and refreshing, then add mounting
+    /// points. A missing folder either throws (advanced mode) or exits the application.
+    /// </summary>
+    public void MountVolume(bool directCall)
+    {
+        if (!System.IO.Directory.Exists(LocalPath()))
+        {
+            if (VolumeRegistry.GetAdvancedMode())
+            {
+                throw new Exception(
+                    String.Format(LocalizedResources.GetText85(), 
+                    LocalPath()));
+            }
+            else
+            {
+                Program.MainContext.Exit(null, null);
+                return;
+            }
+        }
+
+        // The same backup-file fallback as in Volume(). This load is not guarded, so a bad
+        // settings file throws here.
+        if (!File.Exists(MountPoint()) && File.Exists(FallbackMountPoint())) MountPoint(FallbackMountPoint());
+        Volume(CryptorSettings.Load(MountPoint()));
+
+        DriveInfo[] drives = DriveInfo.GetDrives();
+        foreach (DriveInfo drive in drives)
+        {
+            // Only the first character is compared, case-insensitively, so "E:" and "e:\" both
+            // clash with drive E. An empty DriveLetter() throws at Substring.
+            if (drive.Name.Substring(0, 1).ToUpper().Equals(DriveLetter().Substring(0, 1).ToUpper()))
+            {
+                throw new Exception(
+                    LocalizedResources.GetText81());
+            }
+        }
+
+        try
+        {
+            ActiveCryptor = new CryptoHelper(
+                CryptorSetting(),
+                Volume().WrappedKey, 
+                Volume().KeySizeBits, 
+                Volume().ChunkSize,
+                Convert.FromBase64String(Volume().Salt), 
+                Volume().Iterations, 
+                CanEncryptNames());
+        }
+        catch (Exception exception)
+        {
+            // Cryptographic failures are tagged with the same marker as a wrong-password failure,
+            // so both lead to the password prompt instead of an error.
+            if (exception is CryptographicException)
+            {
+                exception.Data[0] = StringTable.Get(-231588970);
+            }
+
+            if (exception.Data[0] != null)
+            {
+                if (exception.Data[0].ToString() == StringTable.Get(-231588970) || 
+                    exception.Data[0].ToString() == StringTable.Get(-231601014))
+                {
+                    // The stored secret is cleared before the prompt opens. The mount then ends
+                    // quietly here, and the form is left to retry.
+                    CryptorSetting(null);
+                    var dialog = new PasswordForm(this, directCall);
+                    dialog.Show();
+                    dialog.Focus();
+                    return;
+                }
+            }
+            throw;
+        }
+        finally
+        {
+            // Runs on success and on failure alike, so a secret that is not meant to be kept never
+            // outlives this attempt.
+            if (!keepPassword)
+            {
+                CryptorSetting(null);
+            }
+        }
+
+        try
+        {
+            try
+            {
+                AppHelper.LogInfo(StringTable.Get(-231588959));
+                // The forced fixed mode skips detecting the storage kind from the local path.
+                CurrentStorageKind = ForceFixedMode() ? 
+                    StorageKind.Fixed : AppHelper.GetStorageKind(LocalPath());
+                if (Storage == null)
+                {
+                    Storage = new CallbackFileSystem2(this);
+                }
+
+                Storage.CallAllOpenCloseCallbacks = true;
+                Storage.CaseSensitiveFileNames = true;
+                Storage.SerializeCallbacks = true;
+
+                var useCache = !Program.Options.DisableCache;
+                Storage.FileCacheEnabled = useCache;
+                Storage.MetaDataCacheEnabled = useCache;
+                Storage.NonexistentFilesCacheEnabled = useCache;
+
+                try
+                {
+                    AppHelper.LogDebug(StringTable.Get(-231588941) + AppHelper.FormatPath(LocalPath()) + StringTable.Get(-231589926));
+                    AppHelper.LogDebug(StringTable.Get(-231588882) + StorageMapping.GetName(CurrentStorageKind));
+                    Storage.StorageCharacteristics = StorageMapping.Characteristics[CurrentStorageKind];
+
+                    // Plug-and-play disk storage is used only when the OS version has major >= 6
+                    // and minor > 1, and both system mount and forced network mode are on. The
+                    // characteristics set just above are then cleared.
+                    if (Environment.OSVersion.Version.Major >= 6 && Environment.OSVersion.Version.Minor > 1 && UseSystemMount() && ForceNetworkMode())
+                    {
+                        Storage.StorageType = CbFsStorageType.stDiskPnP;
+                        Storage.StorageCharacteristics = 0;
+                    }
+
+                    // Storage creation runs on a separate thread so it can be abandoned after
+                    // 300000 ms, which is 5 minutes. This loop busy-waits and does not sleep.
+                    Thread storageCreationThread = new Thread(new ThreadStart(CreateStorage));
+                    storageCreationThread.Start();
+
+                    var abortTime = DateTime.Now;
+                    while (storageCreationThread.IsAlive)
+                    {
+                        var maxTime = abortTime.AddMilliseconds(300000d);
+                        if (maxTime < DateTime.Now)
+                        {
+                            storageCreationThread.Abort();
+                            throw new Exception(LocalizedResources.GetText83());
+                        }
+                    }
+
+                    // CreateStorage() swallows its own errors, so StoragePresent is the only
+                    // signal that creation worked.
+                    if (!Storage.StoragePresent)
+                    {
+                        throw new Exception(LocalizedResources.GetText82());
+                    }
+
+                    AppHelper.LogDebug(StringTable.Get(-231589119));
+                    if (FileWatcher == null)
+                    {
+                        FileWatcher = new Watcher(this);
+                    }
+
+                    AppHelper.LogDebug(StringTable.Get(-231589088));
+                    FileWatcher.SetEnabled(true);
+
+                    AppHelper.LogDebug(StringTable.Get(-231589043));
+                    refreshThread = new Thread(new ThreadStart(vfsDriveRefreshWorker));
+
+                    AppHelper.LogDebug(StringTable.Get(-231589018));
+                    refreshThread.Start();
+
+                    AppHelper.LogInfo(string.Format(StringTable.Get(-231589224),
+                        CurrentStorageKind, UseSystemMount(), ForceNetworkMode()));
+                    uint charForStorage = StorageMapping.GetMountFlags(CurrentStorageKind, UseSystemMount(), ForceNetworkMode());
+
+                    // Network storage replaces the plain drive letter with a path built from the
+                    // local path, host and letter.
+                    string driveLetter = DriveLetter();
+                    if (CurrentStorageKind == StorageKind.Network)
+                    {
+                        driveLetter = StorageMapping.GetNetworkPath(LocalPath(), NetworkHost(), DriveLetter());
+                    }
+
+                    AppHelper.RegisterMountPoint(LocalPath(), driveLetter, charForStorage, null);
+                    Storage.AddMountingPoint(driveLetter, charForStorage, null);
+
+                    var isAdmin = SecurityHelper.IsAdministrator();
+                    AppHelper.LogInfo(StringTable.Get(-231589166) + isAdmin);
+
+                    // For an administrator without system mount, a second mounting point is added
+                    // for the current logon session (LUID). If that fails, it is only logged, and
+                    // the global mount point stays.
+                    if (!UseSystemMount())
+                    {
+                        if (isAdmin)
+                        {
+                            try
+                            {
+                                LUID luid = SecurityHelper.GetCurrentLuid();
+                                AppHelper.RegisterMountPoint(LocalPath(), driveLetter, charForStorage, luid);
+                                Storage.AddMountingPoint(driveLetter, charForStorage, luid);
+                            }
+                            catch (Exception exg)
+                            {
+                                AppHelper.LogInfo(StringTable.Get(-231589367));
+                                AppHelper.LogInfo(exg.ToString());
+                            }
+                        }
+                    }
+
+                    AppHelper.LogInfo(StringTable.Get(-231589343));
+                }
+                catch (Exception ex)
+                {
+                    AppHelper.LogInfo(ex.ToString());
+
+                    throw new Exception(LocalizedResources.GetText82(), ex);
+                }
+            }
+            catch (Exception ee)
+            {
+                AppHelper.LogInfo(StringTable.Get(-231589304));
+                AppHelper.LogInfo(ee.ToString());
+
+                if (UnmountOnFailure)
+                {
+                    Unmount();
+                }
+                throw;
+            }
+        }
+        finally
+        {
+            // Runs even after a successful mount. When UnmountOnFailure is set and the call came
+            // directly, an external program is started with the drive letter.
+            if (UnmountOnFailure)
+            {
+                if (directCall)
+                {
+                    Process.Start(StringTable.Get(-231598874), DriveLetter());
+                }
+            }
+            Program.MainContext.RefreshDrives();
+        }
+    }
+
+    /// <summary>
+    /// Teardown order: stop the refresh thread first, so it no longer touches Storage. Then remove
+    /// mounting points in reverse index order, because deleting one shifts the later indices. Then
+    /// unmount the media, delete the storage, and stop the watcher. Storage must not be null here.
+    /// </summary>
+    public void Unmount()
+    {
+        try
+        {
+            AppHelper.LogInfo(StringTable.Get(-231589283) + DriveLetter());
+            if (refreshThread != null)
+            {
+                refreshThread.Abort();
+            }
+
+            if (Storage.Active)
+            {
+                for (int i = Storage.MountingPointCount - 1; i >= 0; i--)
+                {
+                    Storage.DeleteMountingPoint(i);
+                }
+                Storage.UnmountMedia(true);
+            }
+
+            if (Storage.StoragePresent)
+            {
+                Storage.DeleteStorage(true);
+            }
+
+            if (FileWatcher != null)
+            {
+                FileWatcher.SetEnabled(false);
+            }
+        }
+        catch (Exception)
+        {
+            throw;
+        }
+        finally
+        {
+            Program.MainContext.RefreshDrives();
+        }
+    }
+
+    private static object __storage = new object();
+    /// <summary>
+    /// The static lock serialises storage creation and media mounting across all mounts in the
+    /// process. The thread pool size is set before the lock is taken.
+    /// </summary>
+    private void CreateStorage(int tps)
+    {
+        Storage.ThreadPoolSize = (uint)tps;
+
+        lock (__storage)
+        {
+            AppHelper.LogDebug(StringTable.Get(-231589265));
+            Storage.CreateStorage();
+
+            AppHelper.LogDebug(StringTable.Get(-231589495));
+            Storage.MountMedia(Program.Options.MountTimeout);
+        }
+    }
+
+    /// <summary>
+    /// The starting pool size is 10 per processor, limited so that all volumes together stay near
+    /// 1000. With 8 CPUs and 3 volumes, 80*3=240 stays at 80. With 200 volumes, 1000/200 gives 5.
+    /// On an SEH error, or on CBFS error code 8, the partial storage is deleted and the size is
+    /// halved until it reaches 1. Any final failure is only logged.
+    /// </summary>
+    private void CreateStorage()
+    {
+        try
+        {
+            int results = Environment.ProcessorCount * 10;
+            if (Program.MainContext.Volumes.Count * results > 1000)
+            {
+                results = 1000 / Program.MainContext.Volumes.Count;
+            }
+
+            // The loop ends through the break on success, or when the size reaches 1. A size that
+            // starts at 1 or below is tried only once.
+            do
+            {
+                try
+                {
+                    CreateStorage(results);
+                    break;
+                }
+                catch (SEHException)
+                {
+                    if (results <= 1)
+                    {
+                        throw;
+                    }
+                    if (Storage.StoragePresent)
+                    {
+                        Storage.DeleteStorage(true);
+                    }
+                    results = results / 2;
+                }
+                catch (ECBFSError exbs)
+                {
+                    if (exbs.ErrorCode != 8 || results <= 1)
+                        throw;
+                    if (Storage.StoragePresent)
+                    {
+                        Storage.DeleteStorage(true);
+                    }
+                    results = results / 2;
+                }
+            } while (results > 1);
+        }
+        catch (Exception ex)
+        {
+            AppHelper.LogInfo(ex.ToString());
+            if (Storage.StoragePresent)
+            {
+                Storage.DeleteStorage(true);
+            }
+        }
+    }
+
+
+    /// <summary>
+    /// Toggling each cache off and back on every 10 seconds discards its cached content, so changes
+    /// made underneath the drive become visible. The loop ends only through Abort from Unmount.
+    /// </summary>
+    private void vfsDriveRefreshWorker()
+    {
+        try
+        {
+            while (true)
+            {
+                Storage.FileCacheEnabled = !Storage.FileCacheEnabled;
+                Storage.FileCacheEnabled = !Storage.FileCacheEnabled;
+                Storage.MetaDataCacheEnabled = !Storage.MetaDataCacheEnabled;
+                Storage.MetaDataCacheEnabled = !Storage.MetaDataCacheEnabled;
+                Storage.NonexistentFilesCacheEnabled = !Storage.NonexistentFilesCacheEnabled;
+                Storage.NonexistentFilesCacheEnabled = !Storage.NonexistentFilesCacheEnabled;
+
+                Thread.Sleep(10000);
+            }
+        }
+        catch (ThreadAbortException)
+        {
+        }
+        catch (Exception e)
+        {
+            AppHelper.LogInfo(e.ToString());
+        }
+    }
+
+    /// <summary>
+    /// Conversion requires the drive to be unmounted. The first pass only checks that every entry
+    /// can be opened exclusively. The second pass renames the entries. The volume mode is then
+    /// flipped, saved and remounted. Total bytes are doubled because both passes report progress.
+    /// </summary>
+    public bool ConvertFiles(Form work, ProgressForm progress, StringBuilder ConversionLog)
+    {
+        ProgressContext context = new ProgressContext();
+        context.Context = progress;
+
+        if (UnmountOnFailure)
+        {
+            Unmount();
+        }
+        else
+        {
+            throw new Exception(LocalizedResources.GetText93());
+        }
+
+        work.Invoke(new Action(context.ShowPreparing));
+        ConversionLog.AppendLine(StringTable.Get(-231589487));
+
+        Dictionary<string, long> dcS_properties = Directory.GetProperties(
+            null, LocalPath(), SearchOption.AllDirectories, true);
+        
+        context.Context.TotalBytes = dcS_properties[StringTable.Get(-231589449)] * 2L;
+        work.Invoke(new Action(context.ShowFirstPass));
+        ConversionLog.AppendLine(StringTable.Get(-231589437));
+
+        bool success = CryptFolder(new DirectoryInfo(LocalPath()), work, context.Context, ConversionLog, true);
+        if (!success)
+        {
+            Console.WriteLine();
+            throw new Exception(LocalizedResources.GetText92());
+        }
+
+        work.Invoke(new Action(context.ShowSecondPass));
+        ConversionLog.AppendLine();
+        ConversionLog.AppendLine(StringTable.Get(-231589420));
+        bool result = CryptFolder(new DirectoryInfo(LocalPath()), work, context.Context, ConversionLog, false);
+
+        Volume().SetDefaultMode(!Volume().IsDefaultMode());
+        Volume().Save(MountPoint());
+        MountHidden();
+
+        return result;
+    }
+
+    /// <summary>
+    /// The direction depends on the current mode: in default mode stored names are encrypted, so
+    /// they are decrypted, and otherwise they are encrypted.
+    /// </summary>
+    private string TransformName(string e)
+    {
+        if (Volume().IsDefaultMode())
+        {
+            return ActiveCryptor.DecryptName(e);
+        }
+        return ActiveCryptor.EncryptName(e);
+    }
+
+    public void OnWatchedChanged(object e, FileSystemEventArgs f)
+    {
+    }
+
+    public void OnWatchedRenamed(object e, RenamedEventArgs f)
+    {
+    }
+
+    public void OnMirrorChanged(object e, FileSystemEventArgs f)
+    {
+    }
+
+    public void OnMirrorRenamed(object e, RenamedEventArgs f)
+    {
+    }
+
+    /// <summary>
+    /// The secret is written only when keepPassword is set, and otherwise an empty string is
+    /// stored. The raw fields are saved, not the overridden values, so command-line options never
+    /// persist.
+    /// </summary>
+    public SerializableDictionary<string, object> SaveSettings()
+    {
+        SerializableDictionary<string, object> settings = new SerializableDictionary<string, object>();
+        settings.Add(StringTable.Get(-231596962), FormatVersion);
+        settings.Add(StringTable.Get(-231591199), _LocalPath);
+        settings.Add(StringTable.Get(-231591172), _DriveLetter);
+        settings.Add(StringTable.Get(-231591411), keepPassword ? _CryptorSetting : string.Empty);
+        settings.Add(StringTable.Get(-231595582), _NetworkHost);
+        settings.Add(StringTable.Get(-231591394), encryptNames);
+        settings.Add(StringTable.Get(-231589609), keepPassword);
+        settings.Add(StringTable.Get(-231589571), rememberSettings);
+        settings.Add(StringTable.Get(-231589555), forceNetworkMode);
+        settings.Add(StringTable.Get(-231589538), forceFixedMode);
+        settings.Add(StringTable.Get(-231589524), forceRemovableMode);
+        settings.Add(StringTable.Get(-231589508), useSystemMount);
+        settings.Add(StringTable.Get(-231589749), keyPath);
+        return settings;
+    }
+
+    /// <summary>
+    /// In default mode the normalised relative path is encrypted before it is joined to the local
+    /// folder. Throws when neither a file nor a directory exists at the result.
+    /// </summary>
+    public string ResolvePath(string e)
+    {
+        string relative = NameEncoder.Normalize(e);
+        if (Volume().IsDefaultMode())
+        {
+            relative = ActiveCryptor.EncryptPath(relative);
+        }
+        string fullPath = Path.Combine(LocalPath(), relative);
+        if (!Directory.Exists(fullPath) && !File.Exists(fullPath))
+        {
+            throw new Exception(string.Format(StringTable.Get(-231589732),
+                fullPath, e, LocalPath(), DriveLetter(), Volume().IsDefaultMode()));
+        }
+        return fullPath;
+    }
+
+    public static CryptoMount FindByName(List<CryptoMount> e, string f)
+    {
+        NameFilter filter = new NameFilter();
+        filter.Pattern = NameEncoder.NormalizeDriveLetter(f);
+        CryptoMount found = e.FirstOrDefault(filter.Matches);
+        if (found == null)
+        {
+            throw new Exception(string.Format(StringTable.Get(-231589888), filter.Pattern));
+        }
+        return found;
+    }
+
+    public static List<string> GetNames(List<CryptoMount> fuse)
+    {
+        return fuse.Select(FormatName).ToList();
+    }
+
+    /// <summary>
+    /// Aggregate with no seed throws on an empty list, so at least one mount is required.
+    /// </summary>
+    public static string JoinNames(List<CryptoMount> fuse, string seperator)
+    {
+        var fuses = GetNames(fuse);
+        return fuses.Aggregate((current, next) => { return current + seperator + next; });
+    }
+
+    /// <summary>
+    /// Only format version 1 is read, and any other version yields a mount with defaults. A missing
+    /// path or letter key throws. Every other key is optional and keeps its field default when it
+    /// is missing or has the wrong type.
+    /// </summary>
+    public static CryptoMount FromSettings(SerializableDictionary<string, object> mount)
+    {
+        AppHelper.LogDebug(StringTable.Get(-231589834));
+        var mounted = new CryptoMount();
+        mounted.FormatVersion = (int)mount[StringTable.Get(-231596962)];
+        if (mounted.FormatVersion == 1)
+        {
+            mounted._LocalPath = (string)mount[StringTable.Get(-231591199)];
+            mounted._DriveLetter = (string)mount[StringTable.Get(-231591172)];
+            try { mounted._CryptorSetting = (string)mount[StringTable.Get(-231591411)]; }
+            catch (Exception) { }
+            try { mounted._NetworkHost = (string)mount[StringTable.Get(-231595582)]; }
+            catch (Exception) { }
+            try { mounted.encryptNames = (bool)mount[StringTable.Get(-231591394)]; }
+            catch (Exception) { }
+            try { mounted.keepPassword = (bool)mount[StringTable.Get(-231589609)]; }
+            catch (Exception) { }
+            try { mounted.rememberSettings = (bool)mount[StringTable.Get(-231589571)]; }
+            catch (Exception) { }
+            try { mounted.forceNetworkMode = (bool)mount[StringTable.Get(-231589555)]; }
+            catch (Exception) { }
+            try { mounted.forceFixedMode = (bool)mount[StringTable.Get(-231589538)]; }
+            catch (Exception) { }
+            try { mounted.forceRemovableMode = (bool)mount[StringTable.Get(-231589524)]; }
+            catch (Exception) { }
+            try { mounted.useSystemMount = (bool)mount[StringTable.Get(-231589508)]; }
+            catch (Exception) { }
+            try { mounted.keyPath = (string)mount[StringTable.Get(-231589749)]; }
+            catch (Exception) { }
+        }
+        return mounted;
+    }
+
+    private static string FormatName(CryptoMount e)
+    {
+        return e.DriveLetter() + StringTable.Get(-231599247);
+    }
+
+    private sealed partial class ProgressContext
+    {
+        public ProgressForm Context;
+    }
+
+    private sealed partial class NameFilter
+    {
+        public string Pattern;
+    }
+
+    public enum StorageKind
+    {
+        Fixed = 0,
+        Removable = 1,
+        Network = 2,
+    }
+}
