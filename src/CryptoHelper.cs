@@ -59,7 +59,7 @@ public sealed partial class CryptoHelper
 		Enabled = enabled;
 
 		PasswordToXKey_start(inputPath, password, enabled);
-		AppHelper.Log(StringTable.GetString(-231603376));
+		AppHelper.LogInfo(StringTable.GetString(-231603376));
 
 		System.Threading.Thread xKeyCalculation;
 		System.Threading.Thread threadX = new System.Threading.Thread(new System.Threading.ThreadStart(PasswordToXKey_end));

@@ -71,7 +71,7 @@ public partial class CryptoMount
                     block = false;
                     // The settings file and one specially named file are never renamed.
                     if (transfer.File.FullName == Path.GetFullPath(MountPoint())) continue;
-                    if (transfer.File.Name.Equals(StringTable.Get(-231600013))) continue;
+                    if (transfer.File.Name.Equals(StringTable.GetString(-231600013))) continue;
 
                     string path = transfer.File.FullName;
                     string encryptedPath;
@@ -100,11 +100,11 @@ public partial class CryptoMount
                         form.Invoke(new Action(transfer.ShowCurrent));
                         if (checkOnly)
                         {
-                            conversionLog.AppendLine(StringTable.Get(-231589384) + transfer.File.FullName.Replace(LocalPath(), String.Empty));
+                            conversionLog.AppendLine(StringTable.GetString(-231589384) + transfer.File.FullName.Replace(LocalPath(), String.Empty));
                         }
                         else
                         {
-                            conversionLog.AppendLine(StringTable.Get(-231589385) + transfer.File.FullName.Replace(LocalPath(), String.Empty));
+                            conversionLog.AppendLine(StringTable.GetString(-231589385) + transfer.File.FullName.Replace(LocalPath(), String.Empty));
                         }
                     }
                     catch (Exception) { };
@@ -220,11 +220,11 @@ public partial class CryptoMount
                         form.Invoke(new Action(transfer.ShowCurrent));
                         if (checkOnly)
                         {
-                            conversionLog.AppendLine(StringTable.Get(-231589384) + transfer.Directory.FullName.Replace(LocalPath(), String.Empty));
+                            conversionLog.AppendLine(StringTable.GetString(-231589384) + transfer.Directory.FullName.Replace(LocalPath(), String.Empty));
                         }
                         else
                         {
-                            conversionLog.AppendLine(StringTable.Get(-231589385) + transfer.Directory.FullName.Replace(LocalPath(), String.Empty));
+                            conversionLog.AppendLine(StringTable.GetString(-231589385) + transfer.Directory.FullName.Replace(LocalPath(), String.Empty));
                         }
                     }
                     catch (Exception) { };
@@ -267,7 +267,7 @@ public partial class CryptoMount
                 }
                 catch (Exception ex)
                 {
-                    conversionLog.AppendLine(StringTable.Get(-231589607) + ex.Message);
+                    conversionLog.AppendLine(StringTable.GetString(-231589607) + ex.Message);
                     AppHelper.LogInfo(ex.ToString());
                     if (checkOnly)
                     {

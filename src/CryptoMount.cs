@@ -40,7 +40,7 @@ public sealed partial class CryptoMount
     private string _LocalPath = string.Empty;
     private string _DriveLetter = string.Empty;
     private string _CryptorSetting = string.Empty;
-    private string _NetworkHost = StringTable.Get(-231588979);
+    private string _NetworkHost = StringTable.GetString(-231588979);
 
     private static int processedCount = 0;
 
@@ -50,7 +50,7 @@ public sealed partial class CryptoMount
     /// </summary>
     public string LocalPath()
     {
-        if (this == Program.MainContext.CurrentMount() &&
+        if (this == Program.MainContext.CurrentVault() &&
             !String.IsNullOrEmpty(Program.Options.LocalPath)) { return Program.Options.LocalPath; };
         return _LocalPath;
     }
@@ -61,49 +61,49 @@ public sealed partial class CryptoMount
     /// </summary>
     public void LocalPath(string e)
     {
-        if (this == Program.MainContext.CurrentMount() &&
+        if (this == Program.MainContext.CurrentVault() &&
             !String.IsNullOrEmpty(Program.Options.LocalPath)) { Program.Options.LocalPath = e; };
         _LocalPath = e;
     }
 
     public string DriveLetter()
     {
-        if (this == Program.MainContext.CurrentMount() &&
+        if (this == Program.MainContext.CurrentVault() &&
             !String.IsNullOrEmpty(Program.Options.DriveLetter)) { return Program.Options.DriveLetter; };
         return _DriveLetter;
     }
 
     public void DriveLetter(string e)
     {
-        if (this == Program.MainContext.CurrentMount() &&
+        if (this == Program.MainContext.CurrentVault() &&
             !String.IsNullOrEmpty(Program.Options.DriveLetter)) { Program.Options.DriveLetter = e; };
         _DriveLetter = e;
     }
 
     public string CryptorSetting()
     {
-        if (this == Program.MainContext.CurrentMount() &&
+        if (this == Program.MainContext.CurrentVault() &&
             !String.IsNullOrEmpty(Program.Options.CryptorSetting)) { return Program.Options.CryptorSetting; };
         return _CryptorSetting;
     }
         
     public void CryptorSetting(string e)
     {
-        if (this == Program.MainContext.CurrentMount() &&
+        if (this == Program.MainContext.CurrentVault() &&
             !String.IsNullOrEmpty(Program.Options.CryptorSetting)) { Program.Options.CryptorSetting = e; };
         _CryptorSetting = e;
     }
 
     public string NetworkHost()
     {
-        if (this == Program.MainContext.CurrentMount() &&
+        if (this == Program.MainContext.CurrentVault() &&
             !String.IsNullOrEmpty(Program.Options.NetworkHost)) { return Program.Options.NetworkHost; };
         return _NetworkHost;
     }
 
     public void NetworkHost(string e)
     {
-        if (this == Program.MainContext.CurrentMount() &&
+        if (this == Program.MainContext.CurrentVault() &&
             !String.IsNullOrEmpty(Program.Options.NetworkHost)) { Program.Options.NetworkHost = e; };
         _NetworkHost = e;
     }
@@ -188,12 +188,12 @@ public sealed partial class CryptoMount
     /// </summary>
     private string KeyPath()
     {
-        if (this == Program.MainContext.CurrentMount() && !String.IsNullOrEmpty(Program.Options.LocalPath)) return sessionKeyPath;
+        if (this == Program.MainContext.CurrentVault() && !String.IsNullOrEmpty(Program.Options.LocalPath)) return sessionKeyPath;
         return keyPath;
     }
     private void KeyPath(string e)
     {
-        if (this == Program.MainContext.CurrentMount() && !String.IsNullOrEmpty(Program.Options.LocalPath))
+        if (this == Program.MainContext.CurrentVault() && !String.IsNullOrEmpty(Program.Options.LocalPath))
         {
             sessionKeyPath = e;
             return;
@@ -208,7 +208,7 @@ public sealed partial class CryptoMount
     /// </summary>
     public string MountPoint()
     {
-        if (this == Program.MainContext.CurrentMount() && !String.IsNullOrEmpty(Program.Options.MountPoint)) return Program.Options.MountPoint;
+        if (this == Program.MainContext.CurrentVault() && !String.IsNullOrEmpty(Program.Options.MountPoint)) return Program.Options.MountPoint;
         if (String.IsNullOrEmpty(KeyPath()))
         {
             KeyPath(LocalPath() + System.IO.Path.DirectorySeparatorChar + CryptorSettings.PrimaryConfigFileName);
@@ -232,7 +232,7 @@ public sealed partial class CryptoMount
     }
     public void MountPoint(string e)
     {
-        if (this == Program.MainContext.CurrentMount() && !String.IsNullOrEmpty(Program.Options.MountPoint)) Program.Options.MountPoint = e;
+        if (this == Program.MainContext.CurrentVault() && !String.IsNullOrEmpty(Program.Options.MountPoint)) Program.Options.MountPoint = e;
         KeyPath(e);
     }
     public string FallbackMountPoint()
@@ -301,13 +301,13 @@ public sealed partial class CryptoMount
             // so both lead to the password prompt instead of an error.
             if (exception is CryptographicException)
             {
-                exception.Data[0] = StringTable.Get(-231588970);
+                exception.Data[0] = StringTable.GetString(-231588970);
             }
 
             if (exception.Data[0] != null)
             {
-                if (exception.Data[0].ToString() == StringTable.Get(-231588970) || 
-                    exception.Data[0].ToString() == StringTable.Get(-231601014))
+                if (exception.Data[0].ToString() == StringTable.GetString(-231588970) || 
+                    exception.Data[0].ToString() == StringTable.GetString(-231601014))
                 {
                     // The stored secret is cleared before the prompt opens. The mount then ends
                     // quietly here, and the form is left to retry.
@@ -334,7 +334,7 @@ public sealed partial class CryptoMount
         {
             try
             {
-                AppHelper.LogInfo(StringTable.Get(-231588959));
+                AppHelper.LogInfo(StringTable.GetString(-231588959));
                 // The forced fixed mode skips detecting the storage kind from the local path.
                 CurrentStorageKind = ForceFixedMode() ? 
                     StorageKind.Fixed : AppHelper.GetStorageKind(LocalPath());
@@ -354,8 +354,8 @@ public sealed partial class CryptoMount
 
                 try
                 {
-                    AppHelper.LogDebug(StringTable.Get(-231588941) + AppHelper.FormatPath(LocalPath()) + StringTable.Get(-231589926));
-                    AppHelper.LogDebug(StringTable.Get(-231588882) + StorageMapping.GetName(CurrentStorageKind));
+                    AppHelper.LogDebug(StringTable.GetString(-231588941) + AppHelper.FormatPath(LocalPath()) + StringTable.GetString(-231589926));
+                    AppHelper.LogDebug(StringTable.GetString(-231588882) + StorageMapping.GetName(CurrentStorageKind));
                     Storage.StorageCharacteristics = StorageMapping.Characteristics[CurrentStorageKind];
 
                     // Plug-and-play disk storage is used only when the OS version has major >= 6
@@ -389,23 +389,24 @@ public sealed partial class CryptoMount
                     {
                         throw new Exception(LocalizedResources.GetText82());
                     }
+                    UnmountOnFailure = true;
 
-                    AppHelper.LogDebug(StringTable.Get(-231589119));
+                    AppHelper.LogDebug(StringTable.GetString(-231589119));
                     if (FileWatcher == null)
                     {
                         FileWatcher = new Watcher(this);
                     }
 
-                    AppHelper.LogDebug(StringTable.Get(-231589088));
+                    AppHelper.LogDebug(StringTable.GetString(-231589088));
                     FileWatcher.SetEnabled(true);
 
-                    AppHelper.LogDebug(StringTable.Get(-231589043));
+                    AppHelper.LogDebug(StringTable.GetString(-231589043));
                     refreshThread = new Thread(new ThreadStart(vfsDriveRefreshWorker));
 
-                    AppHelper.LogDebug(StringTable.Get(-231589018));
+                    AppHelper.LogDebug(StringTable.GetString(-231589018));
                     refreshThread.Start();
 
-                    AppHelper.LogInfo(string.Format(StringTable.Get(-231589224),
+                    AppHelper.LogInfo(string.Format(StringTable.GetString(-231589224),
                         CurrentStorageKind, UseSystemMount(), ForceNetworkMode()));
                     uint charForStorage = StorageMapping.GetMountFlags(CurrentStorageKind, UseSystemMount(), ForceNetworkMode());
 
@@ -421,7 +422,7 @@ public sealed partial class CryptoMount
                     Storage.AddMountingPoint(driveLetter, charForStorage, null);
 
                     var isAdmin = SecurityHelper.IsAdministrator();
-                    AppHelper.LogInfo(StringTable.Get(-231589166) + isAdmin);
+                    AppHelper.LogInfo(StringTable.GetString(-231589166) + isAdmin);
 
                     // For an administrator without system mount, a second mounting point is added
                     // for the current logon session (LUID). If that fails, it is only logged, and
@@ -438,13 +439,13 @@ public sealed partial class CryptoMount
                             }
                             catch (Exception exg)
                             {
-                                AppHelper.LogInfo(StringTable.Get(-231589367));
+                                AppHelper.LogInfo(StringTable.GetString(-231589367));
                                 AppHelper.LogInfo(exg.ToString());
                             }
                         }
                     }
 
-                    AppHelper.LogInfo(StringTable.Get(-231589343));
+                    AppHelper.LogInfo(StringTable.GetString(-231589343));
                 }
                 catch (Exception ex)
                 {
@@ -455,7 +456,7 @@ public sealed partial class CryptoMount
             }
             catch (Exception ee)
             {
-                AppHelper.LogInfo(StringTable.Get(-231589304));
+                AppHelper.LogInfo(StringTable.GetString(-231589304));
                 AppHelper.LogInfo(ee.ToString());
 
                 if (UnmountOnFailure)
@@ -473,10 +474,10 @@ public sealed partial class CryptoMount
             {
                 if (directCall)
                 {
-                    Process.Start(StringTable.Get(-231598874), DriveLetter());
+                    Process.Start(StringTable.GetString(-231598874), DriveLetter());
                 }
             }
-            Program.MainContext.RefreshDrives();
+            Program.MainContext.RebuildMenu();
         }
     }
 
@@ -489,7 +490,7 @@ public sealed partial class CryptoMount
     {
         try
         {
-            AppHelper.LogInfo(StringTable.Get(-231589283) + DriveLetter());
+            AppHelper.LogInfo(StringTable.GetString(-231589283) + DriveLetter());
             if (refreshThread != null)
             {
                 refreshThread.Abort();
@@ -508,6 +509,7 @@ public sealed partial class CryptoMount
             {
                 Storage.DeleteStorage(true);
             }
+            UnmountOnFailure = false;
 
             if (FileWatcher != null)
             {
@@ -520,7 +522,7 @@ public sealed partial class CryptoMount
         }
         finally
         {
-            Program.MainContext.RefreshDrives();
+            Program.MainContext.RebuildMenu();
         }
     }
 
@@ -535,10 +537,10 @@ public sealed partial class CryptoMount
 
         lock (__storage)
         {
-            AppHelper.LogDebug(StringTable.Get(-231589265));
+            AppHelper.LogDebug(StringTable.GetString(-231589265));
             Storage.CreateStorage();
 
-            AppHelper.LogDebug(StringTable.Get(-231589495));
+            AppHelper.LogDebug(StringTable.GetString(-231589495));
             Storage.MountMedia(Program.Options.MountTimeout);
         }
     }
@@ -554,9 +556,9 @@ public sealed partial class CryptoMount
         try
         {
             int results = Environment.ProcessorCount * 10;
-            if (Program.MainContext.Volumes.Count * results > 1000)
+            if (Program.MainContext.Vaults.Count * results > 1000)
             {
-                results = 1000 / Program.MainContext.Volumes.Count;
+                results = 1000 / Program.MainContext.Vaults.Count;
             }
 
             // The loop ends through the break on success, or when the size reaches 1. A size that
@@ -652,14 +654,14 @@ public sealed partial class CryptoMount
         }
 
         work.Invoke(new Action(context.ShowPreparing));
-        ConversionLog.AppendLine(StringTable.Get(-231589487));
+        ConversionLog.AppendLine(StringTable.GetString(-231589487));
 
         Dictionary<string, long> dcS_properties = Directory.GetProperties(
             null, LocalPath(), SearchOption.AllDirectories, true);
         
-        context.Context.TotalBytes = dcS_properties[StringTable.Get(-231589449)] * 2L;
+        context.Context.TotalBytes = dcS_properties[StringTable.GetString(-231589449)] * 2L;
         work.Invoke(new Action(context.ShowFirstPass));
-        ConversionLog.AppendLine(StringTable.Get(-231589437));
+        ConversionLog.AppendLine(StringTable.GetString(-231589437));
 
         bool success = CryptFolder(new DirectoryInfo(LocalPath()), work, context.Context, ConversionLog, true);
         if (!success)
@@ -670,7 +672,7 @@ public sealed partial class CryptoMount
 
         work.Invoke(new Action(context.ShowSecondPass));
         ConversionLog.AppendLine();
-        ConversionLog.AppendLine(StringTable.Get(-231589420));
+        ConversionLog.AppendLine(StringTable.GetString(-231589420));
         bool result = CryptFolder(new DirectoryInfo(LocalPath()), work, context.Context, ConversionLog, false);
 
         Volume().SetDefaultMode(!Volume().IsDefaultMode());
@@ -717,19 +719,19 @@ public sealed partial class CryptoMount
     public SerializableDictionary<string, object> SaveSettings()
     {
         SerializableDictionary<string, object> settings = new SerializableDictionary<string, object>();
-        settings.Add(StringTable.Get(-231596962), FormatVersion);
-        settings.Add(StringTable.Get(-231591199), _LocalPath);
-        settings.Add(StringTable.Get(-231591172), _DriveLetter);
-        settings.Add(StringTable.Get(-231591411), keepPassword ? _CryptorSetting : string.Empty);
-        settings.Add(StringTable.Get(-231595582), _NetworkHost);
-        settings.Add(StringTable.Get(-231591394), encryptNames);
-        settings.Add(StringTable.Get(-231589609), keepPassword);
-        settings.Add(StringTable.Get(-231589571), rememberSettings);
-        settings.Add(StringTable.Get(-231589555), forceNetworkMode);
-        settings.Add(StringTable.Get(-231589538), forceFixedMode);
-        settings.Add(StringTable.Get(-231589524), forceRemovableMode);
-        settings.Add(StringTable.Get(-231589508), useSystemMount);
-        settings.Add(StringTable.Get(-231589749), keyPath);
+        settings.Add(StringTable.GetString(-231596962), FormatVersion);
+        settings.Add(StringTable.GetString(-231591199), _LocalPath);
+        settings.Add(StringTable.GetString(-231591172), _DriveLetter);
+        settings.Add(StringTable.GetString(-231591411), keepPassword ? _CryptorSetting : string.Empty);
+        settings.Add(StringTable.GetString(-231595582), _NetworkHost);
+        settings.Add(StringTable.GetString(-231591394), encryptNames);
+        settings.Add(StringTable.GetString(-231589609), keepPassword);
+        settings.Add(StringTable.GetString(-231589571), rememberSettings);
+        settings.Add(StringTable.GetString(-231589555), forceNetworkMode);
+        settings.Add(StringTable.GetString(-231589538), forceFixedMode);
+        settings.Add(StringTable.GetString(-231589524), forceRemovableMode);
+        settings.Add(StringTable.GetString(-231589508), useSystemMount);
+        settings.Add(StringTable.GetString(-231589749), keyPath);
         return settings;
     }
 
@@ -747,7 +749,7 @@ public sealed partial class CryptoMount
         string fullPath = Path.Combine(LocalPath(), relative);
         if (!Directory.Exists(fullPath) && !File.Exists(fullPath))
         {
-            throw new Exception(string.Format(StringTable.Get(-231589732),
+            throw new Exception(string.Format(StringTable.GetString(-231589732),
                 fullPath, e, LocalPath(), DriveLetter(), Volume().IsDefaultMode()));
         }
         return fullPath;
@@ -760,7 +762,7 @@ public sealed partial class CryptoMount
         CryptoMount found = e.FirstOrDefault(filter.Matches);
         if (found == null)
         {
-            throw new Exception(string.Format(StringTable.Get(-231589888), filter.Pattern));
+            throw new Exception(string.Format(StringTable.GetString(-231589888), filter.Pattern));
         }
         return found;
     }
@@ -786,32 +788,32 @@ public sealed partial class CryptoMount
     /// </summary>
     public static CryptoMount FromSettings(SerializableDictionary<string, object> mount)
     {
-        AppHelper.LogDebug(StringTable.Get(-231589834));
+        AppHelper.LogDebug(StringTable.GetString(-231589834));
         var mounted = new CryptoMount();
-        mounted.FormatVersion = (int)mount[StringTable.Get(-231596962)];
+        mounted.FormatVersion = (int)mount[StringTable.GetString(-231596962)];
         if (mounted.FormatVersion == 1)
         {
-            mounted._LocalPath = (string)mount[StringTable.Get(-231591199)];
-            mounted._DriveLetter = (string)mount[StringTable.Get(-231591172)];
-            try { mounted._CryptorSetting = (string)mount[StringTable.Get(-231591411)]; }
+            mounted._LocalPath = (string)mount[StringTable.GetString(-231591199)];
+            mounted._DriveLetter = (string)mount[StringTable.GetString(-231591172)];
+            try { mounted._CryptorSetting = (string)mount[StringTable.GetString(-231591411)]; }
             catch (Exception) { }
-            try { mounted._NetworkHost = (string)mount[StringTable.Get(-231595582)]; }
+            try { mounted._NetworkHost = (string)mount[StringTable.GetString(-231595582)]; }
             catch (Exception) { }
-            try { mounted.encryptNames = (bool)mount[StringTable.Get(-231591394)]; }
+            try { mounted.encryptNames = (bool)mount[StringTable.GetString(-231591394)]; }
             catch (Exception) { }
-            try { mounted.keepPassword = (bool)mount[StringTable.Get(-231589609)]; }
+            try { mounted.keepPassword = (bool)mount[StringTable.GetString(-231589609)]; }
             catch (Exception) { }
-            try { mounted.rememberSettings = (bool)mount[StringTable.Get(-231589571)]; }
+            try { mounted.rememberSettings = (bool)mount[StringTable.GetString(-231589571)]; }
             catch (Exception) { }
-            try { mounted.forceNetworkMode = (bool)mount[StringTable.Get(-231589555)]; }
+            try { mounted.forceNetworkMode = (bool)mount[StringTable.GetString(-231589555)]; }
             catch (Exception) { }
-            try { mounted.forceFixedMode = (bool)mount[StringTable.Get(-231589538)]; }
+            try { mounted.forceFixedMode = (bool)mount[StringTable.GetString(-231589538)]; }
             catch (Exception) { }
-            try { mounted.forceRemovableMode = (bool)mount[StringTable.Get(-231589524)]; }
+            try { mounted.forceRemovableMode = (bool)mount[StringTable.GetString(-231589524)]; }
             catch (Exception) { }
-            try { mounted.useSystemMount = (bool)mount[StringTable.Get(-231589508)]; }
+            try { mounted.useSystemMount = (bool)mount[StringTable.GetString(-231589508)]; }
             catch (Exception) { }
-            try { mounted.keyPath = (string)mount[StringTable.Get(-231589749)]; }
+            try { mounted.keyPath = (string)mount[StringTable.GetString(-231589749)]; }
             catch (Exception) { }
         }
         return mounted;
@@ -819,7 +821,7 @@ public sealed partial class CryptoMount
 
     private static string FormatName(CryptoMount e)
     {
-        return e.DriveLetter() + StringTable.Get(-231599247);
+        return e.DriveLetter() + StringTable.GetString(-231599247);
     }
 
     private sealed partial class ProgressContext

@@ -123,7 +123,7 @@ public sealed class CryptorSettings
 				xmlElement2.SetAttribute("type", "BigEndian");
 				xmlElement2.SetAttribute("Version", "1.0");
 				xmlElement.AppendChild(xmlElement2);
-				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "Version", StringTable.agr(-231595101)));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "Version", StringTable.GetString(-231595101)));
 				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "Application", "BoxCryptor+Classic+" + Assembly.GetExecutingAssembly().GetName().Version.ToString()));
 				XmlElement xmlElement3 = xmlDocument.CreateElement("keyEncryptionMethods");
 				xmlElement3.SetAttribute("Id", "keyEncryptionMethods");

@@ -41,7 +41,7 @@ public sealed class FileInfoCache
   public FileInfoCache(CallbackFileSystem2 e)
   {
     this.Host = e;
-    AppHelper.avc(StringTable.agr(-231600935));
+    AppHelper.LogError(StringTable.GetString(-231600935));
     Thread thread = new Thread(new ThreadStart(this.ClearLoop));
     // A background thread does not keep the process alive, so this endless loop never blocks
     // shutdown.
@@ -74,7 +74,7 @@ public sealed class FileInfoCache
     }
     catch (Exception ex)
     {
-      AppHelper.avc(ex.ToString());
+      AppHelper.LogError(ex.ToString());
     }
   }
 
@@ -82,7 +82,7 @@ public sealed class FileInfoCache
   {
     this.RemoveInfo(e);
     this.RemoveListingsWithPrefix(e);
-    this.RemoveListingsWithPrefix(AppHelper.afb(e));
+    this.RemoveListingsWithPrefix(AppHelper.GetDirectory(e));
     this.RemoveDependencies(e);
   }
 
@@ -91,11 +91,11 @@ public sealed class FileInfoCache
     f = (FileSystemEntryInfo) null;
     // When this option is set, the cache is bypassed: every lookup misses and every add or remove
     // does nothing.
-    if (Program.Options.acr)
+    if (Program.Options.DisableCache)
       return false;
     InfoEntry entry;
     DateTime now = DateTime.Now;
-    e = AppHelper.afd(e);
+    e = NormalizePath(e);
     ++this.infoRequests;
     if (this.infos.TryGetValue(e, out entry))
     {
@@ -118,11 +118,11 @@ public sealed class FileInfoCache
   public bool TryGetListing(string e, out List<FileSystemEntryInfo> f)
   {
     f = (List<FileSystemEntryInfo>) null;
-    if (Program.Options.acr)
+    if (Program.Options.DisableCache)
       return false;
     ListingEntry entry;
     DateTime now = DateTime.Now;
-    e = AppHelper.afd(e);
+    e = NormalizePath(e);
     ++this.listingRequests;
     if (this.listings.TryGetValue(e, out entry))
     {
@@ -143,10 +143,10 @@ public sealed class FileInfoCache
 
   public void RemoveInfo(string e)
   {
-    if (Program.Options.acr)
+    if (Program.Options.DisableCache)
       return;
     FileSystemEntryInfo f = (FileSystemEntryInfo) null;
-    e = AppHelper.afd(e);
+    e = NormalizePath(e);
     lock (this.infoLock)
     {
       // TryGetInfo already removes an expired entry and returns false. Only a live entry remains
@@ -160,9 +160,9 @@ public sealed class FileInfoCache
 
   public void RemoveListingsWithPrefix(string e)
   {
-    if (Program.Options.acr)
+    if (Program.Options.DisableCache)
       return;
-    string x = AppHelper.afd(e);
+    string x = NormalizePath(e);
     lock (this.listingLock)
     {
       // The matching keys are copied to a list first, because removing from a Dictionary while
@@ -174,11 +174,11 @@ public sealed class FileInfoCache
 
   public void RemoveDependencies(string e)
   {
-    if (Program.Options.acr)
+    if (Program.Options.DisableCache)
       return;
-    // The text returned by Host.xc() is stripped from the path before lookup. Paths that still
+    // The text returned by Host.RootPath() is stripped from the path before lookup. Paths that still
     // contain it will not match a stored key.
-    e = e.Replace(this.Host.xc(), string.Empty);
+    e = e.Replace(this.Host.RootPath(), string.Empty);
     HashSet<Triple<string, uint, uint>> hashSet = (HashSet<Triple<string, uint, uint>>) null;
     lock (this.dependencyLock)
     {
@@ -193,7 +193,7 @@ public sealed class FileInfoCache
   public FileSystemEntryInfo GetInfo(string e)
   {
     FileSystemEntryInfo fileSystemEntryInfo = (FileSystemEntryInfo) null;
-    e = AppHelper.afd(e);
+    e = NormalizePath(e);
     lock (this.infoLock)
     {
       if (!this.TryGetInfo(e, out fileSystemEntryInfo))
@@ -208,7 +208,7 @@ public sealed class FileInfoCache
         }
         // A null result is cached too, so a missing path keeps reporting as absent until the entry
         // expires or is invalidated.
-        if (!Program.Options.acr)
+        if (!Program.Options.DisableCache)
           this.infos[e] = new InfoEntry(DateTime.Now, fileSystemEntryInfo);
       }
     }
@@ -217,7 +217,7 @@ public sealed class FileInfoCache
 
   public bool IsDependencyCurrent(string e, uint f, uint g)
   {
-    if (Program.Options.acr)
+    if (Program.Options.DisableCache)
       return false;
     DateTime now = DateTime.Now;
     Triple<string, uint, uint> key = new Triple<string, uint, uint>(e, f, g);
@@ -270,25 +270,25 @@ public sealed class FileInfoCache
 
   public void AddInfo(string e, FileSystemEntryInfo f)
   {
-    if (Program.Options.acr)
+    if (Program.Options.DisableCache)
       return;
-    e = AppHelper.afd(e);
+    e = NormalizePath(e);
     lock (this.infoLock)
       this.infos[e] = new InfoEntry(DateTime.Now, f);
   }
 
   public void AddListing(string e, List<FileSystemEntryInfo> f)
   {
-    if (Program.Options.acr)
+    if (Program.Options.DisableCache)
       return;
-    e = AppHelper.afd(e);
+    e = NormalizePath(e);
     lock (this.listingLock)
       this.listings[e] = new ListingEntry(DateTime.Now, f);
   }
 
   public void AddDependency(string e, uint f, uint g)
   {
-    if (Program.Options.acr)
+    if (Program.Options.DisableCache)
       return;
     lock (this.dependencyLock)
     {
@@ -304,6 +304,12 @@ public sealed class FileInfoCache
       // duplicates.
       this.dependencyTimes[key] = DateTime.Now;
     }
+  }
+
+  // One spelling per path for keys and lookups: no trailing separator, except on a root.
+  private static string NormalizePath(string e)
+  {
+    return e.Length > System.IO.Path.GetPathRoot(e).Length ? e.TrimEnd('\\', '/') : e;
   }
 
   public struct InfoEntry

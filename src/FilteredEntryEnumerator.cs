@@ -22,7 +22,7 @@ public sealed class FilteredEntryEnumerator
     {
 
         CryptService = BoxRoot.GetCryptServices();
-        SupportNameEncryption = BoxRoot.GetCryptOptions().SupportNameEncryption();
+        SupportNameEncryption = BoxRoot.GetCryptOptions().IsDefaultMode();
 
         // Only "*" and "*.*" count as match-all. They skip per-entry matching, so names are never
         // decrypted.
@@ -42,7 +42,7 @@ public sealed class FilteredEntryEnumerator
 
         // Listings are cached under the encrypted path, so a repeated search does not touch the
         // disk.
-        if (BoxRoot.Caching.TryGetCache(path, out list))
+        if (BoxRoot.Caching.TryGetListing(path, out list))
         {
             this.Enumerator = list.GetEnumerator();
         }
@@ -52,7 +52,7 @@ public sealed class FilteredEntryEnumerator
             {
                 // A cached full listing can serve any narrower pattern because TryMoveNext filters
                 // it. The result is not cached under the narrower path.
-                if (BoxRoot.Caching.TryGetCache(AppHelper.GetEncrypted(folder, "*.*"), out list))
+                if (BoxRoot.Caching.TryGetListing(AppHelper.GetEncrypted(folder, "*.*"), out list))
                 {
                     this.Enumerator = list.GetEnumerator();
 
@@ -71,7 +71,7 @@ public sealed class FilteredEntryEnumerator
 
             // The listing is cached as a complete list before enumeration starts, so later readers
             // never see a partial list.
-            BoxRoot.Caching.SetCache(path, elist);
+            BoxRoot.Caching.AddListing(path, elist);
 
             iorig.Dispose();
 
@@ -93,7 +93,7 @@ public sealed class FilteredEntryEnumerator
                 {
                     try
                     {
-                        name = CryptService.Decrypt(name);
+                        name = CryptService.DecryptName(name);
                     }
                     catch (Exception)
                     {

@@ -134,7 +134,7 @@ public sealed partial class MainForm : Form
             return null;
         }
 
-        return Program.MainContext.GetDefaultedCloudStorage();
+        return Program.MainContext.CurrentVault();
     }
 
     void btnExitClick(object sender, EventArgs e)
@@ -151,19 +151,19 @@ public sealed partial class MainForm : Form
     {
         try
         {
-            if (Program.MainContext.CloudStorageList.Count == 0)
+            if (Program.MainContext.Vaults.Count == 0)
             {
                 MessageBox.Show(LocalizedResources.GetText131());
                 return;
             }
 
-            if (!Alphaleonis.Win32.Filesystem.Directory.Exists(Program.MainContext.GetDefaultedCloudStorage().LocalPath()))
+            if (!Alphaleonis.Win32.Filesystem.Directory.Exists(Program.MainContext.CurrentVault().LocalPath()))
             {
                 MessageBox.Show(LocalizedResources.GetText132());
                 return;
             }
 
-            if (!Alphaleonis.Win32.Filesystem.File.Exists(Program.MainContext.GetDefaultedCloudStorage().MountPoint()))
+            if (!Alphaleonis.Win32.Filesystem.File.Exists(Program.MainContext.CurrentVault().MountPoint()))
             {
                 MessageBox.Show(LocalizedResources.GetText129());
                 return;
@@ -173,36 +173,36 @@ public sealed partial class MainForm : Form
             Settings.Default.Save();
 
             String driveCtemp = (String)comboBoxLetters.SelectedItem;
-            String driveLetter = Program.MainContext.GetDefaultedCloudStorage().DriveLetter();
+            String driveLetter = Program.MainContext.CurrentVault().DriveLetter();
             // The letter change is worked out before the new letter is stored, because the old
             // value is lost afterwards.
             bool driveChange = driveCtemp != driveLetter;
-            Program.MainContext.GetDefaultedCloudStorage().DriveLetter(driveCtemp);
+            Program.MainContext.CurrentVault().DriveLetter(driveCtemp);
 
             // The configuration is saved before any mount attempt, so a failing mount still leaves
             // the new letter stored.
-            VolumeRegistry.SaveVolumes(Program.MainContext.CloudStorageList); // Save configuration
+            VolumeRegistry.SaveVolumes(Program.MainContext.Vaults); // Save configuration
 
             Hide();
 
             // An unmounted drive is mounted. A mounted one is only unmounted and remounted when
             // its letter changed, so it moves to the new letter.
-            if (!Program.MainContext.GetDefaultedCloudStorage().UnmountOnFailure)
+            if (!Program.MainContext.CurrentVault().UnmountOnFailure)
             {
-                Program.MainContext.GetDefaultedCloudStorage().MountHidden();
+                Program.MainContext.CurrentVault().MountHidden();
             }
             else
             {
                 if (driveChange)
                 {
-                    Program.MainContext.GetDefaultedCloudStorage().Unmount();
-                    Program.MainContext.GetDefaultedCloudStorage().MountHidden();
+                    Program.MainContext.CurrentVault().Unmount();
+                    Program.MainContext.CurrentVault().MountHidden();
                 }
             }
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -217,12 +217,12 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
         finally
         {
-            Program.MainContext.RefreshUI();
+            Program.MainContext.RebuildMenu();
         }
     }
 
@@ -236,12 +236,12 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
         finally
         {
-            Program.MainContext.RefreshUI();
+            Program.MainContext.RebuildMenu();
         }
     }
 
@@ -261,7 +261,7 @@ public sealed partial class MainForm : Form
         {
             // The advanced-mode minimum width depends on the licence. For example, at 150% scaling
             // the licensed minimum is 1020 by 525.
-            MinimumSize = Program.MainContext.IsLicensed() ? getMinimumSizeDrives() : getMinimumSizeDefaultStorage();
+            MinimumSize = Program.MainContext.IsRegistered() ? getMinimumSizeDrives() : getMinimumSizeDefaultStorage();
         }
         else
         {
@@ -276,29 +276,29 @@ public sealed partial class MainForm : Form
         ToolStripItemCollection items = menuStrip.Items;
         items.Clear();
         items.Add(menuItemManual);
-        menuItemManual.Text = LocalizedResources.GetText34() + StringTable.Get(-231595615);
+        menuItemManual.Text = LocalizedResources.GetText34() + StringTable.GetString(-231595615);
         items.Add(menuItemLang);
         if (VolumeRegistry.GetAdvancedMode())
         {
             menuItemLang.Text = LocalizedResources.GetText36();
             menuItemLang.Image = LocalizedResources.GetImage2();
-            btnAdd.Text = LocalizedResources.GetText33() + StringTable.Get(-231595615);
+            btnAdd.Text = LocalizedResources.GetText33() + StringTable.GetString(-231595615);
             items.Add(btnAdd);
             items.Add(toolStripLabel2);
-            btnImport.Text = LocalizedResources.GetText25() + StringTable.Get(-231595615);
+            btnImport.Text = LocalizedResources.GetText25() + StringTable.GetString(-231595615);
             items.Add(btnImport);
-            driveListControlRemove.Text = LocalizedResources.GetText115() + StringTable.Get(-231595615);
+            driveListControlRemove.Text = LocalizedResources.GetText115() + StringTable.GetString(-231595615);
             driveListControlRemove.Enabled = false;
             items.Add(driveListControlRemove);
             items.Add(toolStripLabel5);
-            driveListControlMount.Text = LocalizedResources.GetText108() + StringTable.Get(-231595615);
+            driveListControlMount.Text = LocalizedResources.GetText108() + StringTable.GetString(-231595615);
             driveListControlMount.Enabled = false;
             items.Add(driveListControlMount);
-            driveListControlUnmount.Text = LocalizedResources.GetText117() + StringTable.Get(-231595615);
+            driveListControlUnmount.Text = LocalizedResources.GetText117() + StringTable.GetString(-231595615);
             driveListControlUnmount.Enabled = false;
             items.Add(driveListControlUnmount);
             items.Add(toolStripLabel7C);
-            if (!Program.MainContext.IsLicensed())
+            if (!Program.MainContext.IsRegistered())
             {
                 menuItemInformation.Text = LocalizedResources.GetText31();
                 items.Add(menuItemInformation);
@@ -308,14 +308,14 @@ public sealed partial class MainForm : Form
             menuItemAbout.Text = LocalizedResources.GetText32();
             items.Add(menuItemAbout);
             items.Add(toolStripLabel1);
-            driveListControlProperties.Text = LocalizedResources.GetText35() + StringTable.Get(-231595615);
+            driveListControlProperties.Text = LocalizedResources.GetText35() + StringTable.GetString(-231595615);
             items.Add(driveListControlProperties);
         }
         else
         {
             menuItemLang.Text = LocalizedResources.GetText26();
             menuItemLang.Image = LocalizedResources.GetImage35();
-            if (!Program.MainContext.IsLicensed())
+            if (!Program.MainContext.IsRegistered())
             {
                 menuItemInformation.Text = LocalizedResources.GetText31();
                 items.Add(menuItemInformation);
@@ -328,10 +328,10 @@ public sealed partial class MainForm : Form
             driveListControlChangePassword.Text = LocalizedResources.GetText28();
             // In simple mode these buttons act on the default drive. Both need it mounted, and
             // forgetting a password also needs one to be kept.
-            driveListControlChangePassword.Enabled = Program.MainContext.GetDefaultedCloudStorage().UnmountOnFailure;
+            driveListControlChangePassword.Enabled = Program.MainContext.CurrentVault().UnmountOnFailure;
             items.Add(driveListControlChangePassword);
             menuItemForgetPassword.Text = LocalizedResources.GetText29();
-            menuItemForgetPassword.Enabled = Program.MainContext.GetDefaultedCloudStorage().UnmountOnFailure && Program.MainContext.GetDefaultedCloudStorage().keepPassword;
+            menuItemForgetPassword.Enabled = Program.MainContext.CurrentVault().UnmountOnFailure && Program.MainContext.CurrentVault().keepPassword;
             items.Add(menuItemForgetPassword);
         }
 
@@ -340,7 +340,7 @@ public sealed partial class MainForm : Form
         if (VolumeRegistry.GetAdvancedMode())
         {
             clearDriveList();
-            foreach (CryptoMount cloudStorage in Program.MainContext.CloudStorageList)
+            foreach (CryptoMount cloudStorage in Program.MainContext.Vaults)
             {
                 addDriveRow(cloudStorage);
             }
@@ -358,8 +358,8 @@ public sealed partial class MainForm : Form
             return;
         }
 
-        textBoxRepositoryFolder.Text = Program.MainContext.GetDefaultedCloudStorage().LocalPath();
-        string driveLetter = Program.MainContext.GetDefaultedCloudStorage().DriveLetter();
+        textBoxRepositoryFolder.Text = Program.MainContext.CurrentVault().LocalPath();
+        string driveLetter = Program.MainContext.CurrentVault().DriveLetter();
         StringCollection letters = new StringCollection();
         // Codes 67 to 90 are 'C' to 'Z'. A and B are never offered.
         for (int letter = 67; letter <= 90; letter++)
@@ -379,7 +379,7 @@ public sealed partial class MainForm : Form
         comboBoxLetters.Items.Clear();
         foreach (string letter in letters)
         {
-            comboBoxLetters.Items.Add(letter + StringTable.Get(-231598888));
+            comboBoxLetters.Items.Add(letter + StringTable.GetString(-231598888));
         }
         // With no saved letter, the last free letter is preselected. For example, if only C and D
         // are in use, Z is chosen. If every letter is taken, Count - 1 is -1, which clears the
@@ -407,7 +407,7 @@ public sealed partial class MainForm : Form
     private void addDriveRow(CryptoMount cloudStorage)
     {
         PictureBox picture = new PictureBox();
-        picture.Name = StringTable.Get(-231595593);
+        picture.Name = StringTable.GetString(-231595593);
         picture.BackColor = Color.Transparent;
         picture.Location = new Point(4, -10);
         picture.Size = new Size(50, 50);
@@ -423,15 +423,15 @@ public sealed partial class MainForm : Form
         }
 
         Label title = new Label();
-        title.Name = StringTable.Get(-231595582);
+        title.Name = StringTable.GetString(-231595582);
         title.AutoSize = true;
         title.Location = new Point(56, 7);
-        title.Text = cloudStorage.NetworkHost() + StringTable.Get(-231595554) + cloudStorage.DriveLetter() + StringTable.Get(-231599420);
+        title.Text = cloudStorage.NetworkHost() + StringTable.GetString(-231595554) + cloudStorage.DriveLetter() + StringTable.GetString(-231599420);
         title.MouseClick += new MouseEventHandler(menuItemClick);
         title.DoubleClick += new EventHandler(menuItemDoubleClick);
 
         Label path = new Label();
-        path.Name = StringTable.Get(-231595561);
+        path.Name = StringTable.GetString(-231595561);
         path.AutoSize = true;
         path.ForeColor = SystemColors.GrayText;
         path.Location = new Point(56, 23);
@@ -440,7 +440,7 @@ public sealed partial class MainForm : Form
         path.DoubleClick += new EventHandler(menuItemDoubleClick);
 
         Panel inner = new Panel();
-        inner.Name = StringTable.Get(-231595527);
+        inner.Name = StringTable.GetString(-231595527);
         inner.Controls.Add(picture);
         inner.Controls.Add(title);
         inner.Controls.Add(path);
@@ -488,7 +488,7 @@ public sealed partial class MainForm : Form
     private void resetRowColor(Control row)
     {
         row.BackColor = Color.White;
-        Control inner = row.Controls[StringTable.Get(-231595527)];
+        Control inner = row.Controls[StringTable.GetString(-231595527)];
         if (inner != null)
         {
             inner.BackColor = Color.White;
@@ -511,7 +511,7 @@ public sealed partial class MainForm : Form
         driveListControlChangePassword.Enabled = GetActiveCloudStorage().UnmountOnFailure;
         menuItemForgetPassword.Enabled = GetActiveCloudStorage().keepPassword && !string.IsNullOrEmpty(GetActiveCloudStorage().CryptorSetting());
         row.BackColor = Color.FromArgb(125, 162, 206);
-        row.Controls[StringTable.Get(-231595527)].BackColor = Color.FromArgb(196, 222, 252);
+        row.Controls[StringTable.GetString(-231595527)].BackColor = Color.FromArgb(196, 222, 252);
         // Three states drive the icon: no volume, mounted, and present but unmounted. The same
         // rule is used for list rows in addDriveRow.
         if (GetActiveCloudStorage().Volume() == null)
@@ -522,14 +522,14 @@ public sealed partial class MainForm : Form
         {
             pictureBox3.Image = GetActiveCloudStorage().UnmountOnFailure ? LocalizedResources.GetImage11() : LocalizedResources.GetImage15();
         }
-        labelDriveTitle.Text = GetActiveCloudStorage().NetworkHost() + StringTable.Get(-231595554) + GetActiveCloudStorage().DriveLetter() + StringTable.Get(-231599420);
+        labelDriveTitle.Text = GetActiveCloudStorage().NetworkHost() + StringTable.GetString(-231595554) + GetActiveCloudStorage().DriveLetter() + StringTable.GetString(-231599420);
         label5C.Text = GetActiveCloudStorage().LocalPath();
         // Each detail shows the "no volume" text when Volume() is null, so the later calls on
         // Volume() are reached only when it is present.
         label7.Text = GetActiveCloudStorage().Volume() == null ? LocalizedResources.GetText9() : GetActiveCloudStorage().rememberSettings ? LocalizedResources.GetText5() : LocalizedResources.GetText7();
         label4.Text = GetActiveCloudStorage().Volume() == null ? LocalizedResources.GetText9() : GetActiveCloudStorage().UnmountOnFailure ? LocalizedResources.GetText5() : LocalizedResources.GetText7();
-        label3.Text = GetActiveCloudStorage().Volume() == null ? LocalizedResources.GetText9() : GetActiveCloudStorage().Volume().HasEncryptedNames() ? LocalizedResources.GetText6() : LocalizedResources.GetText8();
-        label14.Text = GetActiveCloudStorage().Volume() == null ? LocalizedResources.GetText9() : StringTable.Get(-231595772) + GetActiveCloudStorage().Volume().Version;
+        label3.Text = GetActiveCloudStorage().Volume() == null ? LocalizedResources.GetText9() : GetActiveCloudStorage().Volume().IsDefaultMode() ? LocalizedResources.GetText6() : LocalizedResources.GetText8();
+        label14.Text = GetActiveCloudStorage().Volume() == null ? LocalizedResources.GetText9() : StringTable.GetString(-231595772) + GetActiveCloudStorage().Volume().Version;
         panel13.Visible = true;
     }
 
@@ -579,7 +579,7 @@ public sealed partial class MainForm : Form
                         cms.Items.Add(new ToolStripMenuItem(LocalizedResources.GetText103(), null, delegate { forgetPasswordClick(null, null); }));
                     }
                     cms.Items.Add("-");
-                    cms.Items.Add(new ToolStripMenuItem(GetActiveCloudStorage().Volume().HasEncryptedNames() ? LocalizedResources.GetText104() : LocalizedResources.GetText106(), null, new EventHandler(toggleNameEncryptionClick)));
+                    cms.Items.Add(new ToolStripMenuItem(GetActiveCloudStorage().Volume().IsDefaultMode() ? LocalizedResources.GetText104() : LocalizedResources.GetText106(), null, new EventHandler(toggleNameEncryptionClick)));
                 }
 
                 cms.Items.Add(new ToolStripMenuItem(LocalizedResources.GetText105(), null, delegate { editDriveClick(null, null); }));
@@ -591,7 +591,7 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -620,7 +620,7 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -657,13 +657,13 @@ public sealed partial class MainForm : Form
     /// </summary>
     void toggleNameEncryptionClick(object sender, EventArgs e)
     {
-        string note = GetActiveCloudStorage().Volume().HasEncryptedNames() ? StringTable.Get(-231600887) + LocalizedResources.GetText172() : string.Empty;
+        string note = GetActiveCloudStorage().Volume().IsDefaultMode() ? StringTable.GetString(-231600887) + LocalizedResources.GetText172() : string.Empty;
         // Unlicensed users may only turn encryption off. Turning it on shows a tooltip and stops.
-        if (!Program.MainContext.IsLicensed())
+        if (!Program.MainContext.IsRegistered())
         {
-            if (GetActiveCloudStorage().Volume().HasEncryptedNames())
+            if (GetActiveCloudStorage().Volume().IsDefaultMode())
             {
-                note = note + StringTable.Get(-231603316) + LocalizedResources.GetText173();
+                note = note + StringTable.GetString(-231603316) + LocalizedResources.GetText173();
             }
             else
             {
@@ -675,7 +675,7 @@ public sealed partial class MainForm : Form
         GoogleDrive googleDriveProvider = new GoogleDrive();
         // Turning name encryption on is refused for folders under the Google Drive folder. The
         // prefix test ignores case.
-        if (!GetActiveCloudStorage().Volume().HasEncryptedNames() && googleDriveProvider.IsApplictionInstalled())
+        if (!GetActiveCloudStorage().Volume().IsDefaultMode() && googleDriveProvider.IsApplictionInstalled())
         {
             string googleDrivePath = googleDriveProvider.GetFolder();
             if (!String.IsNullOrEmpty(googleDrivePath) && GetActiveCloudStorage().LocalPath().ToLower().StartsWith(googleDrivePath.ToLower()))
@@ -685,7 +685,7 @@ public sealed partial class MainForm : Form
             }
         }
 
-        DialogResult dr = MessageBox.Show(String.Format(GetActiveCloudStorage().Volume().HasEncryptedNames() ? LocalizedResources.GetText164() : LocalizedResources.GetText165(), note, GetActiveCloudStorage().LocalPath()), LocalizedResources.GetText46(), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
+        DialogResult dr = MessageBox.Show(String.Format(GetActiveCloudStorage().Volume().IsDefaultMode() ? LocalizedResources.GetText164() : LocalizedResources.GetText165(), note, GetActiveCloudStorage().LocalPath()), LocalizedResources.GetText46(), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
 
         if (dr == DialogResult.Yes)
         {
@@ -724,7 +724,7 @@ public sealed partial class MainForm : Form
                 // Simple mode holds one drive. With more than one, the user must agree; then every
                 // mounted drive but the first is unmounted, and all but the first are dropped and
                 // saved.
-                if (Program.MainContext.CloudStorageList.Count > 1)
+                if (Program.MainContext.Vaults.Count > 1)
                 {
                     DialogResult dr = MessageBox.Show(LocalizedResources.GetText168(), LocalizedResources.GetText169(), MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
                     if (dr != DialogResult.Yes)
@@ -733,7 +733,7 @@ public sealed partial class MainForm : Form
                     }
 
                     bool first = true;
-                    foreach (CryptoMount cloudStorage in Program.MainContext.CloudStorageList)
+                    foreach (CryptoMount cloudStorage in Program.MainContext.Vaults)
                     {
                         if (!first && cloudStorage.UnmountOnFailure)
                         {
@@ -741,8 +741,8 @@ public sealed partial class MainForm : Form
                         }
                         first = false;
                     }
-                    Program.MainContext.CloudStorageList.RemoveRange(1, Program.MainContext.CloudStorageList.Count - 1);
-                    VolumeRegistry.SaveVolumes(Program.MainContext.CloudStorageList);
+                    Program.MainContext.Vaults.RemoveRange(1, Program.MainContext.Vaults.Count - 1);
+                    VolumeRegistry.SaveVolumes(Program.MainContext.Vaults);
                 }
                 // The classic size is set here because RefreshLayout restores the saved window
                 // size afterwards.
@@ -750,11 +750,11 @@ public sealed partial class MainForm : Form
                 Size = getMinimumSizeClassic();
             }
             VolumeRegistry.SetAdvancedMode(!VolumeRegistry.GetAdvancedMode());
-            Program.MainContext.RefreshUI();
+            Program.MainContext.RebuildMenu();
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -766,11 +766,11 @@ public sealed partial class MainForm : Form
             SerialNumberForm serialNumberForm = new SerialNumberForm();
             serialNumberForm.ShowDialog();
             serialNumberForm.Focus();
-            Program.MainContext.RefreshUI();
+            Program.MainContext.RebuildMenu();
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -783,7 +783,7 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -799,7 +799,7 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -817,14 +817,14 @@ public sealed partial class MainForm : Form
             {
                 GetActiveCloudStorage().keepPassword = false;
                 GetActiveCloudStorage().CryptorSetting(string.Empty);
-                VolumeRegistry.SaveVolumes(Program.MainContext.CloudStorageList);
+                VolumeRegistry.SaveVolumes(Program.MainContext.Vaults);
                 MessageBox.Show(LocalizedResources.GetText150());
-                Program.MainContext.RefreshUI();
+                Program.MainContext.RebuildMenu();
             }
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -837,7 +837,7 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -857,7 +857,7 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -873,7 +873,7 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -889,7 +889,7 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -903,7 +903,7 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -915,9 +915,9 @@ public sealed partial class MainForm : Form
     {
         try
         {
-            if (!Program.MainContext.IsLicensed() && Program.MainContext.CloudStorageList.Count > 0)
+            if (!Program.MainContext.IsRegistered() && Program.MainContext.Vaults.Count > 0)
             {
-                AppHelper.showBalloonTip(LocalizedResources.GetText192(), StringTable.Get(-231600887) + LocalizedResources.GetText193());
+                AppHelper.showBalloonTip(LocalizedResources.GetText192(), StringTable.GetString(-231600887) + LocalizedResources.GetText193());
                 return;
             }
             MainForm2 wizard = new MainForm2();
@@ -925,12 +925,12 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
         finally
         {
-            Program.MainContext.RefreshUI();
+            Program.MainContext.RebuildMenu();
         }
     }
 
@@ -938,7 +938,7 @@ public sealed partial class MainForm : Form
     {
         try
         {
-            if (!Program.MainContext.IsLicensed() && Program.MainContext.CloudStorageList.Count > 0)
+            if (!Program.MainContext.IsRegistered() && Program.MainContext.Vaults.Count > 0)
             {
                 AppHelper.showToolTip(LocalizedResources.GetText192());
                 return;
@@ -949,12 +949,12 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
         finally
         {
-            Program.MainContext.RefreshUI();
+            Program.MainContext.RebuildMenu();
         }
     }
 
@@ -974,17 +974,17 @@ public sealed partial class MainForm : Form
             {
                 GetActiveCloudStorage().Unmount();
             }
-            Program.MainContext.CloudStorageList.Remove(GetActiveCloudStorage());
-            VolumeRegistry.SaveVolumes(Program.MainContext.CloudStorageList);
+            Program.MainContext.Vaults.Remove(GetActiveCloudStorage());
+            VolumeRegistry.SaveVolumes(Program.MainContext.Vaults);
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
         finally
         {
-            Program.MainContext.RefreshUI();
+            Program.MainContext.RebuildMenu();
         }
     }
 
@@ -1002,7 +1002,7 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -1022,7 +1022,7 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -1039,7 +1039,7 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -1057,7 +1057,7 @@ public sealed partial class MainForm : Form
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
     }
@@ -1068,7 +1068,7 @@ public sealed partial class MainForm : Form
         {
             if (message.Msg == AppHelper.WM_CUSTOM_MESSAGE)
             {
-                AppHelper.logAsyncInformationMessage("!!!");
+                AppHelper.LogInfo("!!!");
 
                 // The message can arrive before the main context exists. It is ignored until then.
                 if (Program.MainContext == null)
@@ -1083,15 +1083,15 @@ public sealed partial class MainForm : Form
                     // win 8 only!!!
 
                     // automagic startup is done for this instance ==> start explorer
-                    if (Program.MainContext.IsLicensed() && Program.MainContext.CloudStorageList != null && Program.MainContext.CloudStorageList.Any(c => c.UnmountOnFailure))
+                    if (Program.MainContext.IsRegistered() && Program.MainContext.Vaults != null && Program.MainContext.Vaults.Any(c => c.UnmountOnFailure))
                     {
-                        AppHelper.logAsyncInformationMessage("automagic should start: explorer: " + Program.MainContext.CloudStorageList.First(c => c.UnmountOnFailure).DriveLetter() + StringTable.Get(-231599247));
-                        Process.Start("explorer.exe", Program.MainContext.CloudStorageList.First(c => c.UnmountOnFailure).DriveLetter() + StringTable.Get(-231599247));
+                        AppHelper.LogInfo("automagic should start: explorer: " + Program.MainContext.Vaults.First(c => c.UnmountOnFailure).DriveLetter() + StringTable.GetString(-231599247));
+                        Process.Start("explorer.exe", Program.MainContext.Vaults.First(c => c.UnmountOnFailure).DriveLetter() + StringTable.GetString(-231599247));
                     }
-                    else if (!Program.MainContext.IsLicensed() && Program.MainContext.GetDefaultedCloudStorage() != null && Program.MainContext.GetDefaultedCloudStorage().UnmountOnFailure)
+                    else if (!Program.MainContext.IsRegistered() && Program.MainContext.CurrentVault() != null && Program.MainContext.CurrentVault().UnmountOnFailure)
                     {
-                        AppHelper.logAsyncInformationMessage("automagic should start: explorer: " + Program.MainContext.GetDefaultedCloudStorage().DriveLetter() + StringTable.Get(-231599247));
-                        Process.Start("explorer.exe", Program.MainContext.GetDefaultedCloudStorage().DriveLetter() + StringTable.Get(-231599247));
+                        AppHelper.LogInfo("automagic should start: explorer: " + Program.MainContext.CurrentVault().DriveLetter() + StringTable.GetString(-231599247));
+                        Process.Start("explorer.exe", Program.MainContext.CurrentVault().DriveLetter() + StringTable.GetString(-231599247));
                     }
                 }
                 else
@@ -1123,7 +1123,7 @@ public sealed partial class MainForm : Form
                     var cds = (NativeMethods.CopyDataStruct)Marshal.PtrToStructure(message.LParam, typeof(NativeMethods.CopyDataStruct));
                     string command = Marshal.PtrToStringAuto(cds.lpData);
 
-                    if (Program.MainContext == null || Program.MainContext.CloudStorageList == null)
+                    if (Program.MainContext == null || Program.MainContext.Vaults == null)
                     {
                         throw new Exception("Cannot read variables");
                     }
@@ -1138,14 +1138,14 @@ public sealed partial class MainForm : Form
                     // reader must agree on both the file name and the separator.
                     if (command.Equals("getProviderList"))
                     {
-                        string content = CryptoMount.JoinNames(Program.MainContext.CloudStorageList, "#");
+                        string content = CryptoMount.JoinNames(Program.MainContext.Vaults, "#");
                         if (Settings.Default.lang != null)
                         {
                             content = content + "#" + Settings.Default.lang;
                         }
                         else
                         {
-                            content += StringTable.Get(-231595867);
+                            content += StringTable.GetString(-231595867);
                         }
                         // Any file left from an earlier query is deleted first, so a reader never
                         // sees an old list.
@@ -1165,7 +1165,7 @@ public sealed partial class MainForm : Form
 
                         // The named drive is looked up from the same path that is then resolved by
                         // that drive.
-                        CryptoMount cloudStorage = CryptoMount.FindByName(Program.MainContext.CloudStorageList, dialogPath);
+                        CryptoMount cloudStorage = CryptoMount.FindByName(Program.MainContext.Vaults, dialogPath);
                         ProcessStartInfo p = new ProcessStartInfo("explorer.exe");
                         p.WindowStyle = ProcessWindowStyle.Normal;
                         string resolvedPath = cloudStorage.ResolvePath(dialogPath);
@@ -1178,14 +1178,14 @@ public sealed partial class MainForm : Form
                     }
                     else
                     {
-                        throw new Exception(string.Format(StringTable.Get(-231596001), message));
+                        throw new Exception(string.Format(StringTable.GetString(-231596001), message));
                     }
                 }
             }
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncInformationMessage(ex.ToString());
+            AppHelper.LogInfo(ex.ToString());
         }
 
         base.WndProc(ref message);
@@ -1225,19 +1225,19 @@ public sealed partial class MainForm : Form
             }
 
             MainForm2 wizard = new MainForm2();
-            wizard.LoadCryptoMount(GetActiveCloudStorage());
+            wizard.EditMount(GetActiveCloudStorage());
             wizard.ShowDialog();
 
-            VolumeRegistry.SaveVolumes(Program.MainContext.CloudStorageList);
+            VolumeRegistry.SaveVolumes(Program.MainContext.Vaults);
         }
         catch (Exception ex)
         {
-            AppHelper.logAsyncErrorMessage(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             MessageBox.Show(ex.Message);
         }
         finally
         {
-            Program.MainContext.RefreshUI();
+            Program.MainContext.RebuildMenu();
         }
     }
 
@@ -1400,9 +1400,9 @@ public sealed partial class MainForm : Form
         // 
         this.menuItemAbout.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(59)))), ((int)(((byte)(59)))), ((int)(((byte)(59)))));
         this.menuItemAbout.Image = LocalizedResources.GetImage27();
-        resources.ApplyResources(this.menuItemAbout, StringTable.Get(-231594092));
+        resources.ApplyResources(this.menuItemAbout, StringTable.GetString(-231594092));
         this.menuItemAbout.Margin = new System.Windows.Forms.Padding(0, 2, 0, 2);
-        this.menuItemAbout.Name = StringTable.Get(-231594092);
+        this.menuItemAbout.Name = StringTable.GetString(-231594092);
         this.menuItemAbout.Padding = new System.Windows.Forms.Padding(0, 3, 0, 3);
         this.menuItemAbout.Click += new System.EventHandler(this.showInformation);
         // 
@@ -1429,9 +1429,9 @@ public sealed partial class MainForm : Form
         // 
         this.menuItemForgetPassword.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(59)))), ((int)(((byte)(59)))), ((int)(((byte)(59)))));
         this.menuItemForgetPassword.Image = LocalizedResources.GetImage8();
-        resources.ApplyResources(this.menuItemForgetPassword, StringTable.Get(-231594005));
+        resources.ApplyResources(this.menuItemForgetPassword, StringTable.GetString(-231594005));
         this.menuItemForgetPassword.Margin = new System.Windows.Forms.Padding(0, 2, 0, 2);
-        this.menuItemForgetPassword.Name = StringTable.Get(-231594005);
+        this.menuItemForgetPassword.Name = StringTable.GetString(-231594005);
         this.menuItemForgetPassword.Padding = new System.Windows.Forms.Padding(0, 3, 0, 3);
         this.menuItemForgetPassword.Click += new System.EventHandler(this.forgetPasswordClick);
         // 
@@ -1709,9 +1709,9 @@ public sealed partial class MainForm : Form
         // 
         // labelDriveTitle
         // 
-        resources.ApplyResources(this.labelDriveTitle, StringTable.Get(-231595561));
+        resources.ApplyResources(this.labelDriveTitle, StringTable.GetString(-231595561));
         this.labelDriveTitle.BackColor = System.Drawing.Color.Transparent;
-        this.labelDriveTitle.Name = StringTable.Get(-231595561);
+        this.labelDriveTitle.Name = StringTable.GetString(-231595561);
         // 
         // pictureBox3
         // 
@@ -1779,8 +1779,8 @@ public sealed partial class MainForm : Form
         // 
         // labelEmptyHint
         // 
-        resources.ApplyResources(this.labelEmptyHint, StringTable.Get(-231601644));
-        this.labelEmptyHint.Name = StringTable.Get(-231601644);
+        resources.ApplyResources(this.labelEmptyHint, StringTable.GetString(-231601644));
+        this.labelEmptyHint.Name = StringTable.GetString(-231601644);
         // 
         // pictureBoxNotSet
         // 
@@ -1831,9 +1831,9 @@ public sealed partial class MainForm : Form
         // 
         this.btnImport.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(59)))), ((int)(((byte)(59)))), ((int)(((byte)(59)))));
         this.btnImport.Image = LocalizedResources.GetImage1();
-        resources.ApplyResources(this.btnImport, StringTable.Get(-231594555));
+        resources.ApplyResources(this.btnImport, StringTable.GetString(-231594555));
         this.btnImport.Margin = new System.Windows.Forms.Padding(0, 2, 0, 2);
-        this.btnImport.Name = StringTable.Get(-231594555);
+        this.btnImport.Name = StringTable.GetString(-231594555);
         this.btnImport.Padding = new System.Windows.Forms.Padding(0, 3, 0, 3);
         this.btnImport.Click += new System.EventHandler(this.importClick);
         // 

@@ -8,7 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Management;
 using System.Windows.Forms;
-using BoxCryptor.CloudStorageProvider;
+using RenteVia.CloudStorageProvider;
 using AlphaFS = Alphaleonis.Win32.Filesystem;
 
 public sealed class MainForm2 : Form
@@ -193,7 +193,7 @@ public sealed class MainForm2 : Form
 
 	private LinkLabel settingsLinkLabel;
 
-	private BoxCryptor.Controls.PasswordSetter passwordSetter;
+	private RenteVia.Controls.PasswordSetter passwordSetter;
 
 	private TableLayoutPanel providerTablePanel;
 
@@ -334,7 +334,7 @@ public sealed class MainForm2 : Form
 			{
 				// In basic mode the current volume's letter stays in the list even when a drive is
 				// using it, so the single volume can be remounted on it.
-				if (!this.IsBasicMode() || Program.MainContext.GetVolume().DriveLetter().Length == 0 || !di.Name.Substring(0, 1).ToUpper().Equals(Program.MainContext.GetVolume().DriveLetter().Substring(0, 1).ToUpper()))
+				if (!this.IsBasicMode() || Program.MainContext.CurrentVault().DriveLetter().Length == 0 || !di.Name.Substring(0, 1).ToUpper().Equals(Program.MainContext.CurrentVault().DriveLetter().Substring(0, 1).ToUpper()))
 				{
 					sc.Remove(di.Name.Substring(0, 1).ToUpper());
 				}
@@ -344,7 +344,7 @@ public sealed class MainForm2 : Form
 		{
 			foreach (DriveInfo di in dis)
 			{
-				if (!this.IsBasicMode() || Program.MainContext.GetVolume().DriveLetter().Length == 0 || !di.Name.Substring(0, 1).ToUpper().Equals(Program.MainContext.GetVolume().DriveLetter().Substring(0, 1).ToUpper()))
+				if (!this.IsBasicMode() || Program.MainContext.CurrentVault().DriveLetter().Length == 0 || !di.Name.Substring(0, 1).ToUpper().Equals(Program.MainContext.CurrentVault().DriveLetter().Substring(0, 1).ToUpper()))
 				{
 					sc.Remove(di.Name.Substring(0, 1).ToUpper());
 				}
@@ -353,7 +353,7 @@ public sealed class MainForm2 : Form
 
 		if (this.IsAdvancedMode())
 		{
-			foreach (CryptoMount mount in Program.MainContext.Volumes)
+			foreach (CryptoMount mount in Program.MainContext.Vaults)
 			{
 				sc.Remove(mount.DriveLetter().Substring(0, 1));
 			}
@@ -361,7 +361,7 @@ public sealed class MainForm2 : Form
 
 		if (this.IsEditMode())
 		{
-			foreach (CryptoMount mount in Program.MainContext.Volumes.Where(this.IsOtherMount))
+			foreach (CryptoMount mount in Program.MainContext.Vaults.Where(this.IsOtherMount))
 			{
 				sc.Remove(mount.DriveLetter().Substring(0, 1));
 			}
@@ -378,9 +378,9 @@ public sealed class MainForm2 : Form
 		// nothing is selected.
 		this.driveComboBox.SelectedIndex = this.driveComboBox.Items.Count - 1;
 
-		if (this.IsBasicMode() && Program.MainContext.GetVolume().DriveLetter().Length > 0)
+		if (this.IsBasicMode() && Program.MainContext.CurrentVault().DriveLetter().Length > 0)
 		{
-			this.driveComboBox.SelectedItem = Program.MainContext.GetVolume().DriveLetter();
+			this.driveComboBox.SelectedItem = Program.MainContext.CurrentVault().DriveLetter();
 		}
 
 		this.keySizeComboBox.DataSource = new BindingSource(CryptorSettings.KeySizeNames, null);
@@ -391,7 +391,7 @@ public sealed class MainForm2 : Form
 
 		this.keySizeComboBox.SelectedValue = 256;
 
-		if (Program.MainContext.IsUnlimited())
+		if (Program.MainContext.IsRegistered())
 		{
 			this.defaultModeCheckBox.Checked = true;
 		}
@@ -830,7 +830,7 @@ public sealed class MainForm2 : Form
 	private bool CreateMount()
 	{
 		// In edit mode the existing mount object is changed in place, so every setter below also
-		// changes the entry already held in Program.MainContext.Volumes.
+		// changes the entry already held in Program.MainContext.Vaults.
 		this.newMount = this.IsEditMode() ? this.editedMount : new CryptoMount(resultPathLabel.Text, (string)this.driveComboBox.SelectedItem);
 
 		if (this.IsEditMode())
@@ -895,7 +895,7 @@ public sealed class MainForm2 : Form
 			}
 			else
 			{
-				this.newMount.Volume().SetDefaultMode(Program.MainContext.IsUnlimited());
+				this.newMount.Volume().SetDefaultMode(Program.MainContext.IsRegistered());
 			}
 
 			// The cryptor is built from the final key size, chunk size and iteration count, so
@@ -1027,14 +1027,14 @@ public sealed class MainForm2 : Form
 					}
 				}
 
-				Program.MainContext.Volumes.Add(this.newMount);
+				Program.MainContext.Vaults.Add(this.newMount);
 			}
 		}
 		else
 		{
-			if (Program.MainContext.GetVolume().UnmountOnFailure)
+			if (Program.MainContext.CurrentVault().UnmountOnFailure)
 			{
-				Program.MainContext.GetVolume().Unmount();
+				Program.MainContext.CurrentVault().Unmount();
 			}
 
 			if (!this.HasWelcomePage() || this.IsCreateMode())
@@ -1042,7 +1042,7 @@ public sealed class MainForm2 : Form
 				this.newMount.MountHidden();
 			}
 
-			Program.MainContext.SetVolume(this.newMount);
+			Program.MainContext.CurrentVault(this.newMount);
 		}
 
 		// When the user chose not to keep the password, it is cleared after mounting and before
@@ -1052,13 +1052,13 @@ public sealed class MainForm2 : Form
 			this.newMount.CryptorSetting((string)null);
 		}
 
-		VolumeRegistry.SaveVolumes(Program.MainContext.Volumes);
+		VolumeRegistry.SaveVolumes(Program.MainContext.Vaults);
 
-		Program.MainContext.RefreshVolumes();
+		Program.MainContext.RebuildMenu();
 
 		if (HasWelcomePage())
 		{
-			Program.MainContext.ShowBalloonTip(500, LocalizedResources.GetText17(), LocalizedResources.GetText16(), System.Windows.Forms.ToolTipIcon.Info);
+			Program.MainContext.ShowBalloon(500, LocalizedResources.GetText17(), LocalizedResources.GetText16(), System.Windows.Forms.ToolTipIcon.Info);
 		}
 
 		return true;
@@ -1226,7 +1226,7 @@ public sealed class MainForm2 : Form
 
 		if (this.IsAdvancedMode())
 		{
-			foreach (CryptoMount mount in Program.MainContext.Volumes)
+			foreach (CryptoMount mount in Program.MainContext.Vaults)
 			{
 				// The comparison is exact and case-sensitive on the full path string.
 				if (mount.LocalPath().Equals(this.resultPathLabel.Text))
@@ -1505,7 +1505,7 @@ public sealed class MainForm2 : Form
 	private void OnFormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
 	{
 		// With no registered volumes, closing asks for confirmation. No cancels the close.
-		if (Program.MainContext.Volumes.Count == 0)
+		if (Program.MainContext.Vaults.Count == 0)
 		{
 			System.Windows.Forms.DialogResult dr = MessageBox.Show(LocalizedResources.GetText174(), LocalizedResources.GetText45(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
@@ -1538,7 +1538,7 @@ public sealed class MainForm2 : Form
 		{
 			// Default mode requires the unlimited state. Without it the click is undone and a
 			// message is shown.
-			if (!Program.MainContext.IsUnlimited())
+			if (!Program.MainContext.IsRegistered())
 			{
 				this.defaultModeCheckBox.Checked = false;
 
@@ -1744,7 +1744,7 @@ public sealed class MainForm2 : Form
 					{
 						if (this.IsOpenMode())
 						{
-							if (!csp.ContainsBoxCryptorFolder)
+							if (!csp.ContainsVaultFolder)
 							{
 								errorLabel.Text = LocalizedResources.GetText228();
 							}
@@ -1757,7 +1757,7 @@ public sealed class MainForm2 : Form
 
 							// Sorting by full name keeps the list order stable, and the first
 							// entry is selected so that the folder text gets a value.
-							foreach (FileInfo fi in csp.BoxCryptorFolders.OrderBy(f => f.FullName))
+							foreach (FileInfo fi in csp.VaultFolders.OrderBy(f => f.FullName))
 							{
 								ListViewItem lvi = new ListViewItem(fi.DirectoryName, 0);
 
@@ -2022,7 +2022,7 @@ public sealed class MainForm2 : Form
 
 		this.passwordNoteLabel = new Label();
 
-		this.passwordSetter = new BoxCryptor.Controls.PasswordSetter();
+		this.passwordSetter = new RenteVia.Controls.PasswordSetter();
 
 		this.keepPasswordCheckBox = new CheckBox();
 

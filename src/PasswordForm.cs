@@ -21,7 +21,7 @@ public sealed class PasswordForm : System.Windows.Forms.Form {
         ReturnToList = returnToList;
         InitializeComponent();
         LoadSettings();
-        this.Text = LocalizedResources.GetText49() + StringTable.agr(-231603316) + entry.LocalPath();
+        this.Text = LocalizedResources.GetText49() + StringTable.GetString(-231603316) + entry.LocalPath();
         CenterToScreen();
     }
     private void LoadSettings() {
@@ -44,7 +44,7 @@ public sealed class PasswordForm : System.Windows.Forms.Form {
             // checkbox choice.
             Entry.keepPassword = keepPasswordCheckBox.Checked;
             Entry.CryptorSetting(password);
-            VolumeRegistry.SaveVolumes(Program.MainContext.yg);
+            VolumeRegistry.SaveVolumes(Program.MainContext.Vaults);
             // The dialog closes before mounting; with UnmountOnFailure set, the entry is saved but
             // not mounted.
             Close();
@@ -54,10 +54,10 @@ public sealed class PasswordForm : System.Windows.Forms.Form {
         } catch (System.Exception ex) {
             // A throw skips the reset above, so the cursor is restored here.
             this.Cursor = System.Windows.Forms.Cursors.Default;
-            AppHelper.avc(ex.ToString());
+            AppHelper.LogError(ex.ToString());
             // An exception tagged with this Data[0] value clears the field and refocuses it for
             // another try; any other shows its own message.
-            if (ex.Data[0] != null && ex.Data[0].ToString() == StringTable.agr(-231601014)) {
+            if (ex.Data[0] != null && ex.Data[0].ToString() == StringTable.GetString(-231601014)) {
                 passwordTextBox.Text = string.Empty;
                 passwordTextBox.Focus();
                 System.Windows.Forms.MessageBox.Show(LocalizedResources.GetText146());
@@ -99,35 +99,35 @@ public sealed class PasswordForm : System.Windows.Forms.Form {
         contentPanel.SuspendLayout();
         flowPanel.SuspendLayout();
         this.SuspendLayout();
-        resources.ApplyResources(passwordTextBox, StringTable.agr(-231602113));
-        passwordTextBox.Name = StringTable.agr(-231602113);
+        resources.ApplyResources(passwordTextBox, StringTable.GetString(-231602113));
+        passwordTextBox.Name = StringTable.GetString(-231602113);
         passwordTextBox.UseSystemPasswordChar = true;
-        resources.ApplyResources(keepPasswordCheckBox, StringTable.agr(-231601570));
-        keepPasswordCheckBox.Name = StringTable.agr(-231601570);
+        resources.ApplyResources(keepPasswordCheckBox, StringTable.GetString(-231601570));
+        keepPasswordCheckBox.Name = StringTable.GetString(-231601570);
         keepPasswordCheckBox.UseVisualStyleBackColor = true;
         borderPanel.BackColor = System.Drawing.SystemColors.ActiveBorder;
         borderPanel.Controls.Add(buttonPanel);
-        resources.ApplyResources(borderPanel, StringTable.agr(-231601460));
-        borderPanel.Name = StringTable.agr(-231601460);
+        resources.ApplyResources(borderPanel, StringTable.GetString(-231601460));
+        borderPanel.Name = StringTable.GetString(-231601460);
         buttonPanel.BackColor = System.Drawing.SystemColors.Control;
         buttonPanel.Controls.Add(okButton);
         buttonPanel.Controls.Add(cancelButton);
         buttonPanel.Controls.Add(keepPasswordCheckBox);
-        resources.ApplyResources(buttonPanel, StringTable.agr(-231602105));
-        buttonPanel.Name = StringTable.agr(-231602105);
-        resources.ApplyResources(okButton, StringTable.agr(-231601494));
-        okButton.Name = StringTable.agr(-231601494);
+        resources.ApplyResources(buttonPanel, StringTable.GetString(-231602105));
+        buttonPanel.Name = StringTable.GetString(-231602105);
+        resources.ApplyResources(okButton, StringTable.GetString(-231601494));
+        okButton.Name = StringTable.GetString(-231601494);
         okButton.UseVisualStyleBackColor = true;
         okButton.Click += new System.EventHandler(OnOkClick);
-        resources.ApplyResources(cancelButton, StringTable.agr(-231601479));
+        resources.ApplyResources(cancelButton, StringTable.GetString(-231601479));
         cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-        cancelButton.Name = StringTable.agr(-231601479);
+        cancelButton.Name = StringTable.GetString(-231601479);
         cancelButton.UseVisualStyleBackColor = true;
         cancelButton.Click += new System.EventHandler(OnCancelClick);
-        resources.ApplyResources(contentPanel, StringTable.agr(-231602051));
+        resources.ApplyResources(contentPanel, StringTable.GetString(-231602051));
         contentPanel.Controls.Add(flowPanel);
-        contentPanel.Name = StringTable.agr(-231602051);
-        resources.ApplyResources(flowPanel, StringTable.agr(-231600246));
+        contentPanel.Name = StringTable.GetString(-231602051);
+        resources.ApplyResources(flowPanel, StringTable.GetString(-231600246));
         flowPanel.Controls.Add(titleLabel);
         flowPanel.Controls.Add(descriptionLabel);
         flowPanel.Controls.Add(pathLabel);
@@ -135,25 +135,25 @@ public sealed class PasswordForm : System.Windows.Forms.Form {
         flowPanel.Controls.Add(passwordLabel);
         flowPanel.Controls.Add(passwordTextBox);
         flowPanel.Controls.Add(spacerPanel);
-        flowPanel.Name = StringTable.agr(-231600246);
-        resources.ApplyResources(titleLabel, StringTable.agr(-231600239));
+        flowPanel.Name = StringTable.GetString(-231600246);
+        resources.ApplyResources(titleLabel, StringTable.GetString(-231600239));
         titleLabel.ForeColor = System.Drawing.Color.FromArgb(0, 51, 153);
-        titleLabel.Name = StringTable.agr(-231600239);
-        resources.ApplyResources(descriptionLabel, StringTable.agr(-231601678));
-        descriptionLabel.Name = StringTable.agr(-231601678);
-        resources.ApplyResources(pathLabel, StringTable.agr(-231601019));
-        pathLabel.Name = StringTable.agr(-231601019);
+        titleLabel.Name = StringTable.GetString(-231600239);
+        resources.ApplyResources(descriptionLabel, StringTable.GetString(-231601678));
+        descriptionLabel.Name = StringTable.GetString(-231601678);
+        resources.ApplyResources(pathLabel, StringTable.GetString(-231601019));
+        pathLabel.Name = StringTable.GetString(-231601019);
         pathTextBox.BackColor = System.Drawing.Color.White;
-        resources.ApplyResources(pathTextBox, StringTable.agr(-231600981));
-        pathTextBox.Name = StringTable.agr(-231600981);
+        resources.ApplyResources(pathTextBox, StringTable.GetString(-231600981));
+        pathTextBox.Name = StringTable.GetString(-231600981);
         pathTextBox.ReadOnly = true;
-        resources.ApplyResources(passwordLabel, StringTable.agr(-231600210));
-        passwordLabel.Name = StringTable.agr(-231600210);
+        resources.ApplyResources(passwordLabel, StringTable.GetString(-231600210));
+        passwordLabel.Name = StringTable.GetString(-231600210);
         spacerPanel.BackColor = System.Drawing.Color.Transparent;
-        resources.ApplyResources(spacerPanel, StringTable.agr(-231600197));
-        spacerPanel.Name = StringTable.agr(-231600197);
+        resources.ApplyResources(spacerPanel, StringTable.GetString(-231600197));
+        spacerPanel.Name = StringTable.GetString(-231600197);
         AcceptButton = okButton;
-        resources.ApplyResources(this, StringTable.agr(-231603403));
+        resources.ApplyResources(this, StringTable.GetString(-231603403));
         this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
         this.BackColor = System.Drawing.SystemColors.ControlLightLight;
         CancelButton = cancelButton;
@@ -162,7 +162,7 @@ public sealed class PasswordForm : System.Windows.Forms.Form {
         FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
         MaximizeBox = false;
         MinimizeBox = false;
-        this.Name = StringTable.agr(-231600961);
+        this.Name = StringTable.GetString(-231600961);
         Shown += new System.EventHandler(OnShown);
         borderPanel.ResumeLayout(false);
         buttonPanel.ResumeLayout(false);

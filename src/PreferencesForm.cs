@@ -48,7 +48,7 @@ public sealed class PreferencesForm : Form
 			}
 			catch (Exception ee)
 			{
-				AppHelper.afb("Invalid language: " + c, new object[] { ee });
+				AppHelper.LogDebug("Invalid language: " + c, new object[] { ee });
 			}
 		}
 
@@ -63,7 +63,7 @@ public sealed class PreferencesForm : Form
 			}
 			catch (Exception ee)
 			{
-				AppHelper.afb("Invalid selected language: ", new object[] { ee });
+				AppHelper.LogDebug("Invalid selected language: ", new object[] { ee });
 			}
 		}
 
@@ -92,7 +92,7 @@ public sealed class PreferencesForm : Form
 		}
 		catch (Exception ee)
 		{
-			AppHelper.avc(ee.ToString());
+			AppHelper.LogError(ee.ToString());
 			MessageBox.Show(ee.Message);
 		}
 	}
@@ -138,7 +138,7 @@ public sealed class PreferencesForm : Form
 		}
 		catch (Exception ee)
 		{
-			AppHelper.avc(ee.ToString());
+			AppHelper.LogError(ee.ToString());
 			MessageBox.Show(ee.Message);
 		}
 	}
@@ -156,7 +156,7 @@ public sealed class PreferencesForm : Form
 		}
 		catch (Exception ee)
 		{
-			AppHelper.avc(ee.ToString());
+			AppHelper.LogError(ee.ToString());
 			MessageBox.Show(ee.Message);
 		}
 	}
@@ -169,7 +169,7 @@ public sealed class PreferencesForm : Form
 		}
 		catch (Exception ee)
 		{
-			AppHelper.avc(ee.ToString());
+			AppHelper.LogError(ee.ToString());
 			MessageBox.Show(ee.Message);
 		}
 	}
@@ -183,7 +183,7 @@ public sealed class PreferencesForm : Form
 		}
 		catch (Exception ee)
 		{
-			AppHelper.avc(ee.ToString());
+			AppHelper.LogError(ee.ToString());
 			MessageBox.Show(ee.Message);
 		}
 	}

@@ -17,7 +17,7 @@ internal sealed partial class Program
 	public static TrayController MainContext = null;
 	public static Mutex SingleInstanceMutex = null;
 
-	public static LogSeverity RunMode = LogSeverity.Default;
+	public static StartupMode RunMode = StartupMode.Default;
 	public static bool EnableLogging = false;
 	static bool redirectConsole = false;
 	static StreamWriter consoleWriter = null;
@@ -62,7 +62,7 @@ internal sealed partial class Program
 			// before it touches settings or the driver.
 			if (!TryAcquireSingleInstance())
 			{
-				AppHelper.avh();
+				AppHelper.ShowRunningInstance();
 				Environment.Exit(0);
 			}
 
@@ -74,12 +74,12 @@ internal sealed partial class Program
 			}
 			catch (Exception ee)
 			{
-				AppHelper.avc(ee.Message);
+				AppHelper.LogError(ee.Message);
 			}
 
 			try
 			{
-				var filepath = AppHelper.avd("configPath");
+				var filepath = AppHelper.GetAppSetting("configPath");
 
 				// Upgrade pulls values from the previous version's user.config. Clearing and
 				// saving the flag makes this happen once per new version.
@@ -92,8 +92,8 @@ internal sealed partial class Program
 
 				if (string.IsNullOrEmpty(filepath))
 				{
-					var oldconfig = AppHelper.avd("oldConfigPath");
-					filepath = AppHelper.avd("configPath");
+					var oldconfig = AppHelper.GetAppSetting("oldConfigPath");
+					filepath = AppHelper.GetAppSetting("configPath");
 
 					if (!string.IsNullOrEmpty(oldconfig) && !string.IsNullOrEmpty(filepath))
 					{
@@ -104,7 +104,7 @@ internal sealed partial class Program
 			}
 			catch (Exception ee)
 			{
-				AppHelper.avc(ee.ToString());
+				AppHelper.LogError(ee.ToString());
 			}
 
 			// This runs only after the settings work, so earlier output is not in the file.
@@ -126,9 +126,9 @@ internal sealed partial class Program
 
 			if (EnableLogging)
 			{
-				AppHelper.avc("Operating System: " + Environment.OSVersion.VersionString);
-				AppHelper.avc("Callback File System: " + AppHelper.avf().ToString());
-				AppHelper.avc("RenteVia.exe: " + System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetExecutingAssembly().Location).FileVersion + StringTable.agr(-231593802));
+				AppHelper.LogError("Operating System: " + Environment.OSVersion.VersionString);
+				AppHelper.LogError("Callback File System: " + AppHelper.GetDriverVersion().ToString());
+				AppHelper.LogError("RenteVia.exe: " + System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetExecutingAssembly().Location).FileVersion + StringTable.GetString(-231593802));
 				LogDriverStatus();
 			}
 
@@ -145,7 +145,7 @@ internal sealed partial class Program
 			}
 			catch (Exception ee)
 			{
-				AppHelper.avc(ee.ToString());
+				AppHelper.LogError(ee.ToString());
 
 				Settings.Default.firstRunDate = DateTime.Now;
 				Settings.Default.Save();
@@ -183,13 +183,13 @@ internal sealed partial class Program
 			try
 			{
 				//Initialize driver
-				CallbackFS.CallbackFileSystem.Initialize(StringTable.agr(-231591991));
-				AppHelper.avc("- Driver begin");
+				CallbackFS.CallbackFileSystem.Initialize(StringTable.GetString(-231591991));
+				AppHelper.LogError("- Driver begin");
 			}
 			catch (Exception ee)
 			{
-				AppHelper.avc(StringTable.agr(-231592179));
-				AppHelper.avc(ee.ToString());
+				AppHelper.LogError(StringTable.GetString(-231592179));
+				AppHelper.LogError(ee.ToString());
 			}
 
 			// These must run before any window is created, including the login dialog below.
@@ -214,7 +214,7 @@ internal sealed partial class Program
 				}
 			}
 
-			AppHelper.ava("Starting RenteVia...");
+			AppHelper.LogInfo("Starting RenteVia...");
 			MainContext = new TrayController();
 			MainContext.Initialize();
 			// No main form is passed. The message loop runs until the application exits, and the
@@ -229,12 +229,12 @@ internal sealed partial class Program
 			{
 				Application.EnableVisualStyles();
 
-				ErrorDialog.ne(LocalizedResources.GetText159(), LocalizedResources.GetText158(), string.Empty, LocalizedResources.GetImage17(), StringTable.agr(-231592121));
+				ErrorDialog.ne(LocalizedResources.GetText159(), LocalizedResources.GetText158(), string.Empty, LocalizedResources.GetImage17(), StringTable.GetString(-231592121));
 			}
 			else
 			{
 				MessageBox.Show(ee.Message);
-				AppHelper.avc(ee.ToString());
+				AppHelper.LogError(ee.ToString());
 			}
 		}
 	}
@@ -245,7 +245,7 @@ internal sealed partial class Program
 	/// </summary>
 	static void MigrateSettings()
 	{
-		string userAppDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), StringTable.agr(-231592294));
+		string userAppDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), StringTable.GetString(-231592294));
 		string oldSettingsFilePath = Path.Combine(userAppDataPath, "setup.exe_Url_0kb1dmtbighe0jndjbubfxng44crd2e1");
 		string settingsFilePath = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath;
 
@@ -324,7 +324,7 @@ internal sealed partial class Program
 		int controlVersion = 0;
 		int driverVersion = 0;
 
-		CallbackFS.CallbackFileSystem.GetModuleStatus(StringTable.agr(-231591991), DriverModule, ref installed, ref controlVersion, ref driverVersion, ref svcStatus);
+		CallbackFS.CallbackFileSystem.GetModuleStatus(StringTable.GetString(-231591991), DriverModule, ref installed, ref controlVersion, ref driverVersion, ref svcStatus);
 
 		if (installed)
 		{
@@ -358,12 +358,12 @@ internal sealed partial class Program
 					break;
 			}
 
-			AppHelper.avc(string.Format("CBFS driver is loaded; (control: {0} v {1}, driver: v {2} v {3}, svc state: {4})",
+			AppHelper.LogError(string.Format("CBFS driver is loaded; (control: {0} v {1}, driver: v {2} v {3}, svc state: {4})",
 				(controlVersion >> 16), (controlVersion & 65535), (driverVersion >> 16), (driverVersion & 65535), svcState));
 		}
 		else
 		{
-			AppHelper.avc("CBFS driver is not loaded");
+			AppHelper.LogError("CBFS driver is not loaded");
 		}
 	}
 
@@ -379,77 +379,78 @@ internal sealed partial class Program
 			{
 				string arg = args[j];
 
-				if (arg == StringTable.agr(-231592490))
+				if (arg == StringTable.GetString(-231592490))
 				{
 					Options.Debug = true;
 				}
-				else if (arg == StringTable.agr(-231592477))
+				else if (arg == StringTable.GetString(-231592477))
 				{
 					Options.ShowHelp = true;
 				}
-				else if (arg == StringTable.agr(-231592464))
+				else if (arg == StringTable.GetString(-231592464))
 				{
-					Options.OverridePath = args[++j];
+					Options.LocalPath = args[++j];
 				}
-				else if (arg == StringTable.agr(-231592691))
+				else if (arg == StringTable.GetString(-231592691))
 				{
 					Options.InstallPath = args[++j];
 				}
-				else if (arg == StringTable.agr(-231592675))
+				else if (arg == StringTable.GetString(-231592675))
 				{
 					Options.Minimized = true;
 				}
-				else if (arg == StringTable.agr(-231592661))
+				else if (arg == StringTable.GetString(-231592661))
 				{
 					Options.NoUpdate = true;
 				}
-				else if (arg == StringTable.agr(-231592643))
+				else if (arg == StringTable.GetString(-231592643))
 				{
 					Options.Portable = true;
 				}
-				else if (arg == StringTable.agr(-231592626))
+				else if (arg == StringTable.GetString(-231592626))
 				{
 					Options.Silent = true;
+					RunMode = StartupMode.Silent;
 				}
-				else if (arg == StringTable.agr(-231592613))
+				else if (arg == StringTable.GetString(-231592613))
 				{
 					Options.ForceElevated = true;
 				}
-				else if (arg == StringTable.agr(-231592596))
+				else if (arg == StringTable.GetString(-231592596))
 				{
 					Options.SkipFirstRun = true;
 				}
-				else if (arg == StringTable.agr(-231592582))
+				else if (arg == StringTable.GetString(-231592582))
 				{
 					Options.DisableLogging = true;
 				}
-				else if (arg == StringTable.agr(-231592818))
+				else if (arg == StringTable.GetString(-231592818))
 				{
 					// A value that is not a number throws FormatException here.
-					Options.TimeoutMs = Convert.ToInt32(args[++j]);
+					Options.MountTimeout = Convert.ToInt32(args[++j]);
 				}
-				else if (arg == StringTable.agr(-231592803))
+				else if (arg == StringTable.GetString(-231592803))
 				{
-					Options.NewDrive = args[++j];
+					Options.DriveLetter = args[++j];
 				}
-				else if (arg == StringTable.agr(-231592791))
+				else if (arg == StringTable.GetString(-231592791))
 				{
 					Options.LanguageCode = args[++j];
 					// A language code must be exactly two characters.
-					if (Options.LanguageCode.Length != 2 || !Options.LanguageCode.EndsWith(StringTable.agr(-231598888)))
+					if (Options.LanguageCode.Length != 2 || !Options.LanguageCode.EndsWith(StringTable.GetString(-231598888)))
 					{
 						throw new Exception(LocalizedResources.GetText58());
 					}
 				}
-				else if (arg == StringTable.agr(-231592773))
+				else if (arg == StringTable.GetString(-231592773))
 				{
-					Options.ConfigFile = args[++j];
+					Options.MountPoint = args[++j];
 				}
-				else if (arg == StringTable.agr(-231592759))
+				else if (arg == StringTable.GetString(-231592759))
 				{
 					Options.Verbose = true;
 				}
-				else if (arg == StringTable.agr(-231592763))
+				else if (arg == StringTable.GetString(-231592763))
 				{
 					Options.Quiet = true;
 				}
@@ -470,7 +471,7 @@ internal sealed partial class Program
 
 	protected static void OnSessionEnding(object sender, Microsoft.Win32.SessionEndingEventArgs e)
 	{
-		AppHelper.avc("Windows session ending...");
+		AppHelper.LogError("Windows session ending...");
 		Shutdown(sender, e);
 	}
 
@@ -480,7 +481,7 @@ internal sealed partial class Program
 	/// </summary>
 	protected static void Shutdown(object sender, System.EventArgs e)
 	{
-		AppHelper.avc("App is now exiting...");
+		AppHelper.LogError("App is now exiting...");
 
 		try
 		{
@@ -488,7 +489,7 @@ internal sealed partial class Program
 		}
 		catch (Exception ee)
 		{
-			AppHelper.avc(ee.ToString());
+			AppHelper.LogError(ee.ToString());
 		}
 
 		try
@@ -503,7 +504,7 @@ internal sealed partial class Program
 		}
 		catch (Exception ee)
 		{
-			AppHelper.avc(ee.ToString());
+			AppHelper.LogError(ee.ToString());
 		}
 
 		try
@@ -518,7 +519,7 @@ internal sealed partial class Program
 		}
 		catch (Exception ee)
 		{
-			AppHelper.avc(ee.ToString());
+			AppHelper.LogError(ee.ToString());
 		}
 
 		try
@@ -530,7 +531,7 @@ internal sealed partial class Program
 		}
 		catch (Exception ee)
 		{
-			AppHelper.avc(ee.ToString());
+			AppHelper.LogError(ee.ToString());
 		}
 
 		try
@@ -540,7 +541,7 @@ internal sealed partial class Program
 		}
 		catch (Exception ee)
 		{
-			AppHelper.avc(ee.ToString());
+			AppHelper.LogError(ee.ToString());
 		}
 
 		Environment.Exit(0);
@@ -548,7 +549,7 @@ internal sealed partial class Program
 
 	public static void OnCancelKeyPress(object sender, ConsoleCancelEventArgs e)
 	{
-		AppHelper.avc("User aborted...");
+		AppHelper.LogError("User aborted...");
 		Environment.Exit(0);
 	}
 
@@ -570,7 +571,7 @@ internal sealed partial class Program
 	{
 		public bool Debug;
 		public bool ShowHelp;
-		public string OverridePath;
+		public string LocalPath;
 		public string InstallPath;
 		public bool Minimized;
 		public bool NoUpdate;
@@ -579,18 +580,29 @@ internal sealed partial class Program
 		public bool ForceElevated;
 		public bool SkipFirstRun;
 		public bool DisableLogging;
-		public int TimeoutMs;
-		public string NewDrive;
+		public int MountTimeout;
+		public string DriveLetter;
 		public string LanguageCode;
-		public string ConfigFile;
+		public string MountPoint;
 		public bool Verbose;
 		public bool Quiet;
+		public bool DisableCache;
+		public string NetworkHost;
+		public string CryptorSetting;
+		public string SetupAccount;
+		public string SetupPassword;
+		public bool ShowSetup;
+		public bool UseSystemMount;
+		public bool ForceRemovableMode;
+		public bool ForceNetworkMode;
+		public bool ForceFixedMode;
+		public bool DisableNameEncryption;
 
 		public StartupOptions(bool defaultValues)
 		{
 			Debug = false;
 			ShowHelp = false;
-			OverridePath = null;
+			LocalPath = null;
 			InstallPath = null;
 			Minimized = false;
 			NoUpdate = false;
@@ -600,12 +612,29 @@ internal sealed partial class Program
 			SkipFirstRun = false;
 			DisableLogging = false;
 			// The default timeout is 30000 ms, unless the timeout option replaces it.
-			TimeoutMs = 30000;
-			NewDrive = null;
+			MountTimeout = 30000;
+			DriveLetter = null;
 			LanguageCode = null;
-			ConfigFile = null;
+			MountPoint = null;
 			Verbose = false;
 			Quiet = false;
+			DisableCache = false;
+			NetworkHost = null;
+			CryptorSetting = null;
+			SetupAccount = null;
+			SetupPassword = null;
+			ShowSetup = false;
+			UseSystemMount = false;
+			ForceRemovableMode = false;
+			ForceNetworkMode = false;
+			ForceFixedMode = false;
+			DisableNameEncryption = false;
 		}
+	}
+
+	public enum StartupMode
+	{
+		Default,
+		Silent,
 	}
 }

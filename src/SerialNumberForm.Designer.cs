@@ -36,15 +36,15 @@ public sealed class SerialNumberForm : Form
 			MessageBox.Show(LocalizedResources.GetText138());
 			return;
 		}
-		if (Program.MainContext.yw(serialNumber))
+		if (Program.MainContext.VerifySerialNumber(serialNumber))
 		{
-			BoxCryptor.Properties.Settings.Default.serialNumber = serialNumber;
-			BoxCryptor.Properties.Settings.Default.Save();
-			Program.MainContext.yy();
-			string message = LocalizedResources.GetText161() + "\n" + (this.firstRadioButton.Checked ? LocalizedResources.GetText23() : LocalizedResources.GetText21()) + StringTable.agr(-231600655);
+			RenteVia.Properties.Settings.Default.serialNumber = serialNumber;
+			RenteVia.Properties.Settings.Default.Save();
+			Program.MainContext.MarkRegistered();
+			string message = LocalizedResources.GetText161() + "\n" + (this.firstRadioButton.Checked ? LocalizedResources.GetText23() : LocalizedResources.GetText21()) + StringTable.GetString(-231600655);
 			if (this.firstRadioButton.Checked)
 			{
-				message = message + StringTable.agr(-231600887) + LocalizedResources.GetText152();
+				message = message + StringTable.GetString(-231600887) + LocalizedResources.GetText152();
 			}
 			MessageBox.Show(message, LocalizedResources.GetText160());
 			this.Close();

@@ -12,6 +12,27 @@ public sealed partial class TempFileTracker
 	private readonly List<KeyValuePair<LinkInfo, DateTime>> lockingList = new List<KeyValuePair<LinkInfo, DateTime>>();
 	private readonly EventWaitHandle closeOnExitWait = new EventWaitHandle(false, EventResetMode.ManualReset);
 
+	/// <summary>
+	/// Once a second, clears and drops the entries whose time has come, until closeOnExitWait is set.
+	/// </summary>
+	private void Task()
+	{
+		while (!closeOnExitWait.WaitOne(1000))
+		{
+			lock (lockingList)
+			{
+				for (int i = lockingList.Count - 1; i >= 0; i--)
+				{
+					if (lockingList[i].Value <= DateTime.Now)
+					{
+						AppHelper.ClearPass(lockingList[i].Key.Id);
+						lockingList.RemoveAt(i);
+					}
+				}
+			}
+		}
+	}
+
 	#endregion
 
 	private TempFileTracker()

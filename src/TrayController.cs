@@ -80,13 +80,13 @@ internal sealed class TrayController {
 
             #pragma warning restore 168
 
-			this.OpenItem = new MenuItem(StringTable.Get(-231594837) + LocalizedResources.GetText110());
+			this.OpenItem = new MenuItem(StringTable.GetString(-231594837) + LocalizedResources.GetText110());
 			this.OpenItem.Click += new EventHandler(this.OnOpenClick);
-			this.ShowMainItem = new MenuItem(StringTable.Get(-231594837) + LocalizedResources.GetText114());
+			this.ShowMainItem = new MenuItem(StringTable.GetString(-231594837) + LocalizedResources.GetText114());
 			this.ShowMainItem.Click += new EventHandler(this.ShowMainWindow);
-			this.AboutItem = new MenuItem(StringTable.Get(-231594837) + LocalizedResources.GetText100());
+			this.AboutItem = new MenuItem(StringTable.GetString(-231594837) + LocalizedResources.GetText100());
 			this.AboutItem.Click += new EventHandler(this.OnAboutClick);
-			this.ExitItem = new MenuItem(StringTable.Get(-231594837) + LocalizedResources.GetText107());
+			this.ExitItem = new MenuItem(StringTable.GetString(-231594837) + LocalizedResources.GetText107());
 			this.ExitItem.Click += new EventHandler(this.OnExitClick);
 
 			this.TrayIcon = new NotifyIcon();
@@ -104,7 +104,7 @@ internal sealed class TrayController {
 				serverCheck.Start();
 			}
 
-			AppHelper.Log("RenteViaLoaded"); // do not translate
+			AppHelper.LogInfo("RenteViaLoaded"); // do not translate
 
             // migrate old volumes to new volumes list structure
             this.Vaults = VolumeRegistry.LoadVolumes();
@@ -176,7 +176,7 @@ internal sealed class TrayController {
                 // start "reset windows explorer shell to clean state" process for next user login
                 if (Environment.OSVersion.Version.Major == 6 && Environment.OSVersion.Version.Minor == 2) {
                     try {
-                        ProcessStartInfo startInfo = new ProcessStartInfo(StringTable.Get(-231594804));
+                        ProcessStartInfo startInfo = new ProcessStartInfo(StringTable.GetString(-231594804));
                         startInfo.WorkingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                         startInfo.Arguments = "--process windows_common --command windows_common.reset_explorer_shell_on_login --session " + LocalizedResources.GetText202() + " --logon_task ";
                         Process.Start(startInfo);
@@ -411,13 +411,13 @@ internal sealed class TrayController {
 					// Only mounted vaults get an "open" entry. Every vault gets a toggle whose
 					// text depends on whether it is mounted.
 					if (p.UnmountOnFailure == true) {
-						MenuItem openPackageItem = new MenuItem(String.Format(StringTable.Get(-231594837) + LocalizedResources.GetText113(), packageName));
+						MenuItem openPackageItem = new MenuItem(String.Format(StringTable.GetString(-231594837) + LocalizedResources.GetText113(), packageName));
 						openPackageItem.Tag = p;
 						openPackageItem.Click += new EventHandler(this.OnOpenClick);
 						menuItems.Add(openPackageItem);
 					}
 
-					MenuItem togglePackageItem = new MenuItem(String.Format(StringTable.Get(-231594837) + (p.UnmountOnFailure ? LocalizedResources.GetText119() : LocalizedResources.GetText111()), packageName));
+					MenuItem togglePackageItem = new MenuItem(String.Format(StringTable.GetString(-231594837) + (p.UnmountOnFailure ? LocalizedResources.GetText119() : LocalizedResources.GetText111()), packageName));
 					togglePackageItem.Tag = p;
 					togglePackageItem.Click += new EventHandler(this.OnToggleClick);
 					menuItems.Add(togglePackageItem);
@@ -432,12 +432,12 @@ internal sealed class TrayController {
 					IEnumerable<CryptoMount> openedVaults = Program.MainContext.Vaults.Where(vault => vault.UnmountOnFailure);
 					IEnumerable<CryptoMount> closedVaults = Program.MainContext.Vaults.Where(vault => !vault.UnmountOnFailure);
 
-					MenuItem enableAllAccounts = new MenuItem(StringTable.Get(-231594837) + LocalizedResources.GetText109());
+					MenuItem enableAllAccounts = new MenuItem(StringTable.GetString(-231594837) + LocalizedResources.GetText109());
 					enableAllAccounts.Click += new EventHandler(this.OnMountAllClick);
 					menuItems.Add(enableAllAccounts);
 					enableAllAccounts.Enabled = true;
 
-					MenuItem disableAllAccounts = new MenuItem(StringTable.Get(-231594837) + LocalizedResources.GetText118());
+					MenuItem disableAllAccounts = new MenuItem(StringTable.GetString(-231594837) + LocalizedResources.GetText118());
 					disableAllAccounts.Click += new EventHandler(this.OnUnmountAllClick);
 					menuItems.Add(disableAllAccounts);
 					disableAllAccounts.Enabled = true;
@@ -465,11 +465,11 @@ internal sealed class TrayController {
 				// add command for first package!
 
 				if (this.Vaults.Count == 0) {
-					this.OpenItem.Text = StringTable.Get(-231594837) + String.Format(LocalizedResources.GetText116(), String.Empty);
+					this.OpenItem.Text = StringTable.GetString(-231594837) + String.Format(LocalizedResources.GetText116(), String.Empty);
 				} else if (CurrentVault().UnmountOnFailure) {
-					this.OpenItem.Text = StringTable.Get(-231594837) + String.Format(LocalizedResources.GetText113(), String.Empty);
+					this.OpenItem.Text = StringTable.GetString(-231594837) + String.Format(LocalizedResources.GetText113(), String.Empty);
 				} else {
-					this.OpenItem.Text = StringTable.Get(-231594837) + String.Format(LocalizedResources.GetText110(), String.Empty);
+					this.OpenItem.Text = StringTable.GetString(-231594837) + String.Format(LocalizedResources.GetText110(), String.Empty);
 				}
                 // Title-casing is applied after formatting, so it also changes the case of the
                 // prefix and any inserted text.
@@ -715,6 +715,14 @@ internal sealed class TrayController {
 
     private void OnExitClick(object sender, EventArgs e) {
         Application.Exit();
+    }
+
+    public void Exit(object sender, EventArgs e) {
+        this.OnExitClick(sender, e);
+    }
+
+    public bool IsPortable() {
+        return Program.Options.Portable;
     }
 
     private void OnTrayDoubleClick(object sender, EventArgs e) {

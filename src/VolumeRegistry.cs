@@ -50,7 +50,7 @@ internal sealed class VolumeRegistry
 	/// </summary>
 	public static List<CryptoMount> LoadVolumes()
 	{
-		AppHelper.ava("Start LoadVolumes()");
+		AppHelper.LogInfo("Start LoadVolumes()");
 
 		string serializedVolumes = Settings.Default.volumes;
 
@@ -62,28 +62,28 @@ internal sealed class VolumeRegistry
 		{
 			try
 			{
-				AppHelper.ava("Decompressing volumestring");
+				AppHelper.LogInfo("Decompressing volumestring");
 				string decompressedString = CryptoHelper.ase(serializedVolumes);
 
 				if (!Program.Options.Verbose)
 				{
-					AppHelper.afb("Decompressed string length: {0}", new object[] { decompressedString == null ? 0 : decompressedString.Length });
+					AppHelper.LogDebug("Decompressed string length: {0}", new object[] { decompressedString == null ? 0 : decompressedString.Length });
 				}
 
 				if (GetPasswordProvider() != null)
 				{
-					AppHelper.ava("Decrypting..");
+					AppHelper.LogInfo("Decrypting..");
 					decompressedString = GetPasswordProvider().Decrypt(decompressedString);
 					if (!Program.Options.Verbose)
 					{
-						AppHelper.afb("Decompressed string length: {0}", new object[] { decompressedString == null ? 0 : decompressedString.Length });
+						AppHelper.LogDebug("Decompressed string length: {0}", new object[] { decompressedString == null ? 0 : decompressedString.Length });
 					}
 				}
 
 				MemoryStream myStream = new MemoryStream(Convert.FromBase64String(decompressedString));
 				XmlSerializer serializer = new XmlSerializer(typeof(List<SerializableDictionary<string, object>>));
 
-				AppHelper.ava("Deserializing..");
+				AppHelper.LogInfo("Deserializing..");
 				List<SerializableDictionary<string, object>> serializedVols =
 					(List<SerializableDictionary<string, object>>)serializer.Deserialize(myStream);
 
@@ -97,7 +97,7 @@ internal sealed class VolumeRegistry
 			}
 			catch (Exception ee)
 			{
-				AppHelper.avc(ee.ToString());
+				AppHelper.LogError(ee.ToString());
 				return new List<CryptoMount>();
 			}
 		}

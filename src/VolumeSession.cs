@@ -40,7 +40,7 @@ public sealed class OpenFileEntry
 
 	public bool HasRights(FileSystemRights right)
 	{
-		bool hasRight = AppHelper.afb(Rights, right);
+		bool hasRight = (Rights & right) == right;
 
 		return hasRight;
 	}
