@@ -200,6 +200,17 @@ internal static class AppHelper
 	}
 
 	/// <summary>
+	/// Forgets the password kept for the vault at that folder.
+	/// </summary>
+	public static void ClearPass(string id)
+	{
+		foreach (CryptoMount vault in Program.MainContext.Vaults.Where(v => v.LocalPath() == id))
+		{
+			vault.CryptorSetting(null);
+		}
+	}
+
+	/// <summary>
 	/// Records a mounted vault's drive for the shell integration.
 	/// </summary>
 	public static void RegisterMountPoint(string localPath, string driveLetter, uint flags, LUID luid)

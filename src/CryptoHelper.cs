@@ -31,11 +31,15 @@ public sealed partial class CryptoHelper
 
 	#region Constructors
 
-	public CryptoHelper(int keyLength, int iterationCount, int index, bool enabled)
+	/// <summary>
+	/// A new vault: a random master key of keyLength bits and, in Key, a random 20-byte salt.
+	/// IterationCount holds the key derivation rounds, Index the content chunk size.
+	/// </summary>
+	public CryptoHelper(int keyLength, int chunkSize, int iterationCount, bool enabled)
 	{
 		KeyLength = keyLength;
 		IterationCount = iterationCount;
-		Index = index;
+		Index = chunkSize;
 		Enabled = enabled;
 		Key = new byte[20];
 		RNGCryptoServiceProvider random = new RNGCryptoServiceProvider();
@@ -43,22 +47,25 @@ public sealed partial class CryptoHelper
 		InitializeConfig();
 	}
 
+	/// <summary>
+	/// An existing vault: unwraps its master key with the password; a wrong password throws.
+	/// </summary>
 	public CryptoHelper(
-		string inputPath,
 		string password,
+		string wrappedKey,
 		int keyLength,
+		int chunkSize,
+		byte[] salt,
 		int iterationCount,
-		byte[] key,
-		int index,
 		bool enabled)
 	{
 		KeyLength = keyLength;
 		IterationCount = iterationCount;
-		Key = key;
-		Index = index;
+		Key = salt;
+		Index = chunkSize;
 		Enabled = enabled;
 
-		PasswordToXKey_start(inputPath, password, enabled);
+		PasswordToXKey_start(password, wrappedKey);
 		AppHelper.LogInfo(StringTable.GetString(-231603376));
 
 		System.Threading.Thread xKeyCalculation;

@@ -49,12 +49,12 @@ public partial class CryptoMount
     {
         public void AdvanceFile()
         {
-            Progress.AddProgress(1);
+            Progress.AddProgressInt(1);
         }
 
         public void AdvanceDirectory()
         {
-            Progress.AddProgress(1);
+            Progress.AddProgressInt(1);
         }
     }
 

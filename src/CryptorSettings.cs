@@ -41,6 +41,13 @@ public sealed class CryptorSettings
 	public string Salt;
 	public int Iterations = 5000;
 	public int RetryDelay = 500;
+	/// <summary>
+	/// The key file format as "major.minor".
+	/// </summary>
+	public string Version
+	{
+		get { return this.FormatMajor + "." + this.FormatMinor; }
+	}
 	public bool IsDefaultMode()
 	{
 		return this.DerivationMode == "PKCS#1.5";

@@ -32,7 +32,7 @@ public sealed class FilteredEntryEnumerator
         SearchPattern = SearchPattern.Replace(@"\*", ".*");
         SearchPattern = SearchPattern.Replace(@"\?", ".*");
         SearchPattern = SearchPattern.Replace(".+.*", ".+");
-        SearchPattern = @"\s" + SearchPattern + @"$";
+        SearchPattern = "^" + SearchPattern + @"$";
 
         // On-disk names are encrypted, so a plain pattern cannot select them. The full listing is
         // read instead, and TryMoveNext does the filtering.

@@ -385,9 +385,9 @@ public sealed class MainForm2 : Form
 
 		this.keySizeComboBox.DataSource = new BindingSource(CryptorSettings.KeySizeNames, null);
 
-		this.keySizeComboBox.DisplayMember = "Display";
+		this.keySizeComboBox.DisplayMember = "Key";
 
-		this.keySizeComboBox.ValueMember = "Value";
+		this.keySizeComboBox.ValueMember = "Key";
 
 		this.keySizeComboBox.SelectedValue = 256;
 

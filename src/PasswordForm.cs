@@ -38,7 +38,7 @@ public sealed class PasswordForm : System.Windows.Forms.Form {
             this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
             // The instance is discarded; only whether construction throws matters, and a throw
             // skips everything below, so nothing is saved.
-            new CryptoHelper(password, Entry.Volume().oz, Entry.Volume().op, Entry.Volume().oq, System.Convert.FromBase64String(Entry.Volume().pb), Entry.Volume().pc, Entry.CanEncryptNames());
+            new CryptoHelper(password, Entry.Volume().WrappedKey, Entry.Volume().KeySizeBits, Entry.Volume().ChunkSize, System.Convert.FromBase64String(Entry.Volume().Salt), Entry.Volume().Iterations, Entry.CanEncryptNames());
             this.Cursor = System.Windows.Forms.Cursors.Default;
             // Set before CryptorSetting and SaveVolumes so the saved folder list records the
             // checkbox choice.

@@ -67,7 +67,7 @@ public sealed class PreferencesForm : Form
 			}
 		}
 
-		linkLocalCheckBox.Checked = VolumeManager.axn();
+		linkLocalCheckBox.Checked = VolumeManager.IsLinkLocal();
 		passwordEnabledCheckBox.Checked = Settings.Default.apw;
 		passwordChangeButton.Enabled = Settings.Default.apw;
 	}
@@ -165,7 +165,7 @@ public sealed class PreferencesForm : Form
 	{
 		try
 		{
-			VolumeManager.arc();
+			VolumeManager.ToggleLinkLocal();
 		}
 		catch (Exception ee)
 		{

@@ -43,7 +43,7 @@ public sealed class ProgressForm : Form
 			// The bar's Maximum is 1000, so the value is in tenths of a percent. For example, 250
 			// of 1000 bytes gives 250. The value is clamped to 0..Maximum, and with TotalBytes at
 			// 0 the bar is left unchanged.
-			progressBar.Value = (int)Math.Min(progressBar.Maximum, Math.Max(0, (progressed / TotalBytes) * 1000));
+			progressBar.Value = (int)Math.Min(progressBar.Maximum, Math.Max(0, progressed * 1000 / TotalBytes));
 		}
 	}
 

@@ -110,3 +110,14 @@ internal sealed class StringProtector
 	}
 	#endregion
 }
+
+/// <summary>
+/// Thrown by StringProtector.Decrypt when the text was not encrypted with this password.
+/// </summary>
+internal sealed class DecryptingWithWrongPassword : Exception
+{
+	public DecryptingWithWrongPassword(string message) :
+		base(message)
+	{
+	}
+}

@@ -63,7 +63,7 @@ internal sealed class VolumeRegistry
 			try
 			{
 				AppHelper.LogInfo("Decompressing volumestring");
-				string decompressedString = CryptoHelper.ase(serializedVolumes);
+				string decompressedString = CryptoHelper.DecompressString(serializedVolumes);
 
 				if (!Program.Options.Verbose)
 				{
@@ -126,9 +126,9 @@ internal sealed class VolumeRegistry
 			base64Xml = GetPasswordProvider().Encrypt(base64Xml);
 		}
 
-		VolumeManager.arc(volumes);
+		VolumeManager.Update(volumes);
 
-		Settings.Default.volumes = CryptoHelper.arv(base64Xml);
+		Settings.Default.volumes = CryptoHelper.CompressString(base64Xml);
 		Settings.Default.Save();
 	}
 

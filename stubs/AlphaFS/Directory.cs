@@ -29,35 +29,29 @@ namespace Alphaleonis.Win32.Filesystem
             System.IO.Directory.Move(sourcePath, destinationPath);
         }
 
-        // Totals of the folder's contents; the size key is the byte count of all its files (kernel
-        // transactions are not supported: transaction is ignored). With continueOnException a
-        // folder that cannot be read is skipped.
+        // Totals of the folder's contents; the key the program reads is the count of all its files
+        // and folders (kernel transactions are not supported: transaction is ignored). With
+        // continueOnException a folder that cannot be read is skipped.
         public static Dictionary<string, long> GetProperties(object transaction, string path, SearchOption searchOption, bool continueOnException)
         {
-            return new Dictionary<string, long> { { StringTable.GetString(-231589449), GetSize(new System.IO.DirectoryInfo(path), searchOption, continueOnException) } };
+            return new Dictionary<string, long> { { StringTable.GetString(-231589449), CountEntries(new System.IO.DirectoryInfo(path), searchOption, continueOnException) } };
         }
 
-        private static long GetSize(System.IO.DirectoryInfo folder, SearchOption searchOption, bool continueOnException)
+        private static long CountEntries(System.IO.DirectoryInfo folder, SearchOption searchOption, bool continueOnException)
         {
-            long size = 0;
+            long count = 0;
             try
             {
-                foreach (System.IO.FileInfo file in folder.GetFiles())
+                count += folder.GetFiles().Length;
+                foreach (System.IO.DirectoryInfo sub in folder.GetDirectories())
                 {
-                    size += file.Length;
-                }
-                if (searchOption == SearchOption.AllDirectories)
-                {
-                    foreach (System.IO.DirectoryInfo sub in folder.GetDirectories())
-                    {
-                        size += GetSize(sub, searchOption, continueOnException);
-                    }
+                    count += 1 + (searchOption == SearchOption.AllDirectories ? CountEntries(sub, searchOption, continueOnException) : 0);
                 }
             }
             catch (Exception) when (continueOnException)
             {
             }
-            return size;
+            return count;
         }
     }
 }
