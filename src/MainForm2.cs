@@ -1315,6 +1315,12 @@ public sealed class MainForm2 : Form
 	{
 		try
 		{
+			// Under Mono, clearing the pages (ReopenAsFirstPage) also raises this event.
+			if (this.wizardTabs.TabCount == 0)
+			{
+				return;
+			}
+
 			this.UpdateNavigationButtons();
 
 			if (this.wizardTabs.SelectedTab.Equals(this.locationPage))

@@ -1,5 +1,5 @@
 #region Using
-using BoxCryptor.Controls;
+using RenteVia.Controls;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -57,7 +57,7 @@ public sealed class PasswordChangeForm : Form
     /// </summary>
     private void InitializeComponent()
     {
-        this._passwordChanger1 = new BoxCryptor.Controls.PasswordChanger();
+        this._passwordChanger1 = new RenteVia.Controls.PasswordChanger();
         this.SuspendLayout();
         // 
         // _passwordChanger1

@@ -116,7 +116,7 @@ public sealed class PreferencesForm : Form
 				PasswordForm2 changePw = new PasswordForm2();
 				if (changePw.ShowDialog() == DialogResult.OK)
 				{
-					VolumeRegistry.SetPasswordProvider(new StringProtector(changePw.fg()));
+					VolumeRegistry.SetPasswordProvider(new StringProtector(changePw.NewPassword()));
 					passwordChangeButton.Enabled = true;
 					passwordEnabledCheckBox.Checked = true;
 				}
@@ -148,10 +148,10 @@ public sealed class PreferencesForm : Form
 		try
 		{
 			// The dialog receives the decompressed volume string.
-			PasswordForm2 changePw = new PasswordForm2(CryptoHelper.ase(Settings.Default.volumes));
+			PasswordForm2 changePw = new PasswordForm2(CryptoHelper.DecompressString(Settings.Default.volumes));
 			if (changePw.ShowDialog() == DialogResult.OK)
 			{
-				VolumeRegistry.SetPasswordProvider(new StringProtector(changePw.fg()));
+				VolumeRegistry.SetPasswordProvider(new StringProtector(changePw.NewPassword()));
 			}
 		}
 		catch (Exception ee)

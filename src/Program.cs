@@ -229,7 +229,7 @@ internal sealed partial class Program
 			{
 				Application.EnableVisualStyles();
 
-				ErrorDialog.ne(LocalizedResources.GetText159(), LocalizedResources.GetText158(), string.Empty, LocalizedResources.GetImage17(), StringTable.GetString(-231592121));
+				ErrorDialog.Show(LocalizedResources.GetText159(), LocalizedResources.GetText158(), string.Empty, LocalizedResources.GetImage17(), StringTable.GetString(-231592121));
 			}
 			else
 			{

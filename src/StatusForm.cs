@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using System.Windows.Forms;
 
 internal sealed partial class StatusForm : Form
@@ -24,6 +26,41 @@ internal sealed partial class StatusForm : Form
         }
 
         CenterToScreen();
+    }
+
+    private static string GetProductName()
+    {
+        return GetAttributeText<AssemblyProductAttribute>(attribute => attribute.Product);
+    }
+
+    private static string GetCreatedByText()
+    {
+        return GetAttributeText<AssemblyCompanyAttribute>(attribute => attribute.Company);
+    }
+
+    private static string GetVersionText()
+    {
+        return Assembly.GetExecutingAssembly().GetName().Version.ToString();
+    }
+
+    private static string GetDescriptionText()
+    {
+        return GetAttributeText<AssemblyDescriptionAttribute>(attribute => attribute.Description);
+    }
+
+    private static string GetCopyrightText()
+    {
+        return GetAttributeText<AssemblyCopyrightAttribute>(attribute => attribute.Copyright);
+    }
+
+    /// <summary>
+    /// The text of the program assembly's attribute of type T, or an empty string when the
+    /// assembly does not carry one.
+    /// </summary>
+    private static string GetAttributeText<T>(Func<T, string> text) where T : Attribute
+    {
+        T attribute = (T)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(T));
+        return attribute == null ? string.Empty : text(attribute);
     }
     #endregion
 }
