@@ -80,14 +80,6 @@ internal static class AppHelper
 		return Path.GetDirectoryName(path);
 	}
 
-	/// <summary>
-	/// The key under which FileInfoCache keeps a path: without trailing separators.
-	/// </summary>
-	public static string afd(string path)
-	{
-		return path.TrimEnd('\\', '/');
-	}
-
 	public static bool FileExists(string path)
 	{
 		return File.Exists(path);

@@ -81,7 +81,8 @@ public sealed class CallbackFileSystem2 : CallbackFileSystem
 
     /// <summary>
     /// Writes data encrypted as the plain bytes at offset. A stream shorter than the header (a new
-    /// file) first gets a new header. The caller's array is left as it is.
+    /// file) first gets a new header. The caller's array is left as it is. The write reaches the
+    /// disk at once, so file info taken while the file is open gives its size.
     /// </summary>
     public void WriteFile(FileStream stream, byte[] data, long offset)
     {
@@ -90,6 +91,7 @@ public sealed class CallbackFileSystem2 : CallbackFileSystem
         this.GetCryptServices().TransformContent(header, offset, buffer, 0, buffer.Length);
         stream.Position = CryptoHelper.FileHeaderLength + offset;
         stream.Write(buffer, 0, buffer.Length);
+        stream.Flush();
     }
 
     private byte[] ReadHeader(FileStream stream)

@@ -81,6 +81,10 @@ public sealed class FileInfoCache
   public void Invalidate(string e)
   {
     this.RemoveInfo(e);
+    // The entries below a renamed or moved folder are stale too.
+    lock (this.infoLock)
+      foreach (string key in this.infos.Keys.Where(key => key.StartsWith(NormalizePath(e) + System.IO.Path.DirectorySeparatorChar)).ToList())
+        this.infos.Remove(key);
     this.RemoveListingsWithPrefix(e);
     this.RemoveListingsWithPrefix(AppHelper.GetDirectory(e));
     this.RemoveDependencies(e);

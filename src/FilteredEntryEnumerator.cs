@@ -30,7 +30,7 @@ public sealed class FilteredEntryEnumerator
 
         SearchPattern = Regex.Escape(searchPattern);
         SearchPattern = SearchPattern.Replace(@"\*", ".*");
-        SearchPattern = SearchPattern.Replace(@"\?", ".*");
+        SearchPattern = SearchPattern.Replace(@"\?", ".");
         SearchPattern = SearchPattern.Replace(".+.*", ".+");
         SearchPattern = "^" + SearchPattern + @"$";
 
