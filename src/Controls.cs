@@ -18,8 +18,8 @@ namespace RenteVia.Controls
 
         public PasswordSetter()
         {
-            newTextBox = PasswordRows.Add(this, 0, "New password");
-            repeatTextBox = PasswordRows.Add(this, 1, "Repeat password");
+            newTextBox = PasswordRows.Add(this, 0, "newPasswordLabel");
+            repeatTextBox = PasswordRows.Add(this, 1, "repeatPasswordLabel");
             Size = new Size(370, 56);
         }
 
@@ -70,9 +70,9 @@ namespace RenteVia.Controls
 
         public PasswordChanger()
         {
-            oldTextBox = PasswordRows.Add(this, 0, "Old password");
-            newTextBox = PasswordRows.Add(this, 1, "New password");
-            repeatTextBox = PasswordRows.Add(this, 2, "Repeat password");
+            oldTextBox = PasswordRows.Add(this, 0, "oldPasswordLabel");
+            newTextBox = PasswordRows.Add(this, 1, "newPasswordLabel");
+            repeatTextBox = PasswordRows.Add(this, 2, "repeatPasswordLabel");
             Size = new Size(370, 84);
         }
 
@@ -92,7 +92,7 @@ namespace RenteVia.Controls
                 string error = PasswordRows.Error(newTextBox.Text, repeatTextBox.Text);
                 if (error.Length == 0 && !Check(oldTextBox.Text))
                 {
-                    return "The old password is wrong.";
+                    return "oldPasswordWrong";
                 }
                 return error;
             }
@@ -126,11 +126,11 @@ namespace RenteVia.Controls
         {
             if (password.Length == 0)
             {
-                return "The password is empty.";
+                return "passwordEmpty";
             }
             if (password != repeated)
             {
-                return "The two passwords differ.";
+                return "passwordsDiffer";
             }
             return string.Empty;
         }

@@ -17,7 +17,7 @@ public sealed class LoginDialog : Form
         Label passwordLabel = new Label();
         passwordLabel.AutoSize = true;
         passwordLabel.Location = new Point(12, 15);
-        passwordLabel.Text = "Password";
+        passwordLabel.Text = "passwordLabel";
 
         passwordTextBox.Location = new Point(12, 34);
         passwordTextBox.Size = new Size(276, 20);
@@ -28,7 +28,7 @@ public sealed class LoginDialog : Form
         okButton.Location = new Point(132, 70);
         okButton.Size = new Size(75, 23);
         okButton.TabIndex = 1;
-        okButton.Text = "OK";
+        okButton.Text = "okButton";
         okButton.Click += new EventHandler(OnOkClick);
 
         Button cancelButton = new Button();
@@ -36,7 +36,7 @@ public sealed class LoginDialog : Form
         cancelButton.Location = new Point(213, 70);
         cancelButton.Size = new Size(75, 23);
         cancelButton.TabIndex = 2;
-        cancelButton.Text = "Cancel";
+        cancelButton.Text = "cancelButton";
 
         this.AcceptButton = okButton;
         this.CancelButton = cancelButton;

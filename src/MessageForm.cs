@@ -122,7 +122,7 @@ public sealed partial class MessageForm : Form
         this.buttonOK.Location = new System.Drawing.Point(313, 11);
         this.buttonOK.Size = new System.Drawing.Size(75, 23);
         this.buttonOK.TabIndex = 0;
-        this.buttonOK.Text = "OK";
+        this.buttonOK.Text = "buttonOK";
         this.buttonOK.UseVisualStyleBackColor = true;
         this.buttonOK.Click += new System.EventHandler(this.ButtonOkClick);
         // 

@@ -114,7 +114,7 @@ partial class PasswordForm2
         this.buttonOK.Location = new System.Drawing.Point(232, 11);
         this.buttonOK.Size = new System.Drawing.Size(75, 23);
         this.buttonOK.TabIndex = 0;
-        this.buttonOK.Text = "OK";
+        this.buttonOK.Text = "buttonOK";
         this.buttonOK.UseVisualStyleBackColor = true;
         this.buttonOK.Click += new System.EventHandler(this.ButtonOkClick);
         // 
@@ -124,7 +124,7 @@ partial class PasswordForm2
         this.buttonCancel.Location = new System.Drawing.Point(313, 11);
         this.buttonCancel.Size = new System.Drawing.Size(75, 23);
         this.buttonCancel.TabIndex = 1;
-        this.buttonCancel.Text = "Cancel";
+        this.buttonCancel.Text = "buttonCancel";
         this.buttonCancel.UseVisualStyleBackColor = true;
         this.buttonCancel.Click += new System.EventHandler(this.ButtonCancelClick);
         // 
