@@ -80,7 +80,8 @@ public sealed partial class CryptoHelper
 	/// </summary>
 	private void PasswordToXKey_start(string password, string wrappedKey)
 	{
-		xKey = DeriveKey(password);
+		// A password that is not kept is null here: as wrong as any other.
+		xKey = DeriveKey(password ?? string.Empty);
 		try
 		{
 			masterKey = EncryptedXml.DecryptKey(Convert.FromBase64String(wrappedKey), new RijndaelManaged { Key = xKey });

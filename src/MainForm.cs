@@ -275,6 +275,9 @@ public sealed partial class MainForm : Form
         // below, not by the designer order.
         ToolStripItemCollection items = menuStrip.Items;
         items.Clear();
+        // Mono keeps an item in toolStrip1's list when it is added here; the hidden strip's layout
+        // would then take it back, so the strip gives its items up as Windows Forms does.
+        toolStrip1.Items.Clear();
         items.Add(menuItemManual);
         menuItemManual.Text = LocalizedResources.GetText34() + StringTable.GetString(-231595615);
         items.Add(menuItemLang);

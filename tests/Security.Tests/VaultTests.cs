@@ -1,0 +1,499 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Windows.Forms;
+using CallbackFS;
+using RenteVia.Properties;
+using Xunit;
+using Timer = System.Windows.Forms.Timer;
+
+// Vaults as a user works them: the wizard, the password dialogs, the main window's and the tray's
+// commands, and the vault list kept in the settings. The mount itself is behind the licence check.
+public class VaultTests : IDisposable
+{
+	const string Password = "pass word";
+	readonly TrayController tray;
+	// The texts of the message boxes answered while an action ran, in order.
+	readonly List<string> messages = new List<string>();
+
+	public VaultTests()
+	{
+		tray = TestSupport.ResetProgram();
+		tray.TrayIcon = new NotifyIcon();
+		Settings.Default.advancedMode = true;
+		Settings.Default.checkForUpdates = false;
+	}
+
+	public void Dispose()
+	{
+		foreach (CryptoMount vault in tray.Vaults.Where(v => v.UnmountOnFailure))
+		{
+			vault.Unmount();
+		}
+		CallbackFileSystem.SetRegistered(false);
+		typeof(VolumeRegistry).GetField("passwordProvider", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		tray.TrayIcon.Dispose();
+		foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+		{
+			form.Dispose();
+		}
+	}
+
+	static object Call(object target, string method, params object[] args)
+	{
+		try
+		{
+			return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+		}
+		catch (TargetInvocationException e)
+		{
+			ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+			throw;
+		}
+	}
+
+	static T Get<T>(object target, string field)
+	{
+		Type type = target.GetType();
+		while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null)
+		{
+			type = type.BaseType;
+		}
+		return (T)type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+	}
+
+	// Runs the action while a timer answers the dialogs it opens: a message box gets `reply` (its
+	// text goes to messages), any other form is handed to `handle`.
+	void Answering(Action action, DialogResult reply = DialogResult.Yes, Action<Form> handle = null)
+	{
+		HashSet<Form> seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
+		using (Timer timer = new Timer { Interval = 50 })
+		{
+			timer.Tick += delegate
+			{
+				foreach (Form form in Application.OpenForms.Cast<Form>().Where(seen.Add).ToList())
+				{
+					if (form.GetType().Name == "MessageBoxForm")
+					{
+						messages.Add(Get<string>(form, "msgbox_text"));
+						form.DialogResult = reply;
+					}
+					else if (handle != null)
+					{
+						form.BeginInvoke(handle, form);
+					}
+				}
+			};
+			timer.Start();
+			action();
+		}
+	}
+
+	void Click(object form, string handler, DialogResult reply = DialogResult.Yes, Action<Form> handle = null)
+	{
+		Answering(() => Call(form, handler, null, EventArgs.Empty), reply, handle);
+	}
+
+	static void Type(Control control, string field, string text)
+	{
+		Get<TextBox>(control, field).Text = text;
+	}
+
+	// The wizard as the main window's Add opens it (advanced mode), or as the first run opens it
+	// from its welcome page: folder and name, drive letter, the password typed twice, settings
+	// (advanced only), each page left with Next.
+	MainForm2 Create(string parent, string letter, bool mountAtStart = true, bool firstRun = false)
+	{
+		MainForm2 wizard = new MainForm2();
+		if (firstRun)
+		{
+			Settings.Default.advancedMode = false;
+			wizard.ReopenAsFirstPage();
+			wizard.SwitchToExistingVault();
+		}
+		wizard.Show();
+		if (firstRun)
+		{
+			Click(wizard, "OnNextClick");
+		}
+		Type(wizard, "folderTextBox", parent);
+		Type(wizard, "folderNameTextBox", "Safe");
+		Click(wizard, "OnNextClick");
+		Get<ComboBox>(wizard, "driveComboBox").SelectedItem = letter;
+		Click(wizard, "OnNextClick");
+		Control setter = Get<Control>(wizard, "passwordSetter");
+		Type(setter, "newTextBox", Password);
+		Type(setter, "repeatTextBox", Password);
+		Click(wizard, "OnNextClick");
+		if (!firstRun)
+		{
+			Get<CheckBox>(wizard, "rememberSettingsCheckBox").Checked = mountAtStart;
+			Type(wizard, "chunkSizeTextBox", "8192");
+			Click(wizard, "OnNextClick");
+		}
+		return wizard;
+	}
+
+	[Theory]
+	[InlineData(false, false)]
+	[InlineData(true, false)]
+	[InlineData(true, true)]
+	public void WizardMakesTheFolderAndKeyFileAndBehindTheCheckMountsListsAndSavesTheVault(bool registered, bool firstRun)
+	{
+		CallbackFileSystem.SetRegistered(registered);
+		string parent = TestSupport.NewFolder();
+		MainForm2 wizard = Create(parent, "X:", true, firstRun);
+
+		CryptorSettings key = CryptorSettings.Load(Path.Combine(parent, "Safe", CryptorSettings.PrimaryConfigFileName));
+		Assert.Equal(firstRun ? 4096 : 8192, key.ChunkSize);
+		Open(key, Password);
+		if (!registered)
+		{
+			Assert.Equal(new[] { LocalizedResources.GetText82() }, messages);
+			Assert.Empty(tray.Vaults);
+			return;
+		}
+		Assert.Empty(messages);
+		CryptoMount vault = Assert.Single(tray.Vaults);
+		Assert.True(vault.UnmountOnFailure);
+		Assert.Equal("X:", Assert.Single(VolumeRegistry.LoadVolumes()).DriveLetter());
+		Assert.Same(Get<TabPage>(wizard, "finishPage"), Get<TabControl>(wizard, "wizardTabs").SelectedTab);
+	}
+
+	// A vault made in the wizard, listed, not mounted; its password kept or not.
+	CryptoMount Vault(bool keepPassword = true)
+	{
+		MainForm2 wizard = new MainForm2();
+		wizard.Show();
+		Type(wizard, "folderTextBox", TestSupport.NewFolder());
+		Type(wizard, "folderNameTextBox", "Safe");
+		Control setter = Get<Control>(wizard, "passwordSetter");
+		Type(setter, "newTextBox", Password);
+		Type(setter, "repeatTextBox", Password);
+		Get<CheckBox>(wizard, "keepPasswordCheckBox").Checked = keepPassword;
+		Get<CheckBox>(wizard, "rememberSettingsCheckBox").Checked = false;
+		Get<TabControl>(wizard, "wizardTabs").SelectedTab = Get<TabPage>(wizard, "settingsPage");
+		Click(wizard, "OnNextClick");
+		wizard.Close();
+		return tray.Vaults.Last();
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void WizardImportsAVaultFolderAndRefusesOneWithoutAKeyFile(bool hasKey)
+	{
+		string folder = hasKey ? Vault().LocalPath() : TestSupport.NewFolder();
+		tray.Vaults.Clear();
+		MainForm2 wizard = new MainForm2();
+		wizard.SwitchToImportMode();
+		wizard.Show();
+		Type(wizard, "folderTextBox", folder);
+		Click(wizard, "OnNextClick");
+		Get<ComboBox>(wizard, "driveComboBox").SelectedItem = "W:";
+		Click(wizard, "OnNextClick");
+		Click(wizard, "OnNextClick");
+
+		if (!hasKey)
+		{
+			Assert.Equal(new[] { LocalizedResources.GetText87() }, messages);
+			Assert.Empty(tray.Vaults);
+			return;
+		}
+		// No password is kept for the imported vault, so its mount asks for one.
+		CryptoMount vault = Assert.Single(VolumeRegistry.LoadVolumes());
+		Assert.Equal(Tuple.Create(folder, "W:"), Tuple.Create(vault.LocalPath(), vault.DriveLetter()));
+		Assert.Same(tray.Vaults[0], Assert.Single(Application.OpenForms.OfType<PasswordForm>()).Entry);
+		Assert.True(wizard.IsDisposed);
+	}
+
+	[Fact]
+	public void WizardEditsAVaultsSettingsAndTheListKeepsThem()
+	{
+		CryptoMount vault = Vault();
+		tray.MainWindow.Show();
+		Select(vault);
+		Click(tray.MainWindow, "editDriveClick", DialogResult.Yes, form =>
+		{
+			Get<ComboBox>(form, "driveComboBox").SelectedItem = "V:";
+			Click(form, "OnNextClick");
+			Type(form, "volumeNameTextBox", "Renamed");
+			Get<CheckBox>(form, "keepPasswordCheckBox").Checked = false;
+			Get<CheckBox>(form, "forceRemovableCheckBox").Checked = true;
+			Click(form, "OnNextClick");
+		});
+
+		CryptoMount saved = Assert.Single(VolumeRegistry.LoadVolumes());
+		Assert.Equal(Tuple.Create("V:", "Renamed", true), Tuple.Create(saved.DriveLetter(), saved.NetworkHost(), saved.ForceRemovableMode()));
+		Assert.Same(vault, Assert.Single(tray.Vaults));
+	}
+
+	// Selects the vault's row in the main window's list, as a click on it does.
+	void Select(CryptoMount vault)
+	{
+		Call(tray.MainWindow, "RefreshLayout");
+		Control row = Get<Control>(tray.MainWindow, "tableLayoutPanelClassic").Controls.Cast<Control>().Single(c => c.Tag == vault);
+		Call(tray.MainWindow, "menuItemClick", row, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+	}
+
+	// The tray menu's mount/unmount entry of the vault, after Initialize has built the menu.
+	MenuItem Toggle(CryptoMount vault)
+	{
+		return tray.TrayIcon.ContextMenu.MenuItems.Cast<MenuItem>().Last(i => i.Tag == vault);
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void TrayMainWindowAndDoubleClickMountAndUnmountBehindTheCheck(bool registered)
+	{
+		Vault();
+		tray.Initialize();
+		CryptoMount vault = Assert.Single(tray.Vaults);
+		tray.MainWindow.Show();
+		CallbackFileSystem.SetRegistered(registered);
+		Action[] mounts = { () => Answering(Toggle(vault).PerformClick), () => { Select(vault); Click(tray.MainWindow, "btnMount"); }, () => { Select(vault); Answering(() => Call(tray.MainWindow, "menuItemDoubleClick", Get<Control>(tray.MainWindow, "driveListControlSelected"), null)); } };
+		Action[] unmounts = { () => Answering(Toggle(vault).PerformClick), () => { Select(vault); Click(tray.MainWindow, "btnUnmount"); }, () => Answering(Toggle(vault).PerformClick) };
+		for (int i = 0; i < mounts.Length; i++)
+		{
+			mounts[i]();
+			Assert.Equal(registered, vault.UnmountOnFailure);
+			Assert.Equal(registered ? new string[0] : new[] { LocalizedResources.GetText82() }, messages);
+			if (registered)
+			{
+				unmounts[i]();
+				Assert.False(vault.UnmountOnFailure);
+				Assert.False(vault.Storage.StoragePresent);
+			}
+			messages.Clear();
+		}
+	}
+
+	// The user mounts the vault with the main window's button; no password is kept, so it asks.
+	PasswordForm Prompt(CryptoMount vault)
+	{
+		Select(vault);
+		Click(tray.MainWindow, "btnMount");
+		PasswordForm prompt = Assert.Single(Application.OpenForms.OfType<PasswordForm>());
+		Assert.Same(vault, prompt.Entry);
+		return prompt;
+	}
+
+	[Theory]
+	[InlineData(false, true)]
+	[InlineData(true, true)]
+	[InlineData(true, false)]
+	public void PasswordPromptRefusesAWrongPasswordKeepsTheRightOneWhenAskedAndTheMountGoesOn(bool registered, bool keep)
+	{
+		CryptoMount vault = Vault(false);
+		tray.MainWindow.Show();
+		CallbackFileSystem.SetRegistered(registered);
+		PasswordForm prompt = Prompt(vault);
+		Type(prompt, "passwordTextBox", "wrong");
+		Click(prompt, "OnOkClick");
+		Assert.Equal(new[] { LocalizedResources.GetText146() }, messages);
+		Assert.Equal("", Get<TextBox>(prompt, "passwordTextBox").Text);
+		messages.Clear();
+
+		Type(prompt, "passwordTextBox", Password);
+		Get<CheckBox>(prompt, "keepPasswordCheckBox").Checked = keep;
+		Click(prompt, "OnOkClick");
+		Assert.True(prompt.IsDisposed);
+		Assert.Equal(keep ? Password : "", Assert.Single(VolumeRegistry.LoadVolumes()).CryptorSetting());
+		Assert.Equal(registered, vault.UnmountOnFailure);
+		Assert.Equal(registered ? new string[0] : new[] { LocalizedResources.GetText82() }, messages);
+		if (!keep)
+		{
+			vault.Unmount();
+			Prompt(vault).Close();
+		}
+	}
+
+	static CryptoHelper Open(CryptorSettings key, string password)
+	{
+		return new CryptoHelper(password, key.WrappedKey, key.KeySizeBits, key.ChunkSize, key.GetSaltBytes(), key.Iterations, true);
+	}
+
+	CryptoMount MountedVault()
+	{
+		CryptoMount vault = Vault();
+		CallbackFileSystem.SetRegistered(true);
+		vault.MountHidden();
+		tray.MainWindow.Show();
+		Select(vault);
+		return vault;
+	}
+
+	[Fact]
+	public void ChangingAVaultsPasswordChecksTheOldOneAndRewrapsTheKey()
+	{
+		CryptoMount vault = MountedVault();
+		bool refused = false;
+		Click(tray.MainWindow, "changePasswordClick", DialogResult.OK, form =>
+		{
+			Control changer = Get<Control>(form, "passwordChanger");
+			Type(changer, "oldTextBox", "wrong");
+			Type(changer, "newTextBox", "new word");
+			Type(changer, "repeatTextBox", "new word");
+			Get<Button>(form, "buttonOK").PerformClick();
+			refused = Get<Label>(form, "labelError").Visible && form.Visible;
+			Type(changer, "oldTextBox", Password);
+			Get<Button>(form, "buttonOK").PerformClick();
+		});
+
+		Assert.True(refused);
+		CryptorSettings key = CryptorSettings.Load(vault.MountPoint());
+		Assert.Equal(StringTable.GetString(-231601014), Assert.Throws<CryptoException>(() => Open(key, Password)).Data[0]);
+		Assert.Equal(vault.ActiveCryptor.EncryptName("a.txt"), Open(key, "new word").EncryptName("a.txt"));
+		Assert.Equal("new word", Assert.Single(VolumeRegistry.LoadVolumes()).CryptorSetting());
+	}
+
+	[Fact]
+	public void ForgettingAKeptPasswordDropsItFromTheList()
+	{
+		CryptoMount vault = Vault();
+		tray.MainWindow.Show();
+		Select(vault);
+		Click(tray.MainWindow, "forgetPasswordClick");
+
+		Assert.Equal(new[] { LocalizedResources.GetText162(), LocalizedResources.GetText150() }, messages);
+		CryptoMount saved = Assert.Single(VolumeRegistry.LoadVolumes());
+		Assert.Equal(Tuple.Create(false, ""), Tuple.Create(saved.keepPassword, saved.CryptorSetting()));
+	}
+
+	// The vault's entries below the folder, as relative paths.
+	static string[] Names(string folder)
+	{
+		return Directory.GetFileSystemEntries(folder, "*", SearchOption.AllDirectories).Select(n => n.Substring(folder.TrimEnd('/').Length + 1)).OrderBy(n => n).ToArray();
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void SwitchingNameEncryptionConvertsEveryNameOrStopsBeforeRenamingWhenAnEntryIsInUse(bool inUse)
+	{
+		tray.SetRegistered(true);
+		CryptoMount vault = MountedVault();
+		string folder = vault.LocalPath();
+		string sub = Path.Combine(folder, vault.ActiveCryptor.EncryptName("Sub"));
+		Directory.CreateDirectory(sub);
+		File.WriteAllText(Path.Combine(folder, vault.ActiveCryptor.EncryptName("a.txt")), "a");
+		File.WriteAllText(Path.Combine(sub, vault.ActiveCryptor.EncryptName("b.txt")), "b");
+		string[] before = Names(folder);
+		string log = null;
+		using (FileStream held = inUse ? File.Open(Path.Combine(sub, vault.ActiveCryptor.EncryptName("b.txt")), FileMode.Open, FileAccess.Read, FileShare.Read) : null)
+		{
+			Click(tray.MainWindow, "toggleNameEncryptionClick", DialogResult.Yes, form =>
+			{
+				if (form is TextInputForm)
+				{
+					log = ((TextInputForm)form).InputTextBox.Text;
+					form.Close();
+				}
+			});
+		}
+
+		Assert.Equal(inUse, CryptorSettings.Load(vault.MountPoint()).IsDefaultMode());
+		Assert.Equal(!inUse, vault.UnmountOnFailure);
+		if (inUse)
+		{
+			Assert.Equal(before, Names(folder));
+			Assert.Contains(LocalizedResources.GetText92(), log);
+			return;
+		}
+		Assert.Null(log);
+		Assert.Equal(before.Length, Names(folder).Length);
+		Assert.Subset(new HashSet<string>(Names(folder)), new HashSet<string> { "a.txt", "Sub", "Sub/b.txt" });
+	}
+
+	[Fact]
+	public void FinishPageBacksUpTheKeyFile()
+	{
+		string parent = TestSupport.NewFolder();
+		MainForm2 wizard = Create(parent, "X:", false);
+		string backup = Path.Combine(TestSupport.NewFolder(), "key.bch");
+		Click(wizard, "OnBackupClick", DialogResult.OK, form =>
+		{
+			FileDialog dialog = Get<FileDialog>(wizard, "backupSaveFileDialog");
+			Get<ComboBox>(dialog, "fileNameComboBox").Text = backup;
+			Get<Button>(dialog, "openSaveButton").PerformClick();
+		});
+
+		Assert.Equal(File.ReadAllBytes(Path.Combine(parent, "Safe", CryptorSettings.PrimaryConfigFileName)), File.ReadAllBytes(backup));
+		Assert.Equal(new[] { LocalizedResources.GetText120() }, messages);
+		Assert.False(Get<Button>(wizard, "backupButton").Enabled);
+	}
+
+	[Fact]
+	public void RemovingAMountedVaultUnmountsItAndDropsItFromTheList()
+	{
+		CryptoMount vault = MountedVault();
+		Click(tray.MainWindow, "btnRemove");
+
+		Assert.False(vault.UnmountOnFailure);
+		Assert.Empty(tray.Vaults);
+		Assert.Empty(VolumeRegistry.LoadVolumes());
+	}
+
+	// The next run as Program.Main makes it: the settings read again, the app password asked for
+	// when one is set, a new tray controller initialized.
+	TrayController NextRun(string appPassword = null)
+	{
+		typeof(VolumeRegistry).GetField("passwordProvider", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		Settings.Default.Reload();
+		if (Settings.Default.apw)
+		{
+			LoginDialog login = new LoginDialog();
+			Type(login, "passwordTextBox", "wrong");
+			Click(login, "OnOkClick");
+			Type(login, "passwordTextBox", appPassword);
+			Click(login, "OnOkClick");
+			Assert.Equal(DialogResult.OK, login.DialogResult);
+		}
+		tray.TrayIcon.Dispose();
+		Program.MainContext = new TrayController();
+		Answering(Program.MainContext.Initialize);
+		return Program.MainContext;
+	}
+
+	[Theory]
+	[InlineData(null)]
+	[InlineData("app word")]
+	public void VaultListIsLoadedOnTheNextRunAlsoWhenAnAppPasswordEncryptsIt(string appPassword)
+	{
+		CryptoMount vault = Vault();
+		if (appPassword != null)
+		{
+			VolumeRegistry.SetPasswordProvider(new StringProtector(appPassword));
+		}
+
+		CryptoMount loaded = Assert.Single(NextRun(appPassword).Vaults);
+		Assert.Equal(new[] { vault.LocalPath(), vault.DriveLetter(), Password }, new[] { loaded.LocalPath(), loaded.DriveLetter(), loaded.CryptorSetting() });
+		Assert.Equal(appPassword == null ? new string[0] : new[] { LocalizedResources.GetText146() }, messages);
+	}
+
+	[Fact]
+	public void LegacySingleVaultSettingIsMigratedOnce()
+	{
+		string folder = Vault().LocalPath();
+		Settings.Default.volumes = "";
+		Type protect = System.Type.GetType("System.Security.Cryptography.ProtectedData, System.Security, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
+		byte[] entropy = (byte[])typeof(CryptoHelper).GetField("s_bEntropy", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+		Settings.Default.passphrase = Convert.ToBase64String((byte[])protect.GetMethod("Protect").Invoke(null, new object[] { System.Text.Encoding.UTF8.GetBytes(Password), entropy, 0 }));
+		Settings.Default.root = folder;
+		Settings.Default.checkKey = folder;
+		Settings.Default.mountPoint = "Q:";
+		Settings.Default.label = "Old";
+		Settings.Default.Save();
+
+		for (int run = 0; run < 2; run++)
+		{
+			CryptoMount vault = Assert.Single(NextRun().Vaults);
+			Assert.Equal(new[] { folder, "Q:", "Old", Password }, new[] { vault.LocalPath(), vault.DriveLetter(), vault.NetworkHost(), vault.CryptorSetting() });
+			Assert.True(string.IsNullOrEmpty(Settings.Default.root));
+		}
+	}
+}
