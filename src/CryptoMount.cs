@@ -211,7 +211,7 @@ public sealed partial class CryptoMount
         if (this == Program.MainContext.CurrentVault() && !String.IsNullOrEmpty(Program.Options.MountPoint)) return Program.Options.MountPoint;
         if (String.IsNullOrEmpty(KeyPath()))
         {
-            KeyPath(LocalPath() + System.IO.Path.DirectorySeparatorChar + CryptorSettings.PrimaryConfigFileName);
+            KeyPath(System.IO.Path.Combine(LocalPath(), CryptorSettings.PrimaryConfigFileName));
             // Lookup errors are swallowed, so the primary path chosen above stays in place.
             try
             {

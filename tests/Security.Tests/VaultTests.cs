@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
+using System.Xml;
 using CallbackFS;
 using RenteVia.Properties;
 using Xunit;
@@ -29,17 +30,18 @@ public class VaultTests : IDisposable
 
 	public void Dispose()
 	{
-		foreach (CryptoMount vault in tray.Vaults.Where(v => v.UnmountOnFailure))
+		foreach (CryptoMount vault in Program.MainContext.Vaults.Where(v => v.UnmountOnFailure))
 		{
 			vault.Unmount();
 		}
 		CallbackFileSystem.SetRegistered(false);
 		typeof(VolumeRegistry).GetField("passwordProvider", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-		tray.TrayIcon.Dispose();
+		Program.MainContext.TrayIcon.Dispose();
 		foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
 		{
 			form.Dispose();
 		}
+		MainForm2.IsWindowOpen = false;
 	}
 
 	static object Call(object target, string method, params object[] args)
@@ -65,8 +67,8 @@ public class VaultTests : IDisposable
 		return (T)type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 	}
 
-	// Runs the action while a timer answers the dialogs it opens: a message box gets `reply` (its
-	// text goes to messages), any other form is handed to `handle`.
+	// Runs the action while a timer answers the dialogs it opens: a message box (Mono's form) gets
+	// `reply` (its text goes to messages), any other form is handed to `handle`.
 	void Answering(Action action, DialogResult reply = DialogResult.Yes, Action<Form> handle = null)
 	{
 		HashSet<Form> seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
@@ -97,9 +99,22 @@ public class VaultTests : IDisposable
 		Answering(() => Call(form, handler, null, EventArgs.Empty), reply, handle);
 	}
 
-	static void Type(Control control, string field, string text)
+	static void Put(Control control, string field, string text)
 	{
 		Get<TextBox>(control, field).Text = text;
+	}
+
+	// A wrong value that a test puts in one of the wizard's fields in place of the good one.
+	string badField, badValue;
+
+	void Enter(Control control, string field, string text)
+	{
+		Put(control, field, field == badField ? badValue : text);
+	}
+
+	static string Text(int number)
+	{
+		return (string)typeof(LocalizedResources).GetMethod("GetText" + number).Invoke(null, null);
 	}
 
 	// The wizard as the main window's Add opens it (advanced mode), or as the first run opens it
@@ -119,19 +134,20 @@ public class VaultTests : IDisposable
 		{
 			Click(wizard, "OnNextClick");
 		}
-		Type(wizard, "folderTextBox", parent);
-		Type(wizard, "folderNameTextBox", "Safe");
+		Enter(wizard, "folderTextBox", parent);
+		Enter(wizard, "folderNameTextBox", "Safe");
 		Click(wizard, "OnNextClick");
 		Get<ComboBox>(wizard, "driveComboBox").SelectedItem = letter;
 		Click(wizard, "OnNextClick");
 		Control setter = Get<Control>(wizard, "passwordSetter");
-		Type(setter, "newTextBox", Password);
-		Type(setter, "repeatTextBox", Password);
+		Enter(setter, "newTextBox", Password);
+		Enter(setter, "repeatTextBox", Password);
 		Click(wizard, "OnNextClick");
 		if (!firstRun)
 		{
 			Get<CheckBox>(wizard, "rememberSettingsCheckBox").Checked = mountAtStart;
-			Type(wizard, "chunkSizeTextBox", "8192");
+			Enter(wizard, "chunkSizeTextBox", "8192");
+			Enter(wizard, "volumeNameTextBox", "Safe");
 			Click(wizard, "OnNextClick");
 		}
 		return wizard;
@@ -164,17 +180,18 @@ public class VaultTests : IDisposable
 	}
 
 	// A vault made in the wizard, listed, not mounted; its password kept or not.
-	CryptoMount Vault(bool keepPassword = true)
+	CryptoMount Vault(bool keepPassword = true, bool encryptNames = false)
 	{
 		MainForm2 wizard = new MainForm2();
 		wizard.Show();
-		Type(wizard, "folderTextBox", TestSupport.NewFolder());
-		Type(wizard, "folderNameTextBox", "Safe");
+		Put(wizard, "folderTextBox", TestSupport.NewFolder());
+		Put(wizard, "folderNameTextBox", "Safe");
 		Control setter = Get<Control>(wizard, "passwordSetter");
-		Type(setter, "newTextBox", Password);
-		Type(setter, "repeatTextBox", Password);
+		Put(setter, "newTextBox", Password);
+		Put(setter, "repeatTextBox", Password);
 		Get<CheckBox>(wizard, "keepPasswordCheckBox").Checked = keepPassword;
 		Get<CheckBox>(wizard, "rememberSettingsCheckBox").Checked = false;
+		Get<CheckBox>(wizard, "defaultModeCheckBox").Checked = encryptNames;
 		Get<TabControl>(wizard, "wizardTabs").SelectedTab = Get<TabPage>(wizard, "settingsPage");
 		Click(wizard, "OnNextClick");
 		wizard.Close();
@@ -191,7 +208,7 @@ public class VaultTests : IDisposable
 		MainForm2 wizard = new MainForm2();
 		wizard.SwitchToImportMode();
 		wizard.Show();
-		Type(wizard, "folderTextBox", folder);
+		Put(wizard, "folderTextBox", folder);
 		Click(wizard, "OnNextClick");
 		Get<ComboBox>(wizard, "driveComboBox").SelectedItem = "W:";
 		Click(wizard, "OnNextClick");
@@ -210,33 +227,42 @@ public class VaultTests : IDisposable
 		Assert.True(wizard.IsDisposed);
 	}
 
-	[Fact]
-	public void WizardEditsAVaultsSettingsAndTheListKeepsThem()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void WizardEditsAVaultsSettingsAndTheListKeepsThemAndAMountedVaultMovesToItsNewLetter(bool mounted)
 	{
-		CryptoMount vault = Vault();
+		CryptoMount vault = mounted ? MountedVault() : Vault();
 		tray.MainWindow.Show();
 		Select(vault);
 		Click(tray.MainWindow, "editDriveClick", DialogResult.Yes, form =>
 		{
 			Get<ComboBox>(form, "driveComboBox").SelectedItem = "V:";
 			Click(form, "OnNextClick");
-			Type(form, "volumeNameTextBox", "Renamed");
-			Get<CheckBox>(form, "keepPasswordCheckBox").Checked = false;
+			Put(form, "volumeNameTextBox", "Renamed");
 			Get<CheckBox>(form, "forceRemovableCheckBox").Checked = true;
 			Click(form, "OnNextClick");
 		});
 
+		// The vault's own key file is no custom one, so the wizard does not ask about it.
+		Assert.DoesNotContain(LocalizedResources.GetText153(), messages);
 		CryptoMount saved = Assert.Single(VolumeRegistry.LoadVolumes());
 		Assert.Equal(Tuple.Create("V:", "Renamed", true), Tuple.Create(saved.DriveLetter(), saved.NetworkHost(), saved.ForceRemovableMode()));
 		Assert.Same(vault, Assert.Single(tray.Vaults));
+		Assert.Equal(mounted, vault.UnmountOnFailure);
+		if (mounted)
+		{
+			Assert.Equal(vault.LocalPath(), Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\RenteVia\MountPoints").GetValue("V:"));
+		}
 	}
 
 	// Selects the vault's row in the main window's list, as a click on it does.
-	void Select(CryptoMount vault)
+	Control Select(CryptoMount vault)
 	{
 		Call(tray.MainWindow, "RefreshLayout");
 		Control row = Get<Control>(tray.MainWindow, "tableLayoutPanelClassic").Controls.Cast<Control>().Single(c => c.Tag == vault);
 		Call(tray.MainWindow, "menuItemClick", row, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+		return row;
 	}
 
 	// The tray menu's mount/unmount entry of the vault, after Initialize has built the menu.
@@ -255,8 +281,9 @@ public class VaultTests : IDisposable
 		CryptoMount vault = Assert.Single(tray.Vaults);
 		tray.MainWindow.Show();
 		CallbackFileSystem.SetRegistered(registered);
-		Action[] mounts = { () => Answering(Toggle(vault).PerformClick), () => { Select(vault); Click(tray.MainWindow, "btnMount"); }, () => { Select(vault); Answering(() => Call(tray.MainWindow, "menuItemDoubleClick", Get<Control>(tray.MainWindow, "driveListControlSelected"), null)); } };
-		Action[] unmounts = { () => Answering(Toggle(vault).PerformClick), () => { Select(vault); Click(tray.MainWindow, "btnUnmount"); }, () => Answering(Toggle(vault).PerformClick) };
+		Action toggle = () => Answering(Toggle(vault).PerformClick);
+		Action[] mounts = { toggle, () => { Select(vault); Click(tray.MainWindow, "btnMount"); }, () => Answering(() => Call(tray.MainWindow, "menuItemDoubleClick", Select(vault), EventArgs.Empty)) };
+		Action[] unmounts = { toggle, () => { Select(vault); Click(tray.MainWindow, "btnUnmount"); }, toggle };
 		for (int i = 0; i < mounts.Length; i++)
 		{
 			mounts[i]();
@@ -292,13 +319,13 @@ public class VaultTests : IDisposable
 		tray.MainWindow.Show();
 		CallbackFileSystem.SetRegistered(registered);
 		PasswordForm prompt = Prompt(vault);
-		Type(prompt, "passwordTextBox", "wrong");
+		Put(prompt, "passwordTextBox", "wrong");
 		Click(prompt, "OnOkClick");
 		Assert.Equal(new[] { LocalizedResources.GetText146() }, messages);
 		Assert.Equal("", Get<TextBox>(prompt, "passwordTextBox").Text);
 		messages.Clear();
 
-		Type(prompt, "passwordTextBox", Password);
+		Put(prompt, "passwordTextBox", Password);
 		Get<CheckBox>(prompt, "keepPasswordCheckBox").Checked = keep;
 		Click(prompt, "OnOkClick");
 		Assert.True(prompt.IsDisposed);
@@ -317,9 +344,9 @@ public class VaultTests : IDisposable
 		return new CryptoHelper(password, key.WrappedKey, key.KeySizeBits, key.ChunkSize, key.GetSaltBytes(), key.Iterations, true);
 	}
 
-	CryptoMount MountedVault()
+	CryptoMount MountedVault(bool encryptNames = false)
 	{
-		CryptoMount vault = Vault();
+		CryptoMount vault = Vault(true, encryptNames);
 		CallbackFileSystem.SetRegistered(true);
 		vault.MountHidden();
 		tray.MainWindow.Show();
@@ -335,12 +362,12 @@ public class VaultTests : IDisposable
 		Click(tray.MainWindow, "changePasswordClick", DialogResult.OK, form =>
 		{
 			Control changer = Get<Control>(form, "passwordChanger");
-			Type(changer, "oldTextBox", "wrong");
-			Type(changer, "newTextBox", "new word");
-			Type(changer, "repeatTextBox", "new word");
+			Put(changer, "oldTextBox", "wrong");
+			Put(changer, "newTextBox", "new word");
+			Put(changer, "repeatTextBox", "new word");
 			Get<Button>(form, "buttonOK").PerformClick();
 			refused = Get<Label>(form, "labelError").Visible && form.Visible;
-			Type(changer, "oldTextBox", Password);
+			Put(changer, "oldTextBox", Password);
 			Get<Button>(form, "buttonOK").PerformClick();
 		});
 
@@ -370,21 +397,25 @@ public class VaultTests : IDisposable
 		return Directory.GetFileSystemEntries(folder, "*", SearchOption.AllDirectories).Select(n => n.Substring(folder.TrimEnd('/').Length + 1)).OrderBy(n => n).ToArray();
 	}
 
+	// The menu entry of a mounted vault: a check pass over every entry, then every name converted
+	// and the key file's mode flipped. A name that does not convert (a file not the vault's) stays.
 	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void SwitchingNameEncryptionConvertsEveryNameOrStopsBeforeRenamingWhenAnEntryIsInUse(bool inUse)
+	[InlineData(true, false)]
+	[InlineData(false, false)]
+	[InlineData(true, true)]
+	public void SwitchingNameEncryptionConvertsEveryNameOrStopsBeforeRenamingWhenAnEntryIsInUse(bool encrypted, bool inUse)
 	{
 		tray.SetRegistered(true);
-		CryptoMount vault = MountedVault();
+		CryptoMount vault = MountedVault(encrypted);
 		string folder = vault.LocalPath();
-		string sub = Path.Combine(folder, vault.ActiveCryptor.EncryptName("Sub"));
-		Directory.CreateDirectory(sub);
-		File.WriteAllText(Path.Combine(folder, vault.ActiveCryptor.EncryptName("a.txt")), "a");
-		File.WriteAllText(Path.Combine(sub, vault.ActiveCryptor.EncryptName("b.txt")), "b");
+		Func<string, string> stored = name => encrypted ? vault.ActiveCryptor.EncryptName(name) : name;
+		Directory.CreateDirectory(Path.Combine(folder, stored("Sub")));
+		File.WriteAllText(Path.Combine(folder, stored("a.txt")), "a");
+		File.WriteAllText(Path.Combine(folder, stored("Sub"), stored("b.txt")), "b");
+		File.WriteAllText(Path.Combine(folder, "foreign"), "c");
 		string[] before = Names(folder);
 		string log = null;
-		using (FileStream held = inUse ? File.Open(Path.Combine(sub, vault.ActiveCryptor.EncryptName("b.txt")), FileMode.Open, FileAccess.Read, FileShare.Read) : null)
+		using (FileStream held = inUse ? File.Open(Path.Combine(folder, stored("Sub"), stored("b.txt")), FileMode.Open, FileAccess.Read, FileShare.Read) : null)
 		{
 			Click(tray.MainWindow, "toggleNameEncryptionClick", DialogResult.Yes, form =>
 			{
@@ -396,7 +427,7 @@ public class VaultTests : IDisposable
 			});
 		}
 
-		Assert.Equal(inUse, CryptorSettings.Load(vault.MountPoint()).IsDefaultMode());
+		Assert.Equal(encrypted == inUse, CryptorSettings.Load(vault.MountPoint()).IsDefaultMode());
 		Assert.Equal(!inUse, vault.UnmountOnFailure);
 		if (inUse)
 		{
@@ -405,8 +436,9 @@ public class VaultTests : IDisposable
 			return;
 		}
 		Assert.Null(log);
+		encrypted = !encrypted;
 		Assert.Equal(before.Length, Names(folder).Length);
-		Assert.Subset(new HashSet<string>(Names(folder)), new HashSet<string> { "a.txt", "Sub", "Sub/b.txt" });
+		Assert.Subset(new HashSet<string>(Names(folder)), new HashSet<string> { stored("a.txt"), stored("Sub"), stored("Sub") + "/" + stored("b.txt"), stored("foreign"), CryptorSettings.PrimaryConfigFileName });
 	}
 
 	[Fact]
@@ -447,13 +479,13 @@ public class VaultTests : IDisposable
 		if (Settings.Default.apw)
 		{
 			LoginDialog login = new LoginDialog();
-			Type(login, "passwordTextBox", "wrong");
+			Put(login, "passwordTextBox", "wrong");
 			Click(login, "OnOkClick");
-			Type(login, "passwordTextBox", appPassword);
+			Put(login, "passwordTextBox", appPassword);
 			Click(login, "OnOkClick");
 			Assert.Equal(DialogResult.OK, login.DialogResult);
 		}
-		tray.TrayIcon.Dispose();
+		Program.MainContext.TrayIcon.Dispose();
 		Program.MainContext = new TrayController();
 		Answering(Program.MainContext.Initialize);
 		return Program.MainContext;
@@ -480,7 +512,7 @@ public class VaultTests : IDisposable
 	{
 		string folder = Vault().LocalPath();
 		Settings.Default.volumes = "";
-		Type protect = System.Type.GetType("System.Security.Cryptography.ProtectedData, System.Security, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
+		Type protect = Type.GetType("System.Security.Cryptography.ProtectedData, System.Security, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
 		byte[] entropy = (byte[])typeof(CryptoHelper).GetField("s_bEntropy", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 		Settings.Default.passphrase = Convert.ToBase64String((byte[])protect.GetMethod("Protect").Invoke(null, new object[] { System.Text.Encoding.UTF8.GetBytes(Password), entropy, 0 }));
 		Settings.Default.root = folder;
@@ -495,5 +527,60 @@ public class VaultTests : IDisposable
 			Assert.Equal(new[] { folder, "Q:", "Old", Password }, new[] { vault.LocalPath(), vault.DriveLetter(), vault.NetworkHost(), vault.CryptorSetting() });
 			Assert.True(string.IsNullOrEmpty(Settings.Default.root));
 		}
+	}
+
+	[Theory]
+	[InlineData("folderTextBox", "", 89)]
+	[InlineData("folderTextBox", "/nowhere/at/all", 134)]
+	[InlineData("folderNameTextBox", "", 88)]
+	[InlineData("folderNameTextBox", ".", 79)]
+	[InlineData("repeatTextBox", "other", 0)]
+	[InlineData("newTextBox", "", 0)]
+	[InlineData("volumeNameTextBox", "a name longer than thirty-two chars", 80)]
+	[InlineData("chunkSizeTextBox", "4100", 57)]
+	public void WizardRefusesABadInputOnItsPageAndMakesNoVault(string field, string value, int text)
+	{
+		badField = field;
+		badValue = value;
+		string parent = TestSupport.NewFolder();
+		MainForm2 wizard = Create(parent, "X:");
+
+		string error = text == 0 ? Get<RenteVia.Controls.PasswordSetter>(wizard, "passwordSetter").Error : Text(text);
+		Assert.Equal(new[] { error }, messages.Distinct());
+		Assert.Empty(Directory.GetFileSystemEntries(parent));
+		Assert.Empty(tray.Vaults);
+	}
+
+	// A key file that does not load, or a missing folder, keeps the vault from mounting; the reason
+	// is shown.
+	[Theory]
+	[InlineData("keyEncryptionMethods/algorithm", "DSA", 74)]
+	[InlineData("PublicKeyEncryptionMethod/algorithm", "AES", 71)]
+	[InlineData("DkRounds", "100", 75)]
+	[InlineData("IvRoundLength", "4100", 73)]
+	[InlineData("Compression", "1", 77)]
+	[InlineData("HmacLength", "7", 76)]
+	[InlineData(null, null, 85)]
+	public void AKeyFileThatDoesNotLoadOrAMissingFolderKeepsTheVaultFromMounting(string element, string value, int text)
+	{
+		CryptoMount vault = Vault();
+		XmlDocument key = new XmlDocument { XmlResolver = null };
+		key.Load(vault.MountPoint());
+		if (element == null)
+		{
+			Directory.Delete(vault.LocalPath(), true);
+		}
+		else
+		{
+			key.SelectSingleNode("//Metadata/" + element).InnerText = value;
+			key.Save(vault.MountPoint());
+		}
+		CallbackFileSystem.SetRegistered(true);
+		tray.MainWindow.Show();
+		Select(vault);
+		Click(tray.MainWindow, "btnMount");
+
+		Assert.Equal(new[] { element == null ? Text(text) : LocalizedResources.GetText61() + " " + Text(text) }, messages);
+		Assert.False(vault.UnmountOnFailure);
 	}
 }
