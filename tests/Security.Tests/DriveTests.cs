@@ -154,16 +154,7 @@ public class DriveTests
 	static CryptoMount NewVault(bool encryptNames)
 	{
 		TestSupport.ResetProgram().TrayIcon = new System.Windows.Forms.NotifyIcon();
-		CryptoMount mount = new CryptoMount(TestSupport.NewFolder(), "X:");
-		mount.CryptorSetting("pass word");
-		mount.Volume(new CryptorSettings());
-		mount.Volume().SetDefaultMode(encryptNames);
-		mount.ActiveCryptor = new CryptoHelper(mount.Volume().KeySizeBits, mount.Volume().ChunkSize, mount.Volume().Iterations, mount.CanEncryptNames());
-		mount.Volume().KeyLengthBytes = mount.ActiveCryptor.GetKeyLength();
-		mount.Volume().WrappedKey = mount.ActiveCryptor.WrapKey(mount.CryptorSetting());
-		mount.Volume().SetSalt(mount.ActiveCryptor.Key);
-		mount.Volume().Save(mount.MountPoint());
-		return mount;
+		return TestSupport.NewVault("X:", encryptNames);
 	}
 
 	static byte[] Bytes(int count, int seed)

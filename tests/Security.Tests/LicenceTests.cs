@@ -103,15 +103,7 @@ public class LicenceTests
 	/// </summary>
 	static CryptoMount AddVault(TrayController tray, string drive, bool encryptNames)
 	{
-		CryptoMount mount = new CryptoMount(TestSupport.NewFolder(), drive);
-		mount.CryptorSetting("pass word");
-		mount.Volume(new CryptorSettings());
-		mount.Volume().SetDefaultMode(encryptNames);
-		mount.ActiveCryptor = new CryptoHelper(mount.Volume().KeySizeBits, mount.Volume().ChunkSize, mount.Volume().Iterations, mount.CanEncryptNames());
-		mount.Volume().KeyLengthBytes = mount.ActiveCryptor.GetKeyLength();
-		mount.Volume().WrappedKey = mount.ActiveCryptor.WrapKey(mount.CryptorSetting());
-		mount.Volume().SetSalt(mount.ActiveCryptor.Key);
-		mount.Volume().Save(mount.MountPoint());
+		CryptoMount mount = TestSupport.NewVault(drive, encryptNames);
 		tray.Vaults.Add(mount);
 		return mount;
 	}

@@ -19,6 +19,24 @@ static class TestSupport
 	}
 
 	/// <summary>
+	/// A vault as the wizard makes one (MainForm2.CreateMount): its own folder, the key file written,
+	/// the password "pass word" kept; not listed, not mounted.
+	/// </summary>
+	public static CryptoMount NewVault(string drive, bool encryptNames)
+	{
+		CryptoMount mount = new CryptoMount(NewFolder(), drive);
+		mount.CryptorSetting("pass word");
+		mount.Volume(new CryptorSettings());
+		mount.Volume().SetDefaultMode(encryptNames);
+		mount.ActiveCryptor = new CryptoHelper(mount.Volume().KeySizeBits, mount.Volume().ChunkSize, mount.Volume().Iterations, mount.CanEncryptNames());
+		mount.Volume().KeyLengthBytes = mount.ActiveCryptor.GetKeyLength();
+		mount.Volume().WrappedKey = mount.ActiveCryptor.WrapKey(mount.CryptorSetting());
+		mount.Volume().SetSalt(mount.ActiveCryptor.Key);
+		mount.Volume().Save(mount.MountPoint());
+		return mount;
+	}
+
+	/// <summary>
 	/// Settings back to their defaults, and a tray controller that has not been initialized.
 	/// </summary>
 	public static TrayController ResetProgram()

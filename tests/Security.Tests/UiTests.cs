@@ -54,19 +54,12 @@ public class UiTests : IDisposable
 		TestSupport.ResetProgram();
 	}
 
-	// A vault as the wizard makes one (see DriveTests), not mounted at start.
+	// A vault as the wizard makes one (TestSupport.NewVault), not mounted at start.
 	static CryptoMount NewVault(string name, string letter)
 	{
-		CryptoMount vault = new CryptoMount(TestSupport.NewFolder(), letter);
+		CryptoMount vault = TestSupport.NewVault(letter, false);
 		vault.NetworkHost(name);
 		vault.rememberSettings = false;
-		vault.Volume(new CryptorSettings());
-		vault.ActiveCryptor = new CryptoHelper(vault.Volume().KeySizeBits, vault.Volume().ChunkSize, vault.Volume().Iterations, true);
-		vault.Volume().KeyLengthBytes = vault.ActiveCryptor.GetKeyLength();
-		vault.Volume().WrappedKey = vault.ActiveCryptor.WrapKey("pass word");
-		vault.Volume().SetSalt(vault.ActiveCryptor.Key);
-		vault.Volume().Save(vault.MountPoint());
-		vault.CryptorSetting("pass word");
 		return vault;
 	}
 
