@@ -34,7 +34,6 @@ public sealed partial class MainForm
 
             Owner.Invoke(new Action(delegate
             {
-                ProgressDialogForm.SetCancelEnabled(true);
                 ProgressDialogForm.Close();
                 if (!success)
                 {
@@ -42,7 +41,6 @@ public sealed partial class MainForm
                     logForm.InputTextBox.Text = Log.ToString();
                     logForm.ShowDialog(Owner);
                 }
-                Program.MainContext.RebuildMenu();
             }));
         }
     }
