@@ -677,7 +677,7 @@ public sealed partial class CryptoMount
 
         Volume().SetDefaultMode(!Volume().IsDefaultMode());
         Volume().Save(MountPoint());
-        MountHidden();
+        work.Invoke(new Action(MountHidden));
 
         return result;
     }

@@ -246,7 +246,7 @@ public sealed partial class MainForm : Form
     }
 
     /// <summary>
-    /// Marshals to the UI thread when needed, because RefreshUI can be called from worker threads.
+    /// Marshals to the UI thread when needed, because RebuildMenu can be called from worker threads.
     /// </summary>
     public void RefreshLayout()
     {
@@ -338,7 +338,7 @@ public sealed partial class MainForm : Form
             items.Add(menuItemForgetPassword);
         }
 
-        // Advanced mode rebuilds the whole list from CloudStorageList on every refresh. A
+        // Advanced mode rebuilds the whole list from the tray's Vaults on every refresh. A
         // selection made earlier points at disposed rows, so panel13 is hidden to match.
         if (VolumeRegistry.GetAdvancedMode())
         {

@@ -1542,7 +1542,7 @@ public sealed class MainForm2 : Form
 	{
 		try
 		{
-			// Default mode requires the unlimited state. Without it the click is undone and a
+			// Default mode requires IsRegistered(). Without it the click is undone and a
 			// message is shown.
 			if (!Program.MainContext.IsRegistered())
 			{

@@ -31,7 +31,7 @@ public static class VaultRegistry
 	{
 		using (RegistryKey key = Registry.CurrentUser.CreateSubKey(VaultsKey))
 		{
-			key.SetValue(vault.LocalPath(), vault.DriveLetter());
+			key.SetValue(vault.LocalPath(), vault.DriveLetter() ?? string.Empty);
 		}
 	}
 }

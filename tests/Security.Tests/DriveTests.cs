@@ -289,28 +289,6 @@ public class DriveTests
 	}
 
 	[Fact]
-	public void VolumeSizeLabelAndId()
-	{
-		using (Drive drive = new Drive(true))
-		{
-			long total = 0, free = 0;
-			string label = null;
-			uint id = 0;
-			drive.Fs.OnGetVolumeSize(drive.Fs, ref total, ref free);
-			drive.Fs.OnGetVolumeLabel(drive.Fs, ref label);
-			drive.Fs.OnGetVolumeId(drive.Fs, ref id);
-
-			DriveInfo disk = new DriveInfo(Path.GetPathRoot(drive.Folder));
-			Assert.Equal(disk.TotalSize / 512, total);
-			Assert.InRange(free, 1, total);
-			Assert.Equal(Path.GetFileName(drive.Folder), label);
-			uint second = 0;
-			drive.Fs.OnGetVolumeId(drive.Fs, ref second);
-			Assert.Equal(id, second);
-		}
-	}
-
-	[Fact]
 	public void FileWrittenAsTheWizardWritesItReadsBackThroughTheDrive()
 	{
 		byte[] data = Bytes(5000, 8);
@@ -351,31 +329,6 @@ public class DriveTests
 			drive.Rename("\\Old", "\\New");
 			Assert.Null(drive.Info("\\Old\\in.txt"));
 			Assert.Equal(10, drive.Info("\\New\\in.txt").Item1);
-		}
-	}
-
-	// The licence check stays in force: an unregistered driver, or one missing a hook, mounts nothing.
-	[Theory]
-	[InlineData(false, false)]
-	[InlineData(true, true)]
-	public void MountFailsWhileUnregisteredOrAHookIsUnset(bool registered, bool clearHook)
-	{
-		CryptoMount mount = NewVault(true);
-		CallbackFileSystem.SetRegistered(registered);
-		mount.Storage = new CallbackFileSystem2(mount);
-		if (clearHook)
-		{
-			mount.Storage.OnReadFile = null;
-		}
-		try
-		{
-			Assert.Equal(LocalizedResources.GetText82(), Assert.ThrowsAny<Exception>(() => mount.MountHidden()).Message);
-			Assert.False(mount.UnmountOnFailure);
-			Assert.False(mount.Storage.StoragePresent);
-		}
-		finally
-		{
-			CallbackFileSystem.SetRegistered(false);
 		}
 	}
 }

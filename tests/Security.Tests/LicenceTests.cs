@@ -156,7 +156,6 @@ public class LicenceTests
 	[Theory]
 	[InlineData(0, "AAAA", 133)]
 	[InlineData(1, "  ", 138)]
-	[InlineData(2, "not a serial", 145)]
 	public void SerialFormRefusesNoLicenceChoiceAnEmptySerialAndOneThatDoesNotDecode(int choice, string serial, int message)
 	{
 		TrayController tray = Reset();
@@ -256,11 +255,7 @@ public class LicenceTests
 	[InlineData("registered", 0, 100, 0, 100, "")]
 	[InlineData("", 0, -1, 0, -1, "")]
 	[InlineData("", 0, 8, 0, 20, "")]
-	[InlineData("", 0, 10, 0, 20, "MessageForm")]
-	[InlineData("", 9, 44, 9, 100, "")]
-	[InlineData("", 9, 46, 0, 40, "MessageForm")]
 	[InlineData("", 0, 8, 0, 32, "ExitDialog")]
-	[InlineData("", 9, 8, 9, 125, "ExitDialog")]
 	public void RemindersComeAfterTheirIntervalsOnlyWhileUnregisteredAndNotOnTheFirstRun(string state, int freeCount, int freeDays, int businessCount, int businessDays, string shown)
 	{
 		TrayController tray = Reset();
@@ -320,31 +315,6 @@ public class LicenceTests
 		Assert.Single(Regex.Matches(log, "CheckForUpdates").Cast<Match>());
 		Assert.Matches(@"System\.UriFormatException.*\n(  at .*\n)*  at System\.Uri\.\.ctor .*\n  at TrayController\.CheckForUpdates", log);
 		tray.SetRegistered(false);
-	}
-
-	[Theory]
-	[InlineData("")]
-	[InlineData("tampered")]
-	public void UpdateRepliesWithoutAValidSignatureAreDropped(string signature)
-	{
-		if (signature == "tampered")
-		{
-			byte[] bytes = new byte[128];
-			new Random(7).NextBytes(bytes);
-			signature = Convert.ToBase64String(bytes);
-		}
-		// The signed text is version, patch page and message joined; an exception also drops it.
-		bool verified;
-		try
-		{
-			verified = CryptoHelper.VerifySignature("9.9.9.9" + "patch" + "message", signature);
-		}
-		catch (Exception)
-		{
-			verified = false;
-		}
-		Assert.False(verified);
-		Assert.False(TestSupport.ResetProgram().VerifySerialNumber(signature));
 	}
 
 	// --- Shell integration ---

@@ -205,7 +205,11 @@ public class UiTests : IDisposable
 		Answering(() => Get<Button>(main, "buttonSelectCloudStorageDirectory").PerformClick(), wizard => { wizardMode = Get<int>(wizard, "mode"); wizard.Close(); });
 		Assert.Equal(2, wizardMode);
 
+		// No letter chosen (the list's entries are not the stored "X:"): the list is saved without one.
 		ComboBox letters = Get<ComboBox>(main, "comboBoxLetters");
+		Answering(() => Get<Button>(main, "btnConfirmChanges").PerformClick(), Press(0));
+		Assert.Null(VolumeRegistry.LoadVolumes().Single().DriveLetter());
+		tray.ShowMainItem.PerformClick();
 		letters.SelectedIndex = letters.Items.IndexOf("Q" + StringTable.GetString(-231598888));
 		Get<Button>(main, "btnConfirmChanges").PerformClick();
 		Assert.False(main.Visible);

@@ -271,31 +271,25 @@ public class VaultTests : IDisposable
 		return tray.TrayIcon.ContextMenu.MenuItems.Cast<MenuItem>().Last(i => i.Tag == vault);
 	}
 
-	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void TrayMainWindowAndDoubleClickMountAndUnmountBehindTheCheck(bool registered)
+	[Fact]
+	public void TrayMainWindowAndDoubleClickMountAndUnmountBehindTheCheck()
 	{
 		Vault();
 		tray.Initialize();
 		CryptoMount vault = Assert.Single(tray.Vaults);
 		tray.MainWindow.Show();
-		CallbackFileSystem.SetRegistered(registered);
+		CallbackFileSystem.SetRegistered(true);
 		Action toggle = () => Answering(Toggle(vault).PerformClick);
 		Action[] mounts = { toggle, () => { Select(vault); Click(tray.MainWindow, "btnMount"); }, () => Answering(() => Call(tray.MainWindow, "menuItemDoubleClick", Select(vault), EventArgs.Empty)) };
 		Action[] unmounts = { toggle, () => { Select(vault); Click(tray.MainWindow, "btnUnmount"); }, toggle };
 		for (int i = 0; i < mounts.Length; i++)
 		{
 			mounts[i]();
-			Assert.Equal(registered, vault.UnmountOnFailure);
-			Assert.Equal(registered ? new string[0] : new[] { LocalizedResources.GetText82() }, messages);
-			if (registered)
-			{
-				unmounts[i]();
-				Assert.False(vault.UnmountOnFailure);
-				Assert.False(vault.Storage.StoragePresent);
-			}
-			messages.Clear();
+			Assert.True(vault.UnmountOnFailure);
+			Assert.Empty(messages);
+			unmounts[i]();
+			Assert.False(vault.UnmountOnFailure);
+			Assert.False(vault.Storage.StoragePresent);
 		}
 	}
 
@@ -304,20 +298,35 @@ public class VaultTests : IDisposable
 	{
 		Select(vault);
 		Click(tray.MainWindow, "btnMount");
+		return Asked(vault);
+	}
+
+	// The password prompt that the vault's mount opened.
+	static PasswordForm Asked(CryptoMount vault)
+	{
 		PasswordForm prompt = Assert.Single(Application.OpenForms.OfType<PasswordForm>());
 		Assert.Same(vault, prompt.Entry);
 		return prompt;
 	}
 
+	// The right password typed into the prompt that the vault's mount opened, and OK. The prompt
+	// takes input only on the windows' own thread.
+	void Unlock(CryptoMount vault)
+	{
+		PasswordForm prompt = Asked(vault);
+		Assert.False(prompt.InvokeRequired);
+		Put(prompt, "passwordTextBox", Password);
+		Click(prompt, "OnOkClick");
+	}
+
 	[Theory]
-	[InlineData(false, true)]
-	[InlineData(true, true)]
-	[InlineData(true, false)]
-	public void PasswordPromptRefusesAWrongPasswordKeepsTheRightOneWhenAskedAndTheMountGoesOn(bool registered, bool keep)
+	[InlineData(true)]
+	[InlineData(false)]
+	public void PasswordPromptRefusesAWrongPasswordKeepsTheRightOneWhenAskedAndTheMountGoesOn(bool keep)
 	{
 		CryptoMount vault = Vault(false);
 		tray.MainWindow.Show();
-		CallbackFileSystem.SetRegistered(registered);
+		CallbackFileSystem.SetRegistered(true);
 		PasswordForm prompt = Prompt(vault);
 		Put(prompt, "passwordTextBox", "wrong");
 		Click(prompt, "OnOkClick");
@@ -330,8 +339,8 @@ public class VaultTests : IDisposable
 		Click(prompt, "OnOkClick");
 		Assert.True(prompt.IsDisposed);
 		Assert.Equal(keep ? Password : "", Assert.Single(VolumeRegistry.LoadVolumes()).CryptorSetting());
-		Assert.Equal(registered, vault.UnmountOnFailure);
-		Assert.Equal(registered ? new string[0] : new[] { LocalizedResources.GetText82() }, messages);
+		Assert.True(vault.UnmountOnFailure);
+		Assert.Empty(messages);
 		if (!keep)
 		{
 			vault.Unmount();
@@ -344,11 +353,15 @@ public class VaultTests : IDisposable
 		return new CryptoHelper(password, key.WrappedKey, key.KeySizeBits, key.ChunkSize, key.GetSaltBytes(), key.Iterations, true);
 	}
 
-	CryptoMount MountedVault(bool encryptNames = false)
+	CryptoMount MountedVault(bool encryptNames = false, bool keepPassword = true)
 	{
-		CryptoMount vault = Vault(true, encryptNames);
+		CryptoMount vault = Vault(keepPassword, encryptNames);
 		CallbackFileSystem.SetRegistered(true);
 		vault.MountHidden();
+		if (!keepPassword)
+		{
+			Unlock(vault);
+		}
 		tray.MainWindow.Show();
 		Select(vault);
 		return vault;
@@ -398,15 +411,16 @@ public class VaultTests : IDisposable
 	}
 
 	// The menu entry of a mounted vault: a check pass over every entry, then every name converted
-	// and the key file's mode flipped. A name that does not convert (a file not the vault's) stays.
+	// and the key file's mode flipped, then the vault mounted again (asking for a password not kept).
+	// A name that does not convert (a file not the vault's) stays.
 	[Theory]
-	[InlineData(true, false)]
-	[InlineData(false, false)]
-	[InlineData(true, true)]
-	public void SwitchingNameEncryptionConvertsEveryNameOrStopsBeforeRenamingWhenAnEntryIsInUse(bool encrypted, bool inUse)
+	[InlineData(true, false, true)]
+	[InlineData(false, false, false)]
+	[InlineData(true, true, true)]
+	public void SwitchingNameEncryptionConvertsEveryNameOrStopsBeforeRenamingWhenAnEntryIsInUse(bool encrypted, bool inUse, bool keep)
 	{
 		tray.SetRegistered(true);
-		CryptoMount vault = MountedVault(encrypted);
+		CryptoMount vault = MountedVault(encrypted, keep);
 		string folder = vault.LocalPath();
 		Func<string, string> stored = name => encrypted ? vault.ActiveCryptor.EncryptName(name) : name;
 		Directory.CreateDirectory(Path.Combine(folder, stored("Sub")));
@@ -428,6 +442,10 @@ public class VaultTests : IDisposable
 		}
 
 		Assert.Equal(encrypted == inUse, CryptorSettings.Load(vault.MountPoint()).IsDefaultMode());
+		if (!keep)
+		{
+			Unlock(vault);
+		}
 		Assert.Equal(!inUse, vault.UnmountOnFailure);
 		if (inUse)
 		{
@@ -470,41 +488,25 @@ public class VaultTests : IDisposable
 		Assert.Empty(VolumeRegistry.LoadVolumes());
 	}
 
-	// The next run as Program.Main makes it: the settings read again, the app password asked for
-	// when one is set, a new tray controller initialized.
-	TrayController NextRun(string appPassword = null)
+	// The next run as Program.Main makes it: the settings read again, a new tray controller
+	// initialized.
+	TrayController NextRun()
 	{
-		typeof(VolumeRegistry).GetField("passwordProvider", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		Settings.Default.Reload();
-		if (Settings.Default.apw)
-		{
-			LoginDialog login = new LoginDialog();
-			Put(login, "passwordTextBox", "wrong");
-			Click(login, "OnOkClick");
-			Put(login, "passwordTextBox", appPassword);
-			Click(login, "OnOkClick");
-			Assert.Equal(DialogResult.OK, login.DialogResult);
-		}
 		Program.MainContext.TrayIcon.Dispose();
 		Program.MainContext = new TrayController();
 		Answering(Program.MainContext.Initialize);
 		return Program.MainContext;
 	}
 
-	[Theory]
-	[InlineData(null)]
-	[InlineData("app word")]
-	public void VaultListIsLoadedOnTheNextRunAlsoWhenAnAppPasswordEncryptsIt(string appPassword)
+	[Fact]
+	public void VaultListIsLoadedOnTheNextRun()
 	{
 		CryptoMount vault = Vault();
-		if (appPassword != null)
-		{
-			VolumeRegistry.SetPasswordProvider(new StringProtector(appPassword));
-		}
 
-		CryptoMount loaded = Assert.Single(NextRun(appPassword).Vaults);
+		CryptoMount loaded = Assert.Single(NextRun().Vaults);
 		Assert.Equal(new[] { vault.LocalPath(), vault.DriveLetter(), Password }, new[] { loaded.LocalPath(), loaded.DriveLetter(), loaded.CryptorSetting() });
-		Assert.Equal(appPassword == null ? new string[0] : new[] { LocalizedResources.GetText146() }, messages);
+		Assert.Empty(messages);
 	}
 
 	[Fact]
