@@ -35,7 +35,6 @@ namespace RenteVia.Controls
 
         public bool ShowPassword
         {
-            get { return !newTextBox.UseSystemPasswordChar; }
             set
             {
                 newTextBox.UseSystemPasswordChar = !value;

@@ -12,7 +12,6 @@ namespace Alphaleonis.Win32.Filesystem
         internal FileSystemEntryInfo(FileSystemInfo info)
         {
             this.FileName = info.Name;
-            this.FullPath = info.FullName;
             this.Attributes = info.Attributes;
             this.FileSize = info is System.IO.FileInfo file ? file.Length : 0;
             this.CreationTime = info.CreationTime;
@@ -21,8 +20,6 @@ namespace Alphaleonis.Win32.Filesystem
         }
 
         public string FileName { get; }
-
-        public string FullPath { get; }
 
         public FileAttributes Attributes { get; }
 

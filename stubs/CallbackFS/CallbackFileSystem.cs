@@ -8,7 +8,6 @@ namespace CallbackFS
 {
 	public enum CbFsStorageType
 	{
-		stDisk = 0,
 		stDiskPnP = 3,
 	}
 
@@ -50,7 +49,6 @@ namespace CallbackFS
 	/// <summary>One handle of an open file.</summary>
 	public sealed class CbFsHandleInfo
 	{
-		public object UserContext;
 	}
 
 	/// <summary>One running directory listing; UserContext keeps the file system's enumerator.</summary>
