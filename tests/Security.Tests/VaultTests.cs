@@ -35,7 +35,6 @@ public class VaultTests : IDisposable
 			vault.Unmount();
 		}
 		CallbackFileSystem.SetRegistered(false);
-		typeof(VolumeRegistry).GetField("passwordProvider", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 		Program.MainContext.TrayIcon.Dispose();
 		foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
 		{
