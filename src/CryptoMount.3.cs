@@ -199,6 +199,8 @@ public partial class CryptoMount
                 throw new MountException();
             }
 
+            // A Retry after a failed rename must not convert the contents a second time.
+            bool contentsConverted = false;
             do
             {
                 try
@@ -250,7 +252,11 @@ public partial class CryptoMount
                     }
                     else
                     {
-                        success &= CryptFolder(new DirectoryInfo(path), form, context.Progress, conversionLog, checkOnly);
+                        if (!contentsConverted)
+                        {
+                            success &= CryptFolder(new DirectoryInfo(path), form, context.Progress, conversionLog, checkOnly);
+                            contentsConverted = true;
+                        }
                         if (path != encryptedPath)
                         {
                             Directory.Move(path, encryptedPath);

@@ -358,10 +358,10 @@ public sealed partial class CryptoMount
                     AppHelper.LogDebug(StringTable.GetString(-231588882) + StorageMapping.GetName(CurrentStorageKind));
                     Storage.StorageCharacteristics = StorageMapping.Characteristics[CurrentStorageKind];
 
-                    // Plug-and-play disk storage is used only when the OS version has major >= 6
-                    // and minor > 1, and both system mount and forced network mode are on. The
-                    // characteristics set just above are then cleared.
-                    if (Environment.OSVersion.Version.Major >= 6 && Environment.OSVersion.Version.Minor > 1 && UseSystemMount() && ForceNetworkMode())
+                    // Plug-and-play disk storage is used only when the OS version is 6.2 or later,
+                    // and both system mount and forced network mode are on. The characteristics
+                    // set just above are then cleared.
+                    if (Environment.OSVersion.Version >= new Version(6, 2) && UseSystemMount() && ForceNetworkMode())
                     {
                         Storage.StorageType = CbFsStorageType.stDiskPnP;
                         Storage.StorageCharacteristics = 0;
@@ -561,8 +561,8 @@ public sealed partial class CryptoMount
                 results = 1000 / Program.MainContext.Vaults.Count;
             }
 
-            // The loop ends through the break on success, or when the size reaches 1. A size that
-            // starts at 1 or below is tried only once.
+            // The loop ends through the break on success, or through the rethrow once a size of 1
+            // or below fails. A size that starts at 1 or below is tried only once.
             do
             {
                 try
@@ -592,7 +592,7 @@ public sealed partial class CryptoMount
                     }
                     results = results / 2;
                 }
-            } while (results > 1);
+            } while (results > 0);
         }
         catch (Exception ex)
         {

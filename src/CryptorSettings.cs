@@ -248,7 +248,7 @@ public sealed class CryptorSettings
 			// throws and is wrapped below.
 			settings.FormatMajor = System.Convert.ToInt32(CryptorSettings.GetChildText(xmlNode3, "encoding"));
 			settings.FormatMinor = System.Convert.ToInt32(CryptorSettings.GetChildText(xmlNode3, "endian"));
-			if (settings.DerivationMode == "PKCS#1" && settings.FormatMajor != 1 && settings.FormatMinor != 0)
+			if (settings.DerivationMode == "PKCS#1" && (settings.FormatMajor != 1 || settings.FormatMinor != 0))
 			{
 				throw new System.Exception(LocalizedResources.GetText72());
 			}

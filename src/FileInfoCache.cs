@@ -128,19 +128,20 @@ public sealed class FileInfoCache
     DateTime now = DateTime.Now;
     e = NormalizePath(e);
     ++this.listingRequests;
-    if (this.listings.TryGetValue(e, out entry))
-    {
-      ++this.listingFound;
-      // Listings live twice as long as info entries, so 10000 ms with the default.
-      DateTime dateTime = entry.Timestamp.AddMilliseconds((double) (this.ExpiryMilliseconds * 2));
-      if (dateTime >= now)
+    lock (this.listingLock)
+      if (this.listings.TryGetValue(e, out entry))
       {
-        ++this.listingHits;
-        f = entry.Entries;
-        return true;
+        ++this.listingFound;
+        // Listings live twice as long as info entries, so 10000 ms with the default.
+        DateTime dateTime = entry.Timestamp.AddMilliseconds((double) (this.ExpiryMilliseconds * 2));
+        if (dateTime >= now)
+        {
+          ++this.listingHits;
+          f = entry.Entries;
+          return true;
+        }
+        this.listings.Remove(e);
       }
-      this.listings.Remove(e);
-    }
     ++this.listingMisses;
     return false;
   }

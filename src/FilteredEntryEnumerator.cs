@@ -60,20 +60,19 @@ public sealed class FilteredEntryEnumerator
                 }
             }
 
-            FileSystemEntryEnumerator iorig = new FileSystemEntryEnumerator(path);
-
             List<FileSystemEntryInfo> elist = new List<FileSystemEntryInfo>();
 
-            while (iorig.MoveNext())
+            using (FileSystemEntryEnumerator iorig = new FileSystemEntryEnumerator(path))
             {
-                elist.Add(iorig.Current);
+                while (iorig.MoveNext())
+                {
+                    elist.Add(iorig.Current);
+                }
             }
 
             // The listing is cached as a complete list before enumeration starts, so later readers
             // never see a partial list.
             BoxRoot.Caching.AddListing(path, elist);
-
-            iorig.Dispose();
 
             this.Enumerator = elist.GetEnumerator();
         }

@@ -978,6 +978,8 @@ public sealed partial class MainForm : Form
                 GetActiveCloudStorage().Unmount();
             }
             Program.MainContext.Vaults.Remove(GetActiveCloudStorage());
+            // The removed drive is no longer one to act on.
+            removeDriveSelection();
             VolumeRegistry.SaveVolumes(Program.MainContext.Vaults);
         }
         catch (Exception ex)
@@ -1181,7 +1183,7 @@ public sealed partial class MainForm : Form
                     }
                     else
                     {
-                        throw new Exception(string.Format(StringTable.GetString(-231596001), message));
+                        throw new Exception(string.Format(StringTable.GetString(-231596001), command));
                     }
                 }
             }

@@ -712,10 +712,10 @@ public sealed class MainForm2 : Form
 			}
 
 			// The mount is created before the page advances, so the finish page can back up its
-			// configuration file.
+			// configuration file. When no mount was created, the wizard stays on its page.
 			if (this.IsLastInputStep())
 			{
-				this.CreateMount();
+				if (!this.CreateMount()) return;
 			}
 
 			if (this.wizardTabs.SelectedIndex + 1 == this.wizardTabs.TabCount)
@@ -936,11 +936,10 @@ public sealed class MainForm2 : Form
 
 					byte[] fd = AlphaFS.File.ReadAllBytes(pn + Path.DirectorySeparatorChar + "Mobile" + Path.DirectorySeparatorChar + "Boxcryptor" + Path.DirectorySeparatorChar + sn);
 
-					FileStream fs = AlphaFS.File.Open(this.newMount.LocalPath() + Path.DirectorySeparatorChar + pst, AlphaFS.FileMode.Create, AlphaFS.FileAccess.Write);
-
-					fileSystem.WriteFile(fs, fd, 0);
-
-					fs.Close();
+					using (FileStream fs = AlphaFS.File.Open(this.newMount.LocalPath() + Path.DirectorySeparatorChar + pst, AlphaFS.FileMode.Create, AlphaFS.FileAccess.Write))
+					{
+						fileSystem.WriteFile(fs, fd, 0);
+					}
 
 					sn = "BoxCryptor.src";
 
@@ -948,11 +947,10 @@ public sealed class MainForm2 : Form
 
 					fd = AlphaFS.File.ReadAllBytes(pn + Path.DirectorySeparatorChar + "Mobile" + Path.DirectorySeparatorChar + "Boxcryptor" + Path.DirectorySeparatorChar + "BoxCryptor.src");
 
-					fs = AlphaFS.File.Open(this.newMount.LocalPath() + Path.DirectorySeparatorChar + pst, AlphaFS.FileMode.Create, AlphaFS.FileAccess.Write);
-
-					fileSystem.WriteFile(fs, fd, 0);
-
-					fs.Close();
+					using (FileStream fs = AlphaFS.File.Open(this.newMount.LocalPath() + Path.DirectorySeparatorChar + pst, AlphaFS.FileMode.Create, AlphaFS.FileAccess.Write))
+					{
+						fileSystem.WriteFile(fs, fd, 0);
+					}
 				}
 				catch (System.Exception ne)
 				{
@@ -1351,12 +1349,12 @@ public sealed class MainForm2 : Form
 
 						if (name.EndsWith(Path.DirectorySeparatorChar.ToString()))
 						{
-							name = name.Remove(name.Length - 3);
+							name = name.Remove(name.Length - 1);
 						}
 
 						if (name.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
 						{
-							name = name.Remove(name.Length - 4);
+							name = name.Remove(name.Length - 1);
 						}
 
 						volumeNameTextBox.Text = name;
@@ -1369,7 +1367,7 @@ public sealed class MainForm2 : Form
 					{
 						this.DisableOption(forceNetworkCheckBox);
 
-						toolTip.SetToolTip(forceNetworkCheckBox, LocalizedResources.GetText84());
+						toolTip.SetToolTip(forceNetworkCheckBox, LocalizedResources.GetText203());
 					}
 				}
 

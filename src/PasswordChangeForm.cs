@@ -1,5 +1,6 @@
 #region Using
 using RenteVia.Controls;
+using RenteVia.Properties;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -19,12 +20,12 @@ public sealed class PasswordChangeForm : Form
     }
 
     /// <summary>
-    /// Accepts only the fixed test password, compared exactly and case-sensitively. A null pass
-    /// throws because Equals is called on it.
+    /// Accepts the app password: the one that verifies the stored volume list, as PasswordForm2
+    /// checks it.
     /// </summary>
     private bool CheckPass(string pass)
     {
-        if (pass.Equals("rostock"))
+        if (new StringProtector(pass).Verify(CryptoHelper.DecompressString(Settings.Default.volumes)))
         {
             return true;
         }

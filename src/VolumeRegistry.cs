@@ -65,7 +65,7 @@ internal sealed class VolumeRegistry
 				AppHelper.LogInfo("Decompressing volumestring");
 				string decompressedString = CryptoHelper.DecompressString(serializedVolumes);
 
-				if (!Program.Options.Verbose)
+				if (Program.Options.Verbose)
 				{
 					AppHelper.LogDebug("Decompressed string length: {0}", new object[] { decompressedString == null ? 0 : decompressedString.Length });
 				}
@@ -74,7 +74,7 @@ internal sealed class VolumeRegistry
 				{
 					AppHelper.LogInfo("Decrypting..");
 					decompressedString = GetPasswordProvider().Decrypt(decompressedString);
-					if (!Program.Options.Verbose)
+					if (Program.Options.Verbose)
 					{
 						AppHelper.LogDebug("Decompressed string length: {0}", new object[] { decompressedString == null ? 0 : decompressedString.Length });
 					}

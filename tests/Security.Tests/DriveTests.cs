@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using CallbackFS;
 using RenteVia.Properties;
 using Xunit;
@@ -304,6 +305,48 @@ public class DriveTests
 			Assert.Equal(data, drive.ReadFile("\\helper.src"));
 			Assert.Equal(new[] { "helper.src" }, drive.List("\\", "*.src"));
 		}
+	}
+
+	// The driver calls from several threads: listings are looked up (and expired ones dropped)
+	// while others are added and invalidated.
+	[Fact]
+	public void ListingsStayWholeWhileUsedFromSeveralThreads()
+	{
+		TestSupport.ResetProgram();
+		FileInfoCache cache = new FileInfoCache { ExpiryMilliseconds = 0 };
+		List<Alphaleonis.Win32.Filesystem.FileSystemEntryInfo> listing = new List<Alphaleonis.Win32.Filesystem.FileSystemEntryInfo>();
+		Exception failure = null;
+		Func<bool, Thread> user = writes => new Thread(() =>
+		{
+			try
+			{
+				for (int i = 0; i < 30000; i++)
+				{
+					string path = "/v/" + (i % 97);
+					if (writes)
+					{
+						cache.AddListing(path, listing);
+						cache.RemoveListingsWithPrefix(path + "x");
+					}
+					else
+					{
+						cache.TryGetListing(path, out var found);
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				failure = e;
+			}
+		}) { IsBackground = true };
+		Thread[] threads = { user(true), user(false), user(false) };
+		foreach (Thread thread in threads)
+		{
+			thread.Start();
+		}
+
+		Assert.All(threads, thread => Assert.True(thread.Join(20000)));
+		Assert.Null(failure);
 	}
 
 	// The driver asks for file info while a file is open: sizes must not be served stale from the

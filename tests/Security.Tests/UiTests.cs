@@ -410,6 +410,9 @@ public class UiTests : IDisposable
 		Answering(() => Call(prefs, "passwordEnabled_MouseDown", null, null), NewPassword("one"));
 		Assert.True(Settings.Default.apw && change.Enabled);
 		Assert.Equal(plain, new StringProtector("one").Decrypt(VolumeList()));
+		// The password-change form takes the app password as the old one, no fixed word.
+		CheckPass old = Get<PasswordChanger>(new PasswordChangeForm(), "_passwordChanger1").Check;
+		Assert.True(old("one") && !old("rostock"));
 		// As at the next start: the list opens only after the login.
 		typeof(VolumeRegistry).GetField("passwordProvider", Members).SetValue(null, null);
 		Assert.Empty(VolumeRegistry.LoadVolumes());

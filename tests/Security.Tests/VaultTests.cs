@@ -67,8 +67,9 @@ public class VaultTests : IDisposable
 	}
 
 	// Runs the action while a timer answers the dialogs it opens: a message box (Mono's form) gets
-	// `reply` (its text goes to messages), any other form is handed to `handle`.
-	void Answering(Action action, DialogResult reply = DialogResult.Yes, Action<Form> handle = null)
+	// `reply`, or what `replyTo` gives for its text (the text goes to messages); any other form is
+	// handed to `handle`.
+	void Answering(Action action, DialogResult reply = DialogResult.Yes, Action<Form> handle = null, Func<string, DialogResult> replyTo = null)
 	{
 		HashSet<Form> seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
 		using (Timer timer = new Timer { Interval = 50 })
@@ -80,7 +81,7 @@ public class VaultTests : IDisposable
 					if (form.GetType().Name == "MessageBoxForm")
 					{
 						messages.Add(Get<string>(form, "msgbox_text"));
-						form.DialogResult = reply;
+						form.DialogResult = replyTo == null ? reply : replyTo(messages.Last());
 					}
 					else if (handle != null)
 					{
@@ -181,6 +182,15 @@ public class VaultTests : IDisposable
 	// A vault made in the wizard, listed, not mounted; its password kept or not.
 	CryptoMount Vault(bool keepPassword = true, bool encryptNames = false)
 	{
+		MainForm2 wizard = Filled(keepPassword, encryptNames);
+		Click(wizard, "OnNextClick");
+		wizard.Close();
+		return tray.Vaults.Last();
+	}
+
+	// The wizard with every field filled in, on its settings page (the last input step).
+	MainForm2 Filled(bool keepPassword = true, bool encryptNames = false)
+	{
 		MainForm2 wizard = new MainForm2();
 		wizard.Show();
 		Put(wizard, "folderTextBox", TestSupport.NewFolder());
@@ -192,9 +202,21 @@ public class VaultTests : IDisposable
 		Get<CheckBox>(wizard, "rememberSettingsCheckBox").Checked = false;
 		Get<CheckBox>(wizard, "defaultModeCheckBox").Checked = encryptNames;
 		Get<TabControl>(wizard, "wizardTabs").SelectedTab = Get<TabPage>(wizard, "settingsPage");
-		Click(wizard, "OnNextClick");
-		wizard.Close();
-		return tray.Vaults.Last();
+		return wizard;
+	}
+
+	// A custom key file that the user then declines: no vault, and the wizard stays on its page.
+	[Fact]
+	public void DecliningTheCustomKeyFileMakesNoVaultAndKeepsTheWizardOnItsPage()
+	{
+		MainForm2 wizard = Filled();
+		Get<CheckBox>(wizard, "customConfigCheckBox").Checked = true;
+		Put(wizard, "configFileTextBox", Path.Combine(TestSupport.NewFolder(), "custom.key"));
+		Click(wizard, "OnNextClick", DialogResult.No);
+
+		Assert.Equal(new[] { LocalizedResources.GetText153() }, messages);
+		Assert.Same(Get<TabPage>(wizard, "settingsPage"), Get<TabControl>(wizard, "wizardTabs").SelectedTab);
+		Assert.Empty(tray.Vaults);
 	}
 
 	[Theory]
@@ -456,6 +478,30 @@ public class VaultTests : IDisposable
 		encrypted = !encrypted;
 		Assert.Equal(before.Length, Names(folder).Length);
 		Assert.Subset(new HashSet<string>(Names(folder)), new HashSet<string> { stored("a.txt"), stored("Sub"), stored("Sub") + "/" + stored("b.txt"), stored("foreign"), CryptorSettings.PrimaryConfigFileName });
+	}
+
+	// A folder whose new name the file system refuses (too long for it; removable mode lets it past
+	// the path check): Retry tries the rename again and does not convert its contents twice.
+	[Fact]
+	public void RetryingAFailedFolderRenameConvertsItsContentsOnce()
+	{
+		tray.SetRegistered(true);
+		CryptoMount vault = MountedVault();
+		vault.ForceRemovableMode(true);
+		string folder = Path.Combine(vault.LocalPath(), new string('s', 150));
+		Directory.CreateDirectory(folder);
+		File.WriteAllText(Path.Combine(folder, "b.txt"), "b");
+		int refused = 0;
+		Answering(() => Call(tray.MainWindow, "toggleNameEncryptionClick", null, EventArgs.Empty), DialogResult.Yes, form =>
+		{
+			if (form is TextInputForm)
+			{
+				form.Close();
+			}
+		}, text => text != LocalizedResources.GetText142() ? DialogResult.Yes : refused++ == 0 ? DialogResult.Retry : DialogResult.Ignore);
+
+		Assert.Equal(2, refused);
+		Assert.Equal(new[] { vault.ActiveCryptor.EncryptName("b.txt") }, Names(folder));
 	}
 
 	[Fact]
