@@ -593,7 +593,9 @@ internal sealed class TrayController {
             // With no resolver, the server's reply cannot pull in external DTDs or entities while
             // it is loaded.
             doc.XmlResolver = null;
-            doc.Load(request.GetResponse().GetResponseStream());
+            using (WebResponse response = request.GetResponse()) {
+                doc.Load(response.GetResponseStream());
+            }
             string currentVersion = doc.DocumentElement["telrerel_version"].InnerText;
             string patchPage = doc.DocumentElement["patch_page"].InnerText;
             string message = doc.DocumentElement["message"].InnerText;
