@@ -824,14 +824,37 @@ public sealed partial class CryptoMount
         return e.DriveLetter() + StringTable.GetString(-231599247);
     }
 
-    private sealed partial class ProgressContext
+    // The progress dialog's updates during ConvertFiles; each runs on the dialog's thread.
+    private sealed class ProgressContext
     {
         public ProgressForm Context;
+
+        public void ShowPreparing()
+        {
+            Context.detailLabel.Text = StringTable.GetString(-231589487);
+            Context.progressBar.Style = ProgressBarStyle.Marquee;
+        }
+
+        public void ShowFirstPass()
+        {
+            Context.detailLabel.Text = StringTable.GetString(-231589437);
+            Context.progressBar.Style = ProgressBarStyle.Continuous;
+        }
+
+        public void ShowSecondPass()
+        {
+            Context.detailLabel.Text = StringTable.GetString(-231589420);
+        }
     }
 
-    private sealed partial class NameFilter
+    private sealed class NameFilter
     {
         public string Pattern;
+
+        public bool Matches(CryptoMount mount)
+        {
+            return !String.IsNullOrEmpty(mount.DriveLetter()) && NameEncoder.NormalizeDriveLetter(mount.DriveLetter()) == Pattern;
+        }
     }
 
     public enum StorageKind

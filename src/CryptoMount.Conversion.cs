@@ -18,22 +18,43 @@ public partial class CryptoMount
         public MountException(string message, Exception exception) : base(message, exception) { }
     }
 
-    private sealed partial class TransferContext
+    private sealed class TransferContext
     {
         public CryptoMount Owner;
         public ProgressForm Progress;
+
+        // Each finished entry, file or folder, counts one step; both passes walk every entry.
+        public void AdvanceFile()
+        {
+            Progress.AddProgressInt(1);
+        }
+
+        public void AdvanceDirectory()
+        {
+            Progress.AddProgressInt(1);
+        }
     }
 
-    private sealed partial class FileTransfer
+    private sealed class FileTransfer
     {
         public TransferContext Context;
         public FileInfo File;
+
+        public void ShowCurrent()
+        {
+            Context.Progress.statusLabel.Text = File.FullName.Replace(Context.Owner.LocalPath(), String.Empty);
+        }
     }
 
-    private sealed partial class DirectoryTransfer
+    private sealed class DirectoryTransfer
     {
         public TransferContext Context;
         public DirectoryInfo Directory;
+
+        public void ShowCurrent()
+        {
+            Context.Progress.statusLabel.Text = Directory.FullName.Replace(Context.Owner.LocalPath(), String.Empty);
+        }
     }
 
     /// <summary>
