@@ -315,38 +315,38 @@ public sealed class MainForm2 : Form
 			this.forceNetworkCheckBox.Visible = false;
 		}
 
-		System.Collections.Specialized.StringCollection sc = new System.Collections.Specialized.StringCollection();
+		System.Collections.Specialized.StringCollection letters = new System.Collections.Specialized.StringCollection();
 
 		// Letters C to Z (codes 67 to 90) are offered. Letters already used by system drives and
 		// registered mounts are removed below.
 		for (int i = 67; i <= 90; i++)
 		{
-			sc.Add(Convert.ToChar(i).ToString());
+			letters.Add(Convert.ToChar(i).ToString());
 		}
 
-		DriveInfo[] dis = DriveInfo.GetDrives();
+		DriveInfo[] drives = DriveInfo.GetDrives();
 
 		// In edit mode the edited mount's own letter is skipped, so the letter it already uses
 		// stays selectable.
 		if (this.IsEditMode())
 		{
-			foreach (DriveInfo di in dis.Where(this.IsOtherDrive))
+			foreach (DriveInfo drive in drives.Where(this.IsOtherDrive))
 			{
 				// In basic mode the current volume's letter stays in the list even when a drive is
 				// using it, so the single volume can be remounted on it.
-				if (!this.IsBasicMode() || Program.MainContext.CurrentVault().DriveLetter().Length == 0 || !di.Name.Substring(0, 1).ToUpper().Equals(Program.MainContext.CurrentVault().DriveLetter().Substring(0, 1).ToUpper()))
+				if (!this.IsBasicMode() || Program.MainContext.CurrentVault().DriveLetter().Length == 0 || !drive.Name.Substring(0, 1).ToUpper().Equals(Program.MainContext.CurrentVault().DriveLetter().Substring(0, 1).ToUpper()))
 				{
-					sc.Remove(di.Name.Substring(0, 1).ToUpper());
+					letters.Remove(drive.Name.Substring(0, 1).ToUpper());
 				}
 			}
 		}
 		else
 		{
-			foreach (DriveInfo di in dis)
+			foreach (DriveInfo drive in drives)
 			{
-				if (!this.IsBasicMode() || Program.MainContext.CurrentVault().DriveLetter().Length == 0 || !di.Name.Substring(0, 1).ToUpper().Equals(Program.MainContext.CurrentVault().DriveLetter().Substring(0, 1).ToUpper()))
+				if (!this.IsBasicMode() || Program.MainContext.CurrentVault().DriveLetter().Length == 0 || !drive.Name.Substring(0, 1).ToUpper().Equals(Program.MainContext.CurrentVault().DriveLetter().Substring(0, 1).ToUpper()))
 				{
-					sc.Remove(di.Name.Substring(0, 1).ToUpper());
+					letters.Remove(drive.Name.Substring(0, 1).ToUpper());
 				}
 			}
 		}
@@ -355,7 +355,7 @@ public sealed class MainForm2 : Form
 		{
 			foreach (CryptoMount mount in Program.MainContext.Vaults)
 			{
-				sc.Remove(mount.DriveLetter().Substring(0, 1));
+				letters.Remove(mount.DriveLetter().Substring(0, 1));
 			}
 		}
 
@@ -363,13 +363,13 @@ public sealed class MainForm2 : Form
 		{
 			foreach (CryptoMount mount in Program.MainContext.Vaults.Where(this.IsOtherMount))
 			{
-				sc.Remove(mount.DriveLetter().Substring(0, 1));
+				letters.Remove(mount.DriveLetter().Substring(0, 1));
 			}
 		}
 
 		this.driveComboBox.Items.Clear();
 
-		foreach (string letter in sc)
+		foreach (string letter in letters)
 		{
 			this.driveComboBox.Items.Add(letter + ":");
 		}
@@ -396,15 +396,15 @@ public sealed class MainForm2 : Form
 			this.defaultModeCheckBox.Checked = true;
 		}
 
-		ImageList iml = new ImageList();
+		ImageList imageList = new ImageList();
 
-		iml.Images.Add(LocalizedResources.GetImage25());
+		imageList.Images.Add(LocalizedResources.GetImage25());
 
-		iml.ImageSize = new Size(16, 16);
+		imageList.ImageSize = new Size(16, 16);
 
-		this.folderListView.LargeImageList = iml;
+		this.folderListView.LargeImageList = imageList;
 
-		this.folderListView.SmallImageList = iml;
+		this.folderListView.SmallImageList = imageList;
 
 		this.folderListView.Columns[0].Width = this.folderListView.Columns[0].Width - 2;
 
@@ -459,27 +459,27 @@ public sealed class MainForm2 : Form
 		}
 		else
 		{
-			Dropbox db = new Dropbox();
+			Dropbox dropbox = new Dropbox();
 
 			// A provider button is enabled only if its client is installed and reports a non-empty
 			// sync folder.
-			this.dropboxRadioButton.Enabled = db.IsApplictionInstalled() && !String.IsNullOrEmpty(db.GetFolder());
+			this.dropboxRadioButton.Enabled = dropbox.IsApplictionInstalled() && !String.IsNullOrEmpty(dropbox.GetFolder());
 
-			GoogleDrive gd = new GoogleDrive();
+			GoogleDrive googleDrive = new GoogleDrive();
 
-			this.googleDriveRadioButton.Enabled = gd.IsApplictionInstalled() && !String.IsNullOrEmpty(gd.GetFolder());
+			this.googleDriveRadioButton.Enabled = googleDrive.IsApplictionInstalled() && !String.IsNullOrEmpty(googleDrive.GetFolder());
 
-			SkyDrive sd = new SkyDrive();
+			SkyDrive skyDrive = new SkyDrive();
 
-			this.skyDriveRadioButton.Enabled = sd.IsApplictionInstalled() && !String.IsNullOrEmpty(sd.GetFolder());
+			this.skyDriveRadioButton.Enabled = skyDrive.IsApplictionInstalled() && !String.IsNullOrEmpty(skyDrive.GetFolder());
 
-			SugarSync su = new SugarSync();
+			SugarSync sugarSync = new SugarSync();
 
-			this.sugarSyncRadioButton.Enabled = su.IsApplictionInstalled() && !String.IsNullOrEmpty(su.GetFolder());
+			this.sugarSyncRadioButton.Enabled = sugarSync.IsApplictionInstalled() && !String.IsNullOrEmpty(sugarSync.GetFolder());
 
-			Box bs = new Box();
+			Box box = new Box();
 
-			this.boxRadioButton.Enabled = bs.IsApplictionInstalled() && !String.IsNullOrEmpty(bs.GetFolder());
+			this.boxRadioButton.Enabled = box.IsApplictionInstalled() && !String.IsNullOrEmpty(box.GetFolder());
 
 			this.noProviderRadioButton.Checked = true;
 		}
