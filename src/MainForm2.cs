@@ -238,11 +238,11 @@ public sealed class MainForm2 : Form
 
 			this.PrepareForm();
 		}
-		catch (System.Exception e)
+		catch (System.Exception ex)
 		{
-			AppHelper.LogError(e + e.ToString());
+			AppHelper.LogError(ex + ex.ToString());
 
-			System.Windows.Forms.MessageBox.Show(e + e.Message);
+			System.Windows.Forms.MessageBox.Show(ex + ex.Message);
 		}
 	}
 
@@ -498,11 +498,11 @@ public sealed class MainForm2 : Form
 	{
 		Text = LocalizedResources.GetText230();
 
-		List<TabPage> pgs = new List<TabPage>();
+		List<TabPage> pages = new List<TabPage>();
 
-		foreach (TabPage pg in this.wizardTabs.TabPages)
+		foreach (TabPage page in this.wizardTabs.TabPages)
 		{
-			pgs.Add(pg);
+			pages.Add(page);
 		}
 
 		// The pages are cleared and added again so the welcome page becomes index 0. TabPages has
@@ -511,7 +511,7 @@ public sealed class MainForm2 : Form
 
 		this.wizardTabs.TabPages.Add(this.welcomePage);
 
-		this.wizardTabs.TabPages.AddRange(pgs.ToArray());
+		this.wizardTabs.TabPages.AddRange(pages.ToArray());
 
 		this.PrepareForm();
 	}
@@ -587,13 +587,13 @@ public sealed class MainForm2 : Form
 
 		this.editedMount = mount;
 
-		AlphaFS.DirectoryInfo di = new AlphaFS.DirectoryInfo(this.editedMount.LocalPath());
+		AlphaFS.DirectoryInfo folder = new AlphaFS.DirectoryInfo(this.editedMount.LocalPath());
 
 		// The parent folder and folder name are split out so UpdateResultPath rebuilds the same
 		// local path in edit mode.
-		this.folderTextBox.Text = di.Parent.ToString();
+		this.folderTextBox.Text = folder.Parent.ToString();
 
-		this.folderNameTextBox.Text = di.Name;
+		this.folderNameTextBox.Text = folder.Name;
 
 		this.wizardTabs.TabPages.Remove(this.passwordPage);
 
@@ -752,9 +752,9 @@ public sealed class MainForm2 : Form
 			// this one closes when that dialog returns.
 			if (this.HasWelcomePage() && this.wizardTabs.SelectedIndex == 1)
 			{
-				DialogResult dr = MessageBox.Show(LocalizedResources.GetText155(), LocalizedResources.GetText156(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+				DialogResult answer = MessageBox.Show(LocalizedResources.GetText155(), LocalizedResources.GetText156(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
-				if (dr == DialogResult.No) return;
+				if (answer == DialogResult.No) return;
 
 				if (this.IsOpenMode())
 				{
@@ -856,9 +856,9 @@ public sealed class MainForm2 : Form
 
 			if (this.customConfigCheckBox.Checked)
 			{
-				DialogResult dr = MessageBox.Show(LocalizedResources.GetText153(), LocalizedResources.GetText45(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+				DialogResult answer = MessageBox.Show(LocalizedResources.GetText153(), LocalizedResources.GetText45(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
-				if (dr == DialogResult.Yes)
+				if (answer == DialogResult.Yes)
 				{
 					this.newMount.MountPoint(this.configFileTextBox.Text);
 				}
@@ -1449,9 +1449,9 @@ public sealed class MainForm2 : Form
 
 				if (AlphaFS.File.Exists(pn))
 				{
-					DialogResult dr = MessageBox.Show(LocalizedResources.GetText170(), LocalizedResources.GetText171(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+					DialogResult answer = MessageBox.Show(LocalizedResources.GetText170(), LocalizedResources.GetText171(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
-					if (dr == DialogResult.No)
+					if (answer == DialogResult.No)
 					{
 						this.SaveBackup(Path.GetDirectoryName(pn), Path.GetFileName(pn));
 
@@ -1474,9 +1474,9 @@ public sealed class MainForm2 : Form
 				// the dialog at the last chosen folder and name.
 				String sn = this.backupSaveFileDialog.FileName;
 
-				DialogResult dr = MessageBox.Show(LocalizedResources.GetText227(), LocalizedResources.GetText45(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+				DialogResult answer = MessageBox.Show(LocalizedResources.GetText227(), LocalizedResources.GetText45(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
-				if (dr == DialogResult.No)
+				if (answer == DialogResult.No)
 				{
 					this.SaveBackup(Path.GetDirectoryName(sn), Path.GetFileName(sn));
 
@@ -1511,9 +1511,9 @@ public sealed class MainForm2 : Form
 		// With no registered volumes, closing asks for confirmation. No cancels the close.
 		if (Program.MainContext.Vaults.Count == 0)
 		{
-			System.Windows.Forms.DialogResult dr = MessageBox.Show(LocalizedResources.GetText174(), LocalizedResources.GetText45(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+			System.Windows.Forms.DialogResult answer = MessageBox.Show(LocalizedResources.GetText174(), LocalizedResources.GetText45(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
-			if (dr == System.Windows.Forms.DialogResult.No)
+			if (answer == System.Windows.Forms.DialogResult.No)
 			{
 				e.Cancel = true;
 			}
