@@ -925,36 +925,36 @@ public sealed class MainForm2 : Form
 
 					CallbackFileSystem2 fileSystem = new CallbackFileSystem2(this.newMount);
 
-					String pn = AppHelper.GetDirectory(Application.ExecutablePath);
+					String programDirectory = AppHelper.GetDirectory(Application.ExecutablePath);
 
-					String sn = "BoxCryptor_en-US.exe";
+					String fileName = "BoxCryptor_en-US.exe";
 
 					// In default mode the helper file is stored under its encrypted name so it
 					// appears under its plain name inside the mounted drive. In other modes the
 					// plain name is used.
-					String pst = this.newMount.Volume().IsDefaultMode() ? this.newMount.ActiveCryptor.EncryptName(sn) : sn;
+					String storedName = this.newMount.Volume().IsDefaultMode() ? this.newMount.ActiveCryptor.EncryptName(fileName) : fileName;
 
-					byte[] fd = AlphaFS.File.ReadAllBytes(pn + Path.DirectorySeparatorChar + "Mobile" + Path.DirectorySeparatorChar + "Boxcryptor" + Path.DirectorySeparatorChar + sn);
+					byte[] contents = AlphaFS.File.ReadAllBytes(programDirectory + Path.DirectorySeparatorChar + "Mobile" + Path.DirectorySeparatorChar + "Boxcryptor" + Path.DirectorySeparatorChar + fileName);
 
-					using (FileStream fs = AlphaFS.File.Open(this.newMount.LocalPath() + Path.DirectorySeparatorChar + pst, AlphaFS.FileMode.Create, AlphaFS.FileAccess.Write))
+					using (FileStream fs = AlphaFS.File.Open(this.newMount.LocalPath() + Path.DirectorySeparatorChar + storedName, AlphaFS.FileMode.Create, AlphaFS.FileAccess.Write))
 					{
-						fileSystem.WriteFile(fs, fd, 0);
+						fileSystem.WriteFile(fs, contents, 0);
 					}
 
-					sn = "BoxCryptor.src";
+					fileName = "BoxCryptor.src";
 
-					pst = this.newMount.Volume().IsDefaultMode() ? this.newMount.ActiveCryptor.EncryptName(sn) : sn;
+					storedName = this.newMount.Volume().IsDefaultMode() ? this.newMount.ActiveCryptor.EncryptName(fileName) : fileName;
 
-					fd = AlphaFS.File.ReadAllBytes(pn + Path.DirectorySeparatorChar + "Mobile" + Path.DirectorySeparatorChar + "Boxcryptor" + Path.DirectorySeparatorChar + "BoxCryptor.src");
+					contents = AlphaFS.File.ReadAllBytes(programDirectory + Path.DirectorySeparatorChar + "Mobile" + Path.DirectorySeparatorChar + "Boxcryptor" + Path.DirectorySeparatorChar + "BoxCryptor.src");
 
-					using (FileStream fs = AlphaFS.File.Open(this.newMount.LocalPath() + Path.DirectorySeparatorChar + pst, AlphaFS.FileMode.Create, AlphaFS.FileAccess.Write))
+					using (FileStream fs = AlphaFS.File.Open(this.newMount.LocalPath() + Path.DirectorySeparatorChar + storedName, AlphaFS.FileMode.Create, AlphaFS.FileAccess.Write))
 					{
-						fileSystem.WriteFile(fs, fd, 0);
+						fileSystem.WriteFile(fs, contents, 0);
 					}
 				}
-				catch (System.Exception ne)
+				catch (System.Exception ex)
 				{
-					AppHelper.LogError(ne.ToString());
+					AppHelper.LogError(ex.ToString());
 				}
 			}
 			catch (System.Exception ex)
