@@ -1126,7 +1126,7 @@ public sealed class MainForm2 : Form
 		}
 		else if (this.IsCreateMode())
 		{
-			String ph = LocalizedResources.GetText180();
+			String parentPath = LocalizedResources.GetText180();
 
 			try
 			{
@@ -1134,7 +1134,7 @@ public sealed class MainForm2 : Form
 				// still shows while the user is typing.
 				if (!String.IsNullOrEmpty(this.folderTextBox.Text))
 				{
-					ph = AlphaFS.Path.GetFullPath(this.folderTextBox.Text);
+					parentPath = AlphaFS.Path.GetFullPath(this.folderTextBox.Text);
 				}
 			}
 			catch (System.Exception)
@@ -1142,24 +1142,24 @@ public sealed class MainForm2 : Form
 
 			}
 
-			String pp = LocalizedResources.GetText181();
+			String folderName = LocalizedResources.GetText181();
 
 			if (!String.IsNullOrEmpty(this.folderNameTextBox.Text))
 			{
 				// A trailing separator is added, so the resulting path ends with one. Paths
 				// compared against it must use the same form.
-				pp = this.folderNameTextBox.Text + Path.DirectorySeparatorChar;
+				folderName = this.folderNameTextBox.Text + Path.DirectorySeparatorChar;
 			}
 
-			this.resultPathLabel.Text = AppHelper.CombinePath(ph, pp);
+			this.resultPathLabel.Text = AppHelper.CombinePath(parentPath, folderName);
 		}
 		else if (this.IsEditMode())
 		{
-			String pph = AlphaFS.Path.GetFullPath(this.folderTextBox.Text);
+			String parentPath = AlphaFS.Path.GetFullPath(this.folderTextBox.Text);
 
-			String pp = this.folderNameTextBox.Text;
+			String folderName = this.folderNameTextBox.Text;
 
-			this.resultPathLabel.Text = AppHelper.CombinePath(pph, pp);
+			this.resultPathLabel.Text = AppHelper.CombinePath(parentPath, folderName);
 		}
 
 		try
@@ -1445,15 +1445,15 @@ public sealed class MainForm2 : Form
 
 			if (this.backupSaveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 			{
-				String pn = this.backupSaveFileDialog.FileName;
+				String backupPath = this.backupSaveFileDialog.FileName;
 
-				if (AlphaFS.File.Exists(pn))
+				if (AlphaFS.File.Exists(backupPath))
 				{
 					DialogResult answer = MessageBox.Show(LocalizedResources.GetText170(), LocalizedResources.GetText171(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
 					if (answer == DialogResult.No)
 					{
-						this.SaveBackup(Path.GetDirectoryName(pn), Path.GetFileName(pn));
+						this.SaveBackup(Path.GetDirectoryName(backupPath), Path.GetFileName(backupPath));
 
 						return;
 					}
@@ -1462,7 +1462,7 @@ public sealed class MainForm2 : Form
 				// The backup is a copy of the mount's configuration file. The file must already
 				// exist, so this is reached only from the finish page, after CreateMount has
 				// stored the settings.
-				AlphaFS.File.Copy(this.newMount.MountPoint(), pn, true);
+				AlphaFS.File.Copy(this.newMount.MountPoint(), backupPath, true);
 
 				MessageBox.Show(LocalizedResources.GetText120(), LocalizedResources.GetText121());
 
@@ -1472,13 +1472,13 @@ public sealed class MainForm2 : Form
 			{
 				// On cancel the user is asked to confirm skipping the backup. Answering No reopens
 				// the dialog at the last chosen folder and name.
-				String sn = this.backupSaveFileDialog.FileName;
+				String chosenPath = this.backupSaveFileDialog.FileName;
 
 				DialogResult answer = MessageBox.Show(LocalizedResources.GetText227(), LocalizedResources.GetText45(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
 				if (answer == DialogResult.No)
 				{
-					this.SaveBackup(Path.GetDirectoryName(sn), Path.GetFileName(sn));
+					this.SaveBackup(Path.GetDirectoryName(chosenPath), Path.GetFileName(chosenPath));
 
 					return;
 				}
@@ -1724,7 +1724,7 @@ public sealed class MainForm2 : Form
 	/// vault folders; in create mode it uses the sync folder itself. Errors while detecting are
 	/// ignored, and the cursor is always restored.
 	/// </summary>
-	private void SelectProvider(ICloudStorageProvider csp)
+	private void SelectProvider(ICloudStorageProvider provider)
 	{
 		System.Windows.Forms.Cursor previousCursor = this.Cursor;
 
@@ -1735,20 +1735,20 @@ public sealed class MainForm2 : Form
 			{
 				folderTextBox.Clear();
 
-				if (!csp.IsFolderDetectable)
+				if (!provider.IsFolderDetectable)
 				{
 					return;
 				}
 
 				try
 				{
-					string folder = csp.GetFolder();
+					string folder = provider.GetFolder();
 
 					if (!String.IsNullOrEmpty(folder))
 					{
 						if (this.IsOpenMode())
 						{
-							if (!csp.ContainsVaultFolder)
+							if (!provider.ContainsVaultFolder)
 							{
 								errorLabel.Text = LocalizedResources.GetText228();
 							}
@@ -1761,11 +1761,11 @@ public sealed class MainForm2 : Form
 
 							// Sorting by full name keeps the list order stable, and the first
 							// entry is selected so that the folder text gets a value.
-							foreach (FileInfo fi in csp.VaultFolders.OrderBy(f => f.FullName))
+							foreach (FileInfo keyFile in provider.VaultFolders.OrderBy(f => f.FullName))
 							{
-								ListViewItem lvi = new ListViewItem(fi.DirectoryName, 0);
+								ListViewItem item = new ListViewItem(keyFile.DirectoryName, 0);
 
-								folderListView.Items.Add(lvi);
+								folderListView.Items.Add(item);
 							}
 
 							folderListView.Focus();
@@ -1779,7 +1779,7 @@ public sealed class MainForm2 : Form
 						{
 							folderPanel.Visible = false;
 
-							folderTextBox.Text = csp.GetFolder();
+							folderTextBox.Text = provider.GetFolder();
 
 							this.UpdateResultPath();
 						}
