@@ -1047,7 +1047,7 @@ public sealed class MainForm2 : Form
 		// SaveVolumes, so it is not written to the registry.
 		if (!this.newMount.keepPassword)
 		{
-			this.newMount.CryptorSetting((string)null);
+			this.newMount.CryptorSetting(null);
 		}
 
 		VolumeRegistry.SaveVolumes(Program.MainContext.Vaults);
