@@ -172,12 +172,12 @@ public sealed partial class MainForm : Form
             Settings.Default.checkForUpdates = checkBoxCheckForUpdates.Checked;
             Settings.Default.Save();
 
-            String driveCtemp = (String)comboBoxLetters.SelectedItem;
+            String selectedLetter = (String)comboBoxLetters.SelectedItem;
             String driveLetter = Program.MainContext.CurrentVault().DriveLetter();
             // The letter change is worked out before the new letter is stored, because the old
             // value is lost afterwards.
-            bool driveChange = driveCtemp != driveLetter;
-            Program.MainContext.CurrentVault().DriveLetter(driveCtemp);
+            bool driveChange = selectedLetter != driveLetter;
+            Program.MainContext.CurrentVault().DriveLetter(selectedLetter);
 
             // The configuration is saved before any mount attempt, so a failing mount still leaves
             // the new letter stored.
