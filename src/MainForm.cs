@@ -639,19 +639,19 @@ public sealed partial class MainForm : Form
     /// </summary>
     Control getActivePanel(object sender)
     {
-        Control o = (Control)sender;
+        Control control = (Control)sender;
         // The trailing filler row means "clicked outside any drive". Callers clear the selection
         // on null.
-        if (o.Name == "tableRowEmpty")
+        if (control.Name == "tableRowEmpty")
         {
             return null;
         }
 
-        while (o.Name != "tableRow")
+        while (control.Name != "tableRow")
         {
-            o = o.Parent;
+            control = control.Parent;
         }
-        return o;
+        return control;
     }
 
     /// <summary>
@@ -1057,8 +1057,8 @@ public sealed partial class MainForm : Form
     {
         try
         {
-            Control cb = (Control)sender;
-            label5.Width = cb.Width - 4;
+            Control control = (Control)sender;
+            label5.Width = control.Width - 4;
         }
         catch (Exception ex)
         {
