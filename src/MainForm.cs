@@ -1171,15 +1171,15 @@ public sealed partial class MainForm : Form
                         // The named drive is looked up from the same path that is then resolved by
                         // that drive.
                         CryptoMount cloudStorage = CryptoMount.FindByName(Program.MainContext.Vaults, dialogPath);
-                        ProcessStartInfo p = new ProcessStartInfo("explorer.exe");
-                        p.WindowStyle = ProcessWindowStyle.Normal;
+                        ProcessStartInfo startInfo = new ProcessStartInfo("explorer.exe");
+                        startInfo.WindowStyle = ProcessWindowStyle.Normal;
                         string resolvedPath = cloudStorage.ResolvePath(dialogPath);
                         // Quotes are stripped from the resolved path because the whole argument is
                         // wrapped in quotes. A null result becomes an empty string, which opens
                         // the shell folder root alone.
-                        p.Arguments = "\"::{20D04FE0-3AEA-1069-A2D8-08002B30309D}\\" + (resolvedPath ?? string.Empty).Replace("\"", string.Empty) + "\"";
+                        startInfo.Arguments = "\"::{20D04FE0-3AEA-1069-A2D8-08002B30309D}\\" + (resolvedPath ?? string.Empty).Replace("\"", string.Empty) + "\"";
 
-                        Process.Start(p);
+                        Process.Start(startInfo);
                     }
                     else
                     {
