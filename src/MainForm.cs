@@ -459,7 +459,7 @@ public sealed partial class MainForm : Form
         tableRow.Location = new Point(8, 3);
         tableRow.Padding = new Padding(1);
         tableRow.MouseClick += new MouseEventHandler(menuItemClick);
-        tableRow.MouseEnter += new EventHandler(menuItemMouseEnter);
+        tableRow.MouseEnter += new EventHandler(driveRowMouseEnter);
         tableRow.DoubleClick += new EventHandler(menuItemDoubleClick);
         tableRow.Tag = cloudStorage;
 
@@ -628,7 +628,7 @@ public sealed partial class MainForm : Form
         }
     }
 
-    void menuItemMouseEnter(object sender, EventArgs e)
+    void driveRowMouseEnter(object sender, EventArgs e)
     {
     }
 
