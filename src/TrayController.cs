@@ -742,12 +742,12 @@ internal sealed class TrayController {
 
                 // explorer window hat been opened within systray menu -> package already known
 
-                CryptoMount closePackage = (CryptoMount)((MenuItem)sender).Tag;
+                CryptoMount vault = (CryptoMount)((MenuItem)sender).Tag;
 
                 // In advanced mode, the sender is always a menu item tagged with its vault.
                 // Explorer opens only when that vault is mounted.
-                if (closePackage.UnmountOnFailure == true) {
-                    Process.Start("explorer.exe", closePackage.DriveLetter());
+                if (vault.UnmountOnFailure == true) {
+                    Process.Start("explorer.exe", vault.DriveLetter());
                 }
 
             } else {
@@ -787,12 +787,12 @@ internal sealed class TrayController {
 
     private void OnToggleClick(object sender, EventArgs e) {
         try {
-            CryptoMount openCloseE = (CryptoMount)((MenuItem)sender).Tag;
+            CryptoMount vault = (CryptoMount)((MenuItem)sender).Tag;
 
-            if (openCloseE.UnmountOnFailure) {
-                openCloseE.Unmount();
+            if (vault.UnmountOnFailure) {
+                vault.Unmount();
             } else {
-                openCloseE.MountHidden();
+                vault.MountHidden();
             }
         } catch (Exception toggleException) {
             AppHelper.LogError(toggleException.ToString());
