@@ -275,26 +275,26 @@ internal sealed partial class Program
 				return;
 			}
 
-			FileInfo lastestSettingsFile = null;
+			FileInfo latestSettingsFile = null;
 			// The search is recursive across every "user_*" folder. The file with the latest
 			// LastWriteTime wins.
 			foreach (DirectoryInfo userDirectory in appDataParentDir.GetDirectories("user_*", SearchOption.AllDirectories))
 			{
 				foreach (FileInfo fileInfo in userDirectory.GetFiles("user.config", SearchOption.AllDirectories))
 				{
-					if (lastestSettingsFile == null || fileInfo.LastWriteTime > lastestSettingsFile.LastWriteTime)
+					if (latestSettingsFile == null || fileInfo.LastWriteTime > latestSettingsFile.LastWriteTime)
 					{
-						lastestSettingsFile = fileInfo;
+						latestSettingsFile = fileInfo;
 					}
 				}
 			}
 
-			if (lastestSettingsFile != null)
+			if (latestSettingsFile != null)
 			{
-				string fileVersion = Path.GetFileName(Path.GetDirectoryName(lastestSettingsFile.FullName));
+				string fileVersion = Path.GetFileName(Path.GetDirectoryName(latestSettingsFile.FullName));
 
 				// Don't copy if it's the same file
-				if (settingsFilePath != lastestSettingsFile.FullName)
+				if (settingsFilePath != latestSettingsFile.FullName)
 				{
 					// Copy the config file to the new location
 					string directory = Path.GetDirectoryName(settingsFilePath);
@@ -303,7 +303,7 @@ internal sealed partial class Program
 						Directory.CreateDirectory(directory);
 					}
 
-					File.Copy(lastestSettingsFile.FullName, settingsFilePath);
+					File.Copy(latestSettingsFile.FullName, settingsFilePath);
 				}
 			}
 
