@@ -252,7 +252,7 @@ internal sealed partial class Program
 		if (File.Exists(oldSettingsFilePath))
 		{
 			// Migrate old user.config file, delete old RenteVia folder
-			DirectoryInfo appDataParentDir = Directory.CreateDirectory(Path.GetDirectoryName(settingsFilePath));
+			Directory.CreateDirectory(Path.GetDirectoryName(settingsFilePath));
 
 			// File.Copy without overwrite throws if the target already exists. Main catches that
 			// and only logs it.
@@ -291,8 +291,6 @@ internal sealed partial class Program
 
 			if (latestSettingsFile != null)
 			{
-				string fileVersion = Path.GetFileName(Path.GetDirectoryName(latestSettingsFile.FullName));
-
 				// Don't copy if it's the same file
 				if (settingsFilePath != latestSettingsFile.FullName)
 				{
@@ -558,13 +556,9 @@ internal sealed partial class Program
 		Assembly entryAssembly = Assembly.GetEntryAssembly();
 		SingleInstanceMutex = new Mutex(false, entryAssembly.FullName);
 
-		bool val = false;
-
 		// A zero timeout makes this a non-blocking check. It returns false at once when another
 		// copy holds the mutex.
-		val = SingleInstanceMutex.WaitOne(TimeSpan.Zero, false);
-
-		return val;
+		return SingleInstanceMutex.WaitOne(TimeSpan.Zero, false);
 	}
 
 	public struct StartupOptions
