@@ -139,8 +139,8 @@ internal static class AppHelper
 
 	static bool IsSameOrInside(string path, string folder)
 	{
-		string f = folder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-		return (path.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar).StartsWith(f, StringComparison.OrdinalIgnoreCase);
+		string prefix = folder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+		return (path.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar).StartsWith(prefix, StringComparison.OrdinalIgnoreCase);
 	}
 
 	public static SizeF getScalingFactor(Control control)
