@@ -247,16 +247,16 @@ public sealed partial class CryptoHelper
 	/// <summary>
 	/// En- or decrypts (the same operation) buffer[offset..offset+count) in place as the plain
 	/// bytes at file position `position` (0 = first byte after the header). AES in counter mode per
-	/// chunk of Index bytes: the chunk's IV is the encrypted header with the chunk number mixed in,
+	/// chunk of ChunkSize bytes: the chunk's IV is the encrypted header with the chunk number mixed in,
 	/// its counter the block number inside the chunk.
 	/// </summary>
 	public void TransformContent(byte[] header, long position, byte[] buffer, int offset, int count)
 	{
 		while (count > 0)
 		{
-			long chunk = position / Index;
-			int inChunk = (int)(position % Index);
-			int length = Math.Min(count, Index - inChunk);
+			long chunk = position / ChunkSize;
+			int inChunk = (int)(position % ChunkSize);
+			int length = Math.Min(count, ChunkSize - inChunk);
 			int firstBlock = inChunk / 16;
 			int blocks = (inChunk + length + 15) / 16 - firstBlock;
 			byte[] iv = (byte[])header.Clone();

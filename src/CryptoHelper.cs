@@ -11,11 +11,11 @@ public sealed partial class CryptoHelper
 
 	public int KeyLength;
 	public int IterationCount;
-	public int Index;
+	public int ChunkSize;
 	public byte[] Salt;
 	public byte[] Iv;
 	public byte[] Key;
-	public bool Enabled;
+	public bool EncryptNames;
 	private int readCount;
 	private int writeCount;
 	public int KeySizeBits = 128;
@@ -33,14 +33,14 @@ public sealed partial class CryptoHelper
 
 	/// <summary>
 	/// A new vault: a random master key of keyLength bits and, in Key, a random 20-byte salt.
-	/// IterationCount holds the key derivation rounds, Index the content chunk size.
+	/// IterationCount holds the key derivation rounds, ChunkSize the content chunk size.
 	/// </summary>
-	public CryptoHelper(int keyLength, int chunkSize, int iterationCount, bool enabled)
+	public CryptoHelper(int keyLength, int chunkSize, int iterationCount, bool encryptNames)
 	{
 		KeyLength = keyLength;
 		IterationCount = iterationCount;
-		Index = chunkSize;
-		Enabled = enabled;
+		ChunkSize = chunkSize;
+		EncryptNames = encryptNames;
 		Key = new byte[20];
 		RNGCryptoServiceProvider random = new RNGCryptoServiceProvider();
 		random.GetBytes(Key);
@@ -57,21 +57,19 @@ public sealed partial class CryptoHelper
 		int chunkSize,
 		byte[] salt,
 		int iterationCount,
-		bool enabled)
+		bool encryptNames)
 	{
 		KeyLength = keyLength;
 		IterationCount = iterationCount;
 		Key = salt;
-		Index = chunkSize;
-		Enabled = enabled;
+		ChunkSize = chunkSize;
+		EncryptNames = encryptNames;
 
 		PasswordToXKey_start(password, wrappedKey);
 		AppHelper.LogInfo(StringTable.GetString(-231603376));
 
-		System.Threading.Thread xKeyCalculation;
-		System.Threading.Thread threadX = new System.Threading.Thread(new System.Threading.ThreadStart(PasswordToXKey_end));
-		threadX.IsBackground = true;
-		xKeyCalculation = threadX;
+		System.Threading.Thread xKeyCalculation = new System.Threading.Thread(new System.Threading.ThreadStart(PasswordToXKey_end));
+		xKeyCalculation.IsBackground = true;
 		xKeyCalculation.Start();
 	}
 	#endregion
