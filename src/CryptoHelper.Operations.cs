@@ -17,7 +17,7 @@ public sealed partial class CryptoHelper
 	private const string NameAlphabet = "abcdefghijklmnopqrstuvwxyz234567";
 
 	private byte[] masterKey;
-	private byte[] xKey;
+	private byte[] passwordKey;
 	private byte[] nameKey;
 	private HMACSHA256 nameMac;
 	private ICryptoTransform contentCipher;
@@ -78,13 +78,13 @@ public sealed partial class CryptoHelper
 	/// Unwraps the master key. The key wrap's integrity check fails for a wrong password, which
 	/// throws with the wrong-password marker in Data[0].
 	/// </summary>
-	private void PasswordToXKey_start(string password, string wrappedKey)
+	private void UnwrapMasterKey(string password, string wrappedKey)
 	{
 		// A password that is not kept is null here: as wrong as any other.
-		xKey = DeriveKey(password ?? string.Empty);
+		passwordKey = DeriveKey(password ?? string.Empty);
 		try
 		{
-			masterKey = EncryptedXml.DecryptKey(Convert.FromBase64String(wrappedKey), new RijndaelManaged { Key = xKey });
+			masterKey = EncryptedXml.DecryptKey(Convert.FromBase64String(wrappedKey), new RijndaelManaged { Key = passwordKey });
 		}
 		catch (CryptographicException)
 		{
@@ -99,9 +99,9 @@ public sealed partial class CryptoHelper
 	/// Runs in the background after a successful unwrap and only wipes the password-derived key;
 	/// nothing waits for it.
 	/// </summary>
-	private void PasswordToXKey_end()
+	private void ClearPasswordKey()
 	{
-		Array.Clear(xKey, 0, xKey.Length);
+		Array.Clear(passwordKey, 0, passwordKey.Length);
 	}
 
 	#endregion

@@ -65,12 +65,12 @@ public sealed partial class CryptoHelper
 		ChunkSize = chunkSize;
 		EncryptNames = encryptNames;
 
-		PasswordToXKey_start(password, wrappedKey);
+		UnwrapMasterKey(password, wrappedKey);
 		AppHelper.LogInfo(StringTable.GetString(-231603376));
 
-		System.Threading.Thread xKeyCalculation = new System.Threading.Thread(new System.Threading.ThreadStart(PasswordToXKey_end));
-		xKeyCalculation.IsBackground = true;
-		xKeyCalculation.Start();
+		System.Threading.Thread clearThread = new System.Threading.Thread(new System.Threading.ThreadStart(ClearPasswordKey));
+		clearThread.IsBackground = true;
+		clearThread.Start();
 	}
 	#endregion
 
