@@ -17,11 +17,11 @@ internal sealed class StringProtector
 	/// <summary>
 	/// Инициализирует обьект для шифрования и дешифрования строк.
 	/// </summary>
-	/// <param name="p">Пароль для шифрования и дешифрования строк.</param>
-	public StringProtector(string p)
+	/// <param name="password">Пароль для шифрования и дешифрования строк.</param>
+	public StringProtector(string password)
 	{
-		byte[] salt = Encoding.ASCII.GetBytes(p.Length < StringTable.GetString(-231601831).Length - 22 ? StringTable.GetString(-231601831).Substring(0, 22 + p.Length) : StringTable.GetString(-231601831));
-		Rfc2898DeriveBytes deriveBytes = new Rfc2898DeriveBytes(p, salt);
+		byte[] salt = Encoding.ASCII.GetBytes(password.Length < StringTable.GetString(-231601831).Length - 22 ? StringTable.GetString(-231601831).Substring(0, 22 + password.Length) : StringTable.GetString(-231601831));
+		Rfc2898DeriveBytes deriveBytes = new Rfc2898DeriveBytes(password, salt);
 		byte[] keyAndIv = deriveBytes.GetBytes(32);
 		key = new byte[16];
 		System.Buffer.BlockCopy(keyAndIv, 0, key, 0, 16);
@@ -38,9 +38,9 @@ internal sealed class StringProtector
 		return check;
 	}
 
-	private void SetCheck(long _check)
+	private void SetCheck(long value)
 	{
-		check = _check;
+		check = value;
 	}
 
 	private byte[] GetCheckBytes()
@@ -56,34 +56,34 @@ internal sealed class StringProtector
 
 	#region Методы
 
-	public bool Verify(string e)
+	public bool Verify(string text)
 	{
-		byte[] trueInitStr = Convert.FromBase64String(e);
+		byte[] bytes = Convert.FromBase64String(text);
 		byte[] checkBytes = new byte[8];
-		Buffer.BlockCopy(trueInitStr, 0, checkBytes, 0, checkBytes.Length);
-		byte[] initStr = new byte[trueInitStr.Length - 8];
-		Buffer.BlockCopy(trueInitStr, 8, initStr, 0, initStr.Length);
-		long vCheck = BitConverter.ToInt64(checkBytes, 0);
-		SetCheck(Crc32.Compute(initStr, key));
-		return vCheck.Equals(GetCheck());
+		Buffer.BlockCopy(bytes, 0, checkBytes, 0, checkBytes.Length);
+		byte[] cipher = new byte[bytes.Length - 8];
+		Buffer.BlockCopy(bytes, 8, cipher, 0, cipher.Length);
+		long storedCheck = BitConverter.ToInt64(checkBytes, 0);
+		SetCheck(Crc32.Compute(cipher, key));
+		return storedCheck.Equals(GetCheck());
 	}
 
 	/// <summary>
 	/// Шифрует входную строку с паролем заданным при инициализации.
 	/// </summary>
-	/// <param name="e">Строка для шифрования.</param>
+	/// <param name="text">Строка для шифрования.</param>
 	/// <returns>Строковое представление зашифрованных данных.</returns>
-	public string Encrypt(string e)
+	public string Encrypt(string text)
 	{
-		byte[] arInput = Encoding.UTF8.GetBytes(e);
-		byte[] toParse = CryptoHelper.TransformStreamCrypto(arInput, key, iv, CipherMode.CBC, PaddingMode.PKCS7, CryptoStreamMode.Write);
+		byte[] plain = Encoding.UTF8.GetBytes(text);
+		byte[] cipher = CryptoHelper.TransformStreamCrypto(plain, key, iv, CipherMode.CBC, PaddingMode.PKCS7, CryptoStreamMode.Write);
 
-		SetCheck(Crc32.Compute(toParse, key));
+		SetCheck(Crc32.Compute(cipher, key));
 
-		byte[] fullArray = new byte[GetCheckBytes().Length + toParse.Length];
+		byte[] fullArray = new byte[GetCheckBytes().Length + cipher.Length];
 
 		System.Buffer.BlockCopy(GetCheckBytes(), 0, fullArray, 0, GetCheckBytes().Length);
-		System.Buffer.BlockCopy(toParse, 0, fullArray, GetCheckBytes().Length, toParse.Length);
+		System.Buffer.BlockCopy(cipher, 0, fullArray, GetCheckBytes().Length, cipher.Length);
 
 		return Convert.ToBase64String(fullArray);
 	}
@@ -91,22 +91,22 @@ internal sealed class StringProtector
 	/// <summary>
 	/// Дешифрует входную строку с паролем заданным при инициализации.
 	/// </summary>
-	/// <param name="e">Строка для дешифрования.</param>
+	/// <param name="text">Строка для дешифрования.</param>
 	/// <returns>Строковое представление расшифрованных данных.</returns>
-	public string Decrypt(string e)
+	public string Decrypt(string text)
 	{
-		if (!Verify(e))
+		if (!Verify(text))
 		{
 			throw new DecryptingWithWrongPassword(StringTable.GetString(-231602136));
 		}
 
-		byte[] trueInitStr = Convert.FromBase64String(e);
+		byte[] bytes = Convert.FromBase64String(text);
 
-		byte[] initStr = new byte[trueInitStr.Length - 8];
+		byte[] cipher = new byte[bytes.Length - 8];
 
-		Buffer.BlockCopy(trueInitStr, 8, initStr, 0, initStr.Length);
-		byte[] dencoded = CryptoHelper.TransformStreamCrypto(initStr, key, iv, CipherMode.CBC, PaddingMode.PKCS7, CryptoStreamMode.Read);
-		return Encoding.UTF8.GetString(dencoded);
+		Buffer.BlockCopy(bytes, 8, cipher, 0, cipher.Length);
+		byte[] plain = CryptoHelper.TransformStreamCrypto(cipher, key, iv, CipherMode.CBC, PaddingMode.PKCS7, CryptoStreamMode.Read);
+		return Encoding.UTF8.GetString(plain);
 	}
 	#endregion
 }
