@@ -56,9 +56,9 @@ public sealed class CryptorSettings
 	/// The two modes always travel with fixed format numbers: PKCS#1.5 goes with 2.1, PKCS#1 goes
 	/// with 1.0.
 	/// </summary>
-	public void SetDefaultMode(bool e)
+	public void SetDefaultMode(bool defaultMode)
 	{
-		if (e)
+		if (defaultMode)
 		{
 			this.DerivationMode = "PKCS#1.5";
 			this.FormatMajor = 2;
@@ -77,38 +77,38 @@ public sealed class CryptorSettings
 	/// <summary>
 	/// Sets the length together with the value so Load's length check holds after a save.
 	/// </summary>
-	public void SetSalt(byte[] e)
+	public void SetSalt(byte[] salt)
 	{
-		this.Salt = System.Convert.ToBase64String(e);
-		this.SaltLength = e.Length;
+		this.Salt = System.Convert.ToBase64String(salt);
+		this.SaltLength = salt.Length;
 	}
 	/// <summary>
 	/// Writes the file and retries exactly once on any failure. Only the second failure reaches the
 	/// caller, with its exception kept as the inner one.
 	/// </summary>
-	public void Save(string e)
+	public void Save(string filepath)
 	{
 		try
 		{
-			this.WriteFile(e);
+			this.WriteFile(filepath);
 		}
 		catch (System.Exception)
 		{
 			try
 			{
-				this.WriteFile(e);
+				this.WriteFile(filepath);
 			}
-			catch (System.Exception e2)
+			catch (System.Exception ex)
 			{
-				throw new System.Exception(LocalizedResources.GetText70(), e2);
+				throw new System.Exception(LocalizedResources.GetText70(), ex);
 			}
 		}
 	}
-	private void WriteFile(string e)
+	private void WriteFile(string filepath)
 	{
 		// File.Create truncates an existing key file, so a failed write leaves it partial until
 		// the retry succeeds.
-		using (System.IO.FileStream fileStream = File.Create(e))
+		using (System.IO.FileStream fileStream = File.Create(filepath))
 		{
 			// UTF8Encoding(false) writes no byte-order mark, so the bytes start with the
 			// declaration that names utf-8.
@@ -176,28 +176,28 @@ public sealed class CryptorSettings
 			// Read the file back only after the writer and stream are closed, so the bytes are
 			// flushed and the file can be reopened. Only the wrapped key and salt are compared.
 			// Any load failure or mismatch throws out of WriteFile, so Save's retry runs.
-			CryptorSettings written = CryptorSettings.Load(e);
+			CryptorSettings written = CryptorSettings.Load(filepath);
 			if (written.WrappedKey != this.WrappedKey || written.Salt != this.Salt)
 			{
 				throw new System.Exception(LocalizedResources.GetText65());
 			}
 		}
 	}
-	public static XmlElement CreateTextElement(XmlDocument e, string f, string g)
+	public static XmlElement CreateTextElement(XmlDocument document, string name, string text)
 	{
-		return CryptorSettings.CreateTextElement(e, f, g, null);
+		return CryptorSettings.CreateTextElement(document, name, text, null);
 	}
-	public static XmlElement CreateTextElement(XmlDocument e, string f, string g, Dictionary<string, string> h)
+	public static XmlElement CreateTextElement(XmlDocument document, string name, string text, Dictionary<string, string> attributes)
 	{
-		XmlElement xmlElement = e.CreateElement(f);
-		if (h != null)
+		XmlElement xmlElement = document.CreateElement(name);
+		if (attributes != null)
 		{
-			foreach (KeyValuePair<string, string> current in h)
+			foreach (KeyValuePair<string, string> attribute in attributes)
 			{
-				xmlElement.SetAttribute(current.Key, current.Value);
+				xmlElement.SetAttribute(attribute.Key, attribute.Value);
 			}
 		}
-		xmlElement.InnerText = g;
+		xmlElement.InnerText = text;
 		return xmlElement;
 	}
 	public static CryptorSettings Load(string filepath)
@@ -338,11 +338,11 @@ public sealed class CryptorSettings
 			}
 		}
 	}
-	public static string GetAttributeValue(XmlNode e, string f)
+	public static string GetAttributeValue(XmlNode node, string name)
 	{
-		if (e.Attributes[f] != null)
+		if (node.Attributes[name] != null)
 		{
-			return e.Attributes[f].InnerText;
+			return node.Attributes[name].InnerText;
 		}
 		return null;
 	}
@@ -350,24 +350,24 @@ public sealed class CryptorSettings
 	/// Returns null rather than throwing when the child is absent, so callers decide how to treat
 	/// it.
 	/// </summary>
-	private static string GetChildText(XmlNode e, string f)
+	private static string GetChildText(XmlNode node, string name)
 	{
-		if (e[f] != null)
+		if (node[name] != null)
 		{
-			return e[f].InnerText;
+			return node[name].InnerText;
 		}
 		return null;
 	}
 	/// <summary>
 	/// "0" and a missing value (null reads as 0) give false; any other integer gives true.
 	/// </summary>
-	private static bool ParseFlag(string e)
+	private static bool ParseFlag(string value)
 	{
-		return System.Convert.ToBoolean(System.Convert.ToInt32(e));
+		return System.Convert.ToBoolean(System.Convert.ToInt32(value));
 	}
-	public static bool HasConfigFiles(string e)
+	public static bool HasConfigFiles(string folder)
 	{
 		// Either file name counts as present.
-		return File.Exists(System.IO.Path.Combine(e, CryptorSettings.PrimaryConfigFileName)) || File.Exists(System.IO.Path.Combine(e, CryptorSettings.BackupConfigFileName));
+		return File.Exists(System.IO.Path.Combine(folder, CryptorSettings.PrimaryConfigFileName)) || File.Exists(System.IO.Path.Combine(folder, CryptorSettings.BackupConfigFileName));
 	}
 }
