@@ -31,10 +31,10 @@ public sealed partial class CryptoMount
     /// Stores the folder path and drive letter through the setters below, so when this is the
     /// current mount with command-line overrides set, those override values are updated as well.
     /// </summary>
-    public CryptoMount(string e, string f)
+    public CryptoMount(string localPath, string driveLetter)
     {
-        LocalPath(e);
-        DriveLetter(f);
+        LocalPath(localPath);
+        DriveLetter(driveLetter);
     }
 
     private string _LocalPath = string.Empty;
@@ -59,11 +59,11 @@ public sealed partial class CryptoMount
     /// The option is overwritten only when it already holds a value, so an empty option stays empty
     /// and the stored field keeps deciding. The field is always updated.
     /// </summary>
-    public void LocalPath(string e)
+    public void LocalPath(string localPath)
     {
         if (this == Program.MainContext.CurrentVault() &&
-            !String.IsNullOrEmpty(Program.Options.LocalPath)) { Program.Options.LocalPath = e; };
-        _LocalPath = e;
+            !String.IsNullOrEmpty(Program.Options.LocalPath)) { Program.Options.LocalPath = localPath; };
+        _LocalPath = localPath;
     }
 
     public string DriveLetter()
@@ -73,11 +73,11 @@ public sealed partial class CryptoMount
         return _DriveLetter;
     }
 
-    public void DriveLetter(string e)
+    public void DriveLetter(string driveLetter)
     {
         if (this == Program.MainContext.CurrentVault() &&
-            !String.IsNullOrEmpty(Program.Options.DriveLetter)) { Program.Options.DriveLetter = e; };
-        _DriveLetter = e;
+            !String.IsNullOrEmpty(Program.Options.DriveLetter)) { Program.Options.DriveLetter = driveLetter; };
+        _DriveLetter = driveLetter;
     }
 
     public string CryptorSetting()
@@ -87,11 +87,11 @@ public sealed partial class CryptoMount
         return _CryptorSetting;
     }
         
-    public void CryptorSetting(string e)
+    public void CryptorSetting(string password)
     {
         if (this == Program.MainContext.CurrentVault() &&
-            !String.IsNullOrEmpty(Program.Options.CryptorSetting)) { Program.Options.CryptorSetting = e; };
-        _CryptorSetting = e;
+            !String.IsNullOrEmpty(Program.Options.CryptorSetting)) { Program.Options.CryptorSetting = password; };
+        _CryptorSetting = password;
     }
 
     public string NetworkHost()
@@ -101,11 +101,11 @@ public sealed partial class CryptoMount
         return _NetworkHost;
     }
 
-    public void NetworkHost(string e)
+    public void NetworkHost(string host)
     {
         if (this == Program.MainContext.CurrentVault() &&
-            !String.IsNullOrEmpty(Program.Options.NetworkHost)) { Program.Options.NetworkHost = e; };
-        _NetworkHost = e;
+            !String.IsNullOrEmpty(Program.Options.NetworkHost)) { Program.Options.NetworkHost = host; };
+        _NetworkHost = host;
     }
 
     /// <summary>
@@ -125,9 +125,9 @@ public sealed partial class CryptoMount
         return key;
     }
     
-    public void Volume(CryptorSettings e)
+    public void Volume(CryptorSettings settings)
     {
-        key = e;
+        key = settings;
     }
 
     public bool CanEncryptNames()
@@ -136,9 +136,9 @@ public sealed partial class CryptoMount
         // it on when this volume has it off.
         return encryptNames && !Program.Options.DisableNameEncryption;
     }
-    public void EncryptNames(bool e)
+    public void EncryptNames(bool enabled)
     {
-        encryptNames = e;
+        encryptNames = enabled;
     }
 
     /// <summary>
@@ -149,36 +149,36 @@ public sealed partial class CryptoMount
     {
         return forceNetworkMode || Program.Options.ForceNetworkMode;
     }
-    public void ForceNetworkMode(bool e)
+    public void ForceNetworkMode(bool enabled)
     {
-        forceNetworkMode = e;
+        forceNetworkMode = enabled;
     }
 
     public bool ForceFixedMode()
     {
         return forceFixedMode || Program.Options.ForceFixedMode;
     }
-    public void ForceFixedMode(bool e)
+    public void ForceFixedMode(bool enabled)
     {
-        forceFixedMode = e;
+        forceFixedMode = enabled;
     }
 
     public bool ForceRemovableMode()
     {
         return forceRemovableMode || Program.Options.ForceRemovableMode;
     }
-    public void ForceRemovableMode(bool e)
+    public void ForceRemovableMode(bool enabled)
     {
-        forceRemovableMode = e;
+        forceRemovableMode = enabled;
     }
 
     public bool UseSystemMount()
     {
         return useSystemMount || Program.Options.UseSystemMount;
     }
-    public void UseSystemMount(bool e)
+    public void UseSystemMount(bool enabled)
     {
-        useSystemMount = e;
+        useSystemMount = enabled;
     }
 
     /// <summary>
@@ -191,14 +191,14 @@ public sealed partial class CryptoMount
         if (this == Program.MainContext.CurrentVault() && !String.IsNullOrEmpty(Program.Options.LocalPath)) return sessionKeyPath;
         return keyPath;
     }
-    private void KeyPath(string e)
+    private void KeyPath(string path)
     {
         if (this == Program.MainContext.CurrentVault() && !String.IsNullOrEmpty(Program.Options.LocalPath))
         {
-            sessionKeyPath = e;
+            sessionKeyPath = path;
             return;
         }
-        keyPath = e;
+        keyPath = path;
     }
 
     /// <summary>
@@ -230,10 +230,10 @@ public sealed partial class CryptoMount
         }
         return KeyPath();
     }
-    public void MountPoint(string e)
+    public void MountPoint(string path)
     {
-        if (this == Program.MainContext.CurrentVault() && !String.IsNullOrEmpty(Program.Options.MountPoint)) Program.Options.MountPoint = e;
-        KeyPath(e);
+        if (this == Program.MainContext.CurrentVault() && !String.IsNullOrEmpty(Program.Options.MountPoint)) Program.Options.MountPoint = path;
+        KeyPath(path);
     }
     public string FallbackMountPoint()
     {
@@ -639,7 +639,7 @@ public sealed partial class CryptoMount
     /// can be opened exclusively. The second pass renames the entries. The volume mode is then
     /// flipped, saved and remounted. Total bytes are doubled because both passes report progress.
     /// </summary>
-    public bool ConvertFiles(Form work, ProgressForm progress, StringBuilder ConversionLog)
+    public bool ConvertFiles(Form form, ProgressForm progress, StringBuilder conversionLog)
     {
         ProgressContext context = new ProgressContext();
         context.Context = progress;
@@ -653,31 +653,31 @@ public sealed partial class CryptoMount
             throw new Exception(LocalizedResources.GetText93());
         }
 
-        work.Invoke(new Action(context.ShowPreparing));
-        ConversionLog.AppendLine(StringTable.GetString(-231589487));
+        form.Invoke(new Action(context.ShowPreparing));
+        conversionLog.AppendLine(StringTable.GetString(-231589487));
 
         Dictionary<string, long> dcS_properties = Directory.GetProperties(
             null, LocalPath(), SearchOption.AllDirectories, true);
         
         context.Context.TotalBytes = dcS_properties[StringTable.GetString(-231589449)] * 2L;
-        work.Invoke(new Action(context.ShowFirstPass));
-        ConversionLog.AppendLine(StringTable.GetString(-231589437));
+        form.Invoke(new Action(context.ShowFirstPass));
+        conversionLog.AppendLine(StringTable.GetString(-231589437));
 
-        bool success = CryptFolder(new DirectoryInfo(LocalPath()), work, context.Context, ConversionLog, true);
+        bool success = CryptFolder(new DirectoryInfo(LocalPath()), form, context.Context, conversionLog, true);
         if (!success)
         {
             Console.WriteLine();
             throw new Exception(LocalizedResources.GetText92());
         }
 
-        work.Invoke(new Action(context.ShowSecondPass));
-        ConversionLog.AppendLine();
-        ConversionLog.AppendLine(StringTable.GetString(-231589420));
-        bool result = CryptFolder(new DirectoryInfo(LocalPath()), work, context.Context, ConversionLog, false);
+        form.Invoke(new Action(context.ShowSecondPass));
+        conversionLog.AppendLine();
+        conversionLog.AppendLine(StringTable.GetString(-231589420));
+        bool result = CryptFolder(new DirectoryInfo(LocalPath()), form, context.Context, conversionLog, false);
 
         Volume().SetDefaultMode(!Volume().IsDefaultMode());
         Volume().Save(MountPoint());
-        work.Invoke(new Action(MountHidden));
+        form.Invoke(new Action(MountHidden));
 
         return result;
     }
@@ -686,28 +686,28 @@ public sealed partial class CryptoMount
     /// The direction depends on the current mode: in default mode stored names are encrypted, so
     /// they are decrypted, and otherwise they are encrypted.
     /// </summary>
-    private string TransformName(string e)
+    private string TransformName(string name)
     {
         if (Volume().IsDefaultMode())
         {
-            return ActiveCryptor.DecryptName(e);
+            return ActiveCryptor.DecryptName(name);
         }
-        return ActiveCryptor.EncryptName(e);
+        return ActiveCryptor.EncryptName(name);
     }
 
-    public void OnWatchedChanged(object e, FileSystemEventArgs f)
+    public void OnWatchedChanged(object sender, FileSystemEventArgs e)
     {
     }
 
-    public void OnWatchedRenamed(object e, RenamedEventArgs f)
+    public void OnWatchedRenamed(object sender, RenamedEventArgs e)
     {
     }
 
-    public void OnMirrorChanged(object e, FileSystemEventArgs f)
+    public void OnMirrorChanged(object sender, FileSystemEventArgs e)
     {
     }
 
-    public void OnMirrorRenamed(object e, RenamedEventArgs f)
+    public void OnMirrorRenamed(object sender, RenamedEventArgs e)
     {
     }
 
@@ -739,9 +739,9 @@ public sealed partial class CryptoMount
     /// In default mode the normalised relative path is encrypted before it is joined to the local
     /// folder. Throws when neither a file nor a directory exists at the result.
     /// </summary>
-    public string ResolvePath(string e)
+    public string ResolvePath(string path)
     {
-        string relative = NameEncoder.Normalize(e);
+        string relative = NameEncoder.Normalize(path);
         if (Volume().IsDefaultMode())
         {
             relative = ActiveCryptor.EncryptPath(relative);
@@ -750,16 +750,16 @@ public sealed partial class CryptoMount
         if (!Directory.Exists(fullPath) && !File.Exists(fullPath))
         {
             throw new Exception(string.Format(StringTable.GetString(-231589732),
-                fullPath, e, LocalPath(), DriveLetter(), Volume().IsDefaultMode()));
+                fullPath, path, LocalPath(), DriveLetter(), Volume().IsDefaultMode()));
         }
         return fullPath;
     }
 
-    public static CryptoMount FindByName(List<CryptoMount> e, string f)
+    public static CryptoMount FindByName(List<CryptoMount> mounts, string path)
     {
         NameFilter filter = new NameFilter();
-        filter.Pattern = NameEncoder.NormalizeDriveLetter(f);
-        CryptoMount found = e.FirstOrDefault(filter.Matches);
+        filter.Pattern = NameEncoder.NormalizeDriveLetter(path);
+        CryptoMount found = mounts.FirstOrDefault(filter.Matches);
         if (found == null)
         {
             throw new Exception(string.Format(StringTable.GetString(-231589888), filter.Pattern));
@@ -767,18 +767,18 @@ public sealed partial class CryptoMount
         return found;
     }
 
-    public static List<string> GetNames(List<CryptoMount> fuse)
+    public static List<string> GetNames(List<CryptoMount> mounts)
     {
-        return fuse.Select(FormatName).ToList();
+        return mounts.Select(FormatName).ToList();
     }
 
     /// <summary>
     /// Aggregate with no seed throws on an empty list, so at least one mount is required.
     /// </summary>
-    public static string JoinNames(List<CryptoMount> fuse, string seperator)
+    public static string JoinNames(List<CryptoMount> mounts, string separator)
     {
-        var fuses = GetNames(fuse);
-        return fuses.Aggregate((current, next) => { return current + seperator + next; });
+        var names = GetNames(mounts);
+        return names.Aggregate((current, next) => { return current + separator + next; });
     }
 
     /// <summary>
@@ -786,42 +786,42 @@ public sealed partial class CryptoMount
     /// path or letter key throws. Every other key is optional and keeps its field default when it
     /// is missing or has the wrong type.
     /// </summary>
-    public static CryptoMount FromSettings(SerializableDictionary<string, object> mount)
+    public static CryptoMount FromSettings(SerializableDictionary<string, object> settings)
     {
         AppHelper.LogDebug(StringTable.GetString(-231589834));
-        var mounted = new CryptoMount();
-        mounted.FormatVersion = (int)mount[StringTable.GetString(-231596962)];
-        if (mounted.FormatVersion == 1)
+        var mount = new CryptoMount();
+        mount.FormatVersion = (int)settings[StringTable.GetString(-231596962)];
+        if (mount.FormatVersion == 1)
         {
-            mounted._LocalPath = (string)mount[StringTable.GetString(-231591199)];
-            mounted._DriveLetter = (string)mount[StringTable.GetString(-231591172)];
-            try { mounted._CryptorSetting = (string)mount[StringTable.GetString(-231591411)]; }
+            mount._LocalPath = (string)settings[StringTable.GetString(-231591199)];
+            mount._DriveLetter = (string)settings[StringTable.GetString(-231591172)];
+            try { mount._CryptorSetting = (string)settings[StringTable.GetString(-231591411)]; }
             catch (Exception) { }
-            try { mounted._NetworkHost = (string)mount[StringTable.GetString(-231595582)]; }
+            try { mount._NetworkHost = (string)settings[StringTable.GetString(-231595582)]; }
             catch (Exception) { }
-            try { mounted.encryptNames = (bool)mount[StringTable.GetString(-231591394)]; }
+            try { mount.encryptNames = (bool)settings[StringTable.GetString(-231591394)]; }
             catch (Exception) { }
-            try { mounted.keepPassword = (bool)mount[StringTable.GetString(-231589609)]; }
+            try { mount.keepPassword = (bool)settings[StringTable.GetString(-231589609)]; }
             catch (Exception) { }
-            try { mounted.rememberSettings = (bool)mount[StringTable.GetString(-231589571)]; }
+            try { mount.rememberSettings = (bool)settings[StringTable.GetString(-231589571)]; }
             catch (Exception) { }
-            try { mounted.forceNetworkMode = (bool)mount[StringTable.GetString(-231589555)]; }
+            try { mount.forceNetworkMode = (bool)settings[StringTable.GetString(-231589555)]; }
             catch (Exception) { }
-            try { mounted.forceFixedMode = (bool)mount[StringTable.GetString(-231589538)]; }
+            try { mount.forceFixedMode = (bool)settings[StringTable.GetString(-231589538)]; }
             catch (Exception) { }
-            try { mounted.forceRemovableMode = (bool)mount[StringTable.GetString(-231589524)]; }
+            try { mount.forceRemovableMode = (bool)settings[StringTable.GetString(-231589524)]; }
             catch (Exception) { }
-            try { mounted.useSystemMount = (bool)mount[StringTable.GetString(-231589508)]; }
+            try { mount.useSystemMount = (bool)settings[StringTable.GetString(-231589508)]; }
             catch (Exception) { }
-            try { mounted.keyPath = (string)mount[StringTable.GetString(-231589749)]; }
+            try { mount.keyPath = (string)settings[StringTable.GetString(-231589749)]; }
             catch (Exception) { }
         }
-        return mounted;
+        return mount;
     }
 
-    private static string FormatName(CryptoMount e)
+    private static string FormatName(CryptoMount mount)
     {
-        return e.DriveLetter() + StringTable.GetString(-231599247);
+        return mount.DriveLetter() + StringTable.GetString(-231599247);
     }
 
     // The progress dialog's updates during ConvertFiles; each runs on the dialog's thread.
