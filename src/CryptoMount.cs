@@ -372,10 +372,10 @@ public sealed partial class CryptoMount
                     Thread storageCreationThread = new Thread(new ThreadStart(CreateStorage));
                     storageCreationThread.Start();
 
-                    var abortTime = DateTime.Now;
+                    var startTime = DateTime.Now;
                     while (storageCreationThread.IsAlive)
                     {
-                        var maxTime = abortTime.AddMilliseconds(300000d);
+                        var maxTime = startTime.AddMilliseconds(300000d);
                         if (maxTime < DateTime.Now)
                         {
                             storageCreationThread.Abort();
@@ -408,7 +408,7 @@ public sealed partial class CryptoMount
 
                     AppHelper.LogInfo(string.Format(StringTable.GetString(-231589224),
                         CurrentStorageKind, UseSystemMount(), ForceNetworkMode()));
-                    uint charForStorage = StorageMapping.GetMountFlags(CurrentStorageKind, UseSystemMount(), ForceNetworkMode());
+                    uint mountFlags = StorageMapping.GetMountFlags(CurrentStorageKind, UseSystemMount(), ForceNetworkMode());
 
                     // Network storage replaces the plain drive letter with a path built from the
                     // local path, host and letter.
@@ -418,8 +418,8 @@ public sealed partial class CryptoMount
                         driveLetter = StorageMapping.GetNetworkPath(LocalPath(), NetworkHost(), DriveLetter());
                     }
 
-                    AppHelper.RegisterMountPoint(LocalPath(), driveLetter, charForStorage, null);
-                    Storage.AddMountingPoint(driveLetter, charForStorage, null);
+                    AppHelper.RegisterMountPoint(LocalPath(), driveLetter, mountFlags, null);
+                    Storage.AddMountingPoint(driveLetter, mountFlags, null);
 
                     var isAdmin = SecurityHelper.IsAdministrator();
                     AppHelper.LogInfo(StringTable.GetString(-231589166) + isAdmin);
@@ -434,13 +434,13 @@ public sealed partial class CryptoMount
                             try
                             {
                                 LUID luid = SecurityHelper.GetCurrentLuid();
-                                AppHelper.RegisterMountPoint(LocalPath(), driveLetter, charForStorage, luid);
-                                Storage.AddMountingPoint(driveLetter, charForStorage, luid);
+                                AppHelper.RegisterMountPoint(LocalPath(), driveLetter, mountFlags, luid);
+                                Storage.AddMountingPoint(driveLetter, mountFlags, luid);
                             }
-                            catch (Exception exg)
+                            catch (Exception ex)
                             {
                                 AppHelper.LogInfo(StringTable.GetString(-231589367));
-                                AppHelper.LogInfo(exg.ToString());
+                                AppHelper.LogInfo(ex.ToString());
                             }
                         }
                     }
@@ -454,10 +454,10 @@ public sealed partial class CryptoMount
                     throw new Exception(LocalizedResources.GetText82(), ex);
                 }
             }
-            catch (Exception ee)
+            catch (Exception ex)
             {
                 AppHelper.LogInfo(StringTable.GetString(-231589304));
-                AppHelper.LogInfo(ee.ToString());
+                AppHelper.LogInfo(ex.ToString());
 
                 if (UnmountOnFailure)
                 {
@@ -526,16 +526,16 @@ public sealed partial class CryptoMount
         }
     }
 
-    private static object __storage = new object();
+    private static object storageLock = new object();
     /// <summary>
     /// The static lock serialises storage creation and media mounting across all mounts in the
     /// process. The thread pool size is set before the lock is taken.
     /// </summary>
-    private void CreateStorage(int tps)
+    private void CreateStorage(int threadPoolSize)
     {
-        Storage.ThreadPoolSize = (uint)tps;
+        Storage.ThreadPoolSize = (uint)threadPoolSize;
 
-        lock (__storage)
+        lock (storageLock)
         {
             AppHelper.LogDebug(StringTable.GetString(-231589265));
             Storage.CreateStorage();
@@ -555,10 +555,10 @@ public sealed partial class CryptoMount
     {
         try
         {
-            int results = Environment.ProcessorCount * 10;
-            if (Program.MainContext.Vaults.Count * results > 1000)
+            int poolSize = Environment.ProcessorCount * 10;
+            if (Program.MainContext.Vaults.Count * poolSize > 1000)
             {
-                results = 1000 / Program.MainContext.Vaults.Count;
+                poolSize = 1000 / Program.MainContext.Vaults.Count;
             }
 
             // The loop ends through the break on success, or through the rethrow once a size of 1
@@ -567,12 +567,12 @@ public sealed partial class CryptoMount
             {
                 try
                 {
-                    CreateStorage(results);
+                    CreateStorage(poolSize);
                     break;
                 }
                 catch (SEHException)
                 {
-                    if (results <= 1)
+                    if (poolSize <= 1)
                     {
                         throw;
                     }
@@ -580,19 +580,19 @@ public sealed partial class CryptoMount
                     {
                         Storage.DeleteStorage(true);
                     }
-                    results = results / 2;
+                    poolSize = poolSize / 2;
                 }
-                catch (ECBFSError exbs)
+                catch (ECBFSError cbfsError)
                 {
-                    if (exbs.ErrorCode != 8 || results <= 1)
+                    if (cbfsError.ErrorCode != 8 || poolSize <= 1)
                         throw;
                     if (Storage.StoragePresent)
                     {
                         Storage.DeleteStorage(true);
                     }
-                    results = results / 2;
+                    poolSize = poolSize / 2;
                 }
-            } while (results > 0);
+            } while (poolSize > 0);
         }
         catch (Exception ex)
         {
@@ -642,7 +642,7 @@ public sealed partial class CryptoMount
     public bool ConvertFiles(Form form, ProgressForm progress, StringBuilder conversionLog)
     {
         ProgressContext context = new ProgressContext();
-        context.Context = progress;
+        context.Progress = progress;
 
         if (UnmountOnFailure)
         {
@@ -656,14 +656,14 @@ public sealed partial class CryptoMount
         form.Invoke(new Action(context.ShowPreparing));
         conversionLog.AppendLine(StringTable.GetString(-231589487));
 
-        Dictionary<string, long> dcS_properties = Directory.GetProperties(
+        Dictionary<string, long> properties = Directory.GetProperties(
             null, LocalPath(), SearchOption.AllDirectories, true);
         
-        context.Context.TotalBytes = dcS_properties[StringTable.GetString(-231589449)] * 2L;
+        context.Progress.TotalBytes = properties[StringTable.GetString(-231589449)] * 2L;
         form.Invoke(new Action(context.ShowFirstPass));
         conversionLog.AppendLine(StringTable.GetString(-231589437));
 
-        bool success = CryptFolder(new DirectoryInfo(LocalPath()), form, context.Context, conversionLog, true);
+        bool success = CryptFolder(new DirectoryInfo(LocalPath()), form, context.Progress, conversionLog, true);
         if (!success)
         {
             Console.WriteLine();
@@ -673,7 +673,7 @@ public sealed partial class CryptoMount
         form.Invoke(new Action(context.ShowSecondPass));
         conversionLog.AppendLine();
         conversionLog.AppendLine(StringTable.GetString(-231589420));
-        bool result = CryptFolder(new DirectoryInfo(LocalPath()), form, context.Context, conversionLog, false);
+        bool result = CryptFolder(new DirectoryInfo(LocalPath()), form, context.Progress, conversionLog, false);
 
         Volume().SetDefaultMode(!Volume().IsDefaultMode());
         Volume().Save(MountPoint());
@@ -827,23 +827,23 @@ public sealed partial class CryptoMount
     // The progress dialog's updates during ConvertFiles; each runs on the dialog's thread.
     private sealed class ProgressContext
     {
-        public ProgressForm Context;
+        public ProgressForm Progress;
 
         public void ShowPreparing()
         {
-            Context.detailLabel.Text = StringTable.GetString(-231589487);
-            Context.progressBar.Style = ProgressBarStyle.Marquee;
+            Progress.detailLabel.Text = StringTable.GetString(-231589487);
+            Progress.progressBar.Style = ProgressBarStyle.Marquee;
         }
 
         public void ShowFirstPass()
         {
-            Context.detailLabel.Text = StringTable.GetString(-231589437);
-            Context.progressBar.Style = ProgressBarStyle.Continuous;
+            Progress.detailLabel.Text = StringTable.GetString(-231589437);
+            Progress.progressBar.Style = ProgressBarStyle.Continuous;
         }
 
         public void ShowSecondPass()
         {
-            Context.detailLabel.Text = StringTable.GetString(-231589420);
+            Progress.detailLabel.Text = StringTable.GetString(-231589420);
         }
     }
 
