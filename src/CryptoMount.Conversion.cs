@@ -62,18 +62,18 @@ public partial class CryptoMount
     /// contents are converted before the folder itself is renamed, so its path stays valid during
     /// recursion. Returns false when any entry failed or was ignored.
     /// </summary>
-    private bool CryptFolder(DirectoryInfo di, Form form, ProgressForm progress, StringBuilder conversionLog, bool checkOnly)
+    private bool CryptFolder(DirectoryInfo folder, Form form, ProgressForm progress, StringBuilder conversionLog, bool checkOnly)
     {
         var success = true;
         TransferContext context = new TransferContext();
         context.Progress = progress;
         context.Owner = this;
-        bool block = false;
+        bool retry = false;
         FileStream stream = null;
 
-        var getFiles = di.GetFiles();
+        var files = folder.GetFiles();
 
-        foreach (var file in getFiles)
+        foreach (var file in files)
         {
             FileTransfer transfer = new FileTransfer();
             transfer.Context = context;
@@ -89,26 +89,26 @@ public partial class CryptoMount
             {
                 try
                 {
-                    block = false;
+                    retry = false;
                     // The settings file and one specially named file are never renamed.
                     if (transfer.File.FullName == Path.GetFullPath(MountPoint())) continue;
                     if (transfer.File.Name.Equals(StringTable.GetString(-231600013))) continue;
 
                     string path = transfer.File.FullName;
-                    string encryptedPath;
+                    string newPath;
                     try
                     {
                         // If the full name cannot be transformed, the name without its extension
                         // is tried. If that also fails, the file is skipped. Note that continue
-                        // inside do-while jumps to the condition, and block is false here, so the
+                        // inside do-while jumps to the condition, and retry is false here, so the
                         // loop moves to the next file.
-                        encryptedPath = di.FullName + System.IO.Path.DirectorySeparatorChar + TransformName(transfer.File.Name);
+                        newPath = folder.FullName + System.IO.Path.DirectorySeparatorChar + TransformName(transfer.File.Name);
                     }
                     catch (Exception)
                     {
                         try
                         {
-                            encryptedPath = di.FullName + System.IO.Path.DirectorySeparatorChar + TransformName(System.IO.Path.GetFileNameWithoutExtension(transfer.File.Name));
+                            newPath = folder.FullName + System.IO.Path.DirectorySeparatorChar + TransformName(System.IO.Path.GetFileNameWithoutExtension(transfer.File.Name));
                         }
                         catch (Exception)
                         {
@@ -132,7 +132,7 @@ public partial class CryptoMount
 
                     // Rename targets of 261 characters or more are refused unless removable mode
                     // is forced, which keeps paths within the classic MAX_PATH.
-                    if (!ForceRemovableMode() && encryptedPath.Length >= 261)
+                    if (!ForceRemovableMode() && newPath.Length >= 261)
                     {
                         throw new PathTooLongException();
                     }
@@ -148,7 +148,7 @@ public partial class CryptoMount
                     }
                     else
                     {
-                        File.Move(path, encryptedPath);
+                        File.Move(path, newPath);
                     }
                 }
                 catch (ThreadAbortException)
@@ -188,7 +188,7 @@ public partial class CryptoMount
                         // finished with, not on each retry.
                         if (result == DialogResult.Retry)
                         {
-                            block = true;
+                            retry = true;
                         }
                         else if (result == DialogResult.Ignore)
                         {
@@ -199,18 +199,18 @@ public partial class CryptoMount
                 finally
                 {
                     processedCount++;
-                    if (!block)
+                    if (!retry)
                     {
                         form.Invoke(new Action(context.AdvanceFile));
                     }
                 }
-            } while (block);
+            } while (retry);
         }
 
         // A folder name that cannot be transformed keeps its own path, so only its contents get
         // converted.
-        DirectoryInfo[] directorys = di.GetDirectories();
-        foreach (DirectoryInfo directory in directorys)
+        DirectoryInfo[] directories = folder.GetDirectories();
+        foreach (DirectoryInfo directory in directories)
         {
             DirectoryTransfer transfer = new DirectoryTransfer();
             transfer.Context = context;
@@ -226,16 +226,16 @@ public partial class CryptoMount
             {
                 try
                 {
-                    block = false;
+                    retry = false;
                     string path = transfer.Directory.FullName;
-                    string encryptedPath;
+                    string newPath;
                     try
                     {
-                        encryptedPath = di.FullName + System.IO.Path.DirectorySeparatorChar + TransformName(transfer.Directory.Name);
+                        newPath = folder.FullName + System.IO.Path.DirectorySeparatorChar + TransformName(transfer.Directory.Name);
                     }
                     catch (Exception)
                     {
-                        encryptedPath = path;
+                        newPath = path;
                     }
 
                     try
@@ -252,7 +252,7 @@ public partial class CryptoMount
                     }
                     catch (Exception) { };
 
-                    if (!ForceRemovableMode() && encryptedPath.Length >= 261)
+                    if (!ForceRemovableMode() && newPath.Length >= 261)
                     {
                         throw new PathTooLongException();
                     }
@@ -278,9 +278,9 @@ public partial class CryptoMount
                             success &= CryptFolder(new DirectoryInfo(path), form, context.Progress, conversionLog, checkOnly);
                             contentsConverted = true;
                         }
-                        if (path != encryptedPath)
+                        if (path != newPath)
                         {
-                            Directory.Move(path, encryptedPath);
+                            Directory.Move(path, newPath);
                         }
                     }
                 }
@@ -314,7 +314,7 @@ public partial class CryptoMount
                         }
                         if (result == DialogResult.Retry)
                         {
-                            block = true;
+                            retry = true;
                         }
                         else if (result == DialogResult.Ignore)
                         {
@@ -325,12 +325,12 @@ public partial class CryptoMount
                 finally
                 {
                     processedCount++;
-                    if (!block)
+                    if (!retry)
                     {
                         form.Invoke(new Action(context.AdvanceDirectory));
                     }
                 }
-            } while (block);
+            } while (retry);
         }
 
         return success;
