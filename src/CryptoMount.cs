@@ -217,8 +217,8 @@ public sealed partial class CryptoMount
             {
                 if (!AppHelper.FileExists(KeyPath()))
                 {
-                    RenteVia.CloudStorageProvider.Box cStorage = new RenteVia.CloudStorageProvider.Box();
-                    if (LocalPath().Contains(cStorage.GetFolder()))
+                    RenteVia.CloudStorageProvider.Box box = new RenteVia.CloudStorageProvider.Box();
+                    if (LocalPath().Contains(box.GetFolder()))
                     {
                         KeyPath(LocalPath() + System.IO.Path.DirectorySeparatorChar + CryptorSettings.BackupConfigFileName);
                     }
