@@ -92,7 +92,7 @@ public sealed class FileInfoCache
 
   public bool TryGetInfo(string e, out FileSystemEntryInfo f)
   {
-    f = (FileSystemEntryInfo) null;
+    f = null;
     // When this option is set, the cache is bypassed: every lookup misses and every add or remove
     // does nothing.
     if (Program.Options.DisableCache)
@@ -106,7 +106,7 @@ public sealed class FileInfoCache
       ++this.infoFound;
       // With the default 5000 ms, an entry stored at 12:00:00.000 is still served up to
       // 12:00:05.000. An expired entry is removed on the spot.
-      DateTime dateTime = entry.Timestamp.AddMilliseconds((double) this.ExpiryMilliseconds);
+      DateTime dateTime = entry.Timestamp.AddMilliseconds(this.ExpiryMilliseconds);
       if (dateTime >= now)
       {
         ++this.infoHits;
@@ -121,7 +121,7 @@ public sealed class FileInfoCache
 
   public bool TryGetListing(string e, out List<FileSystemEntryInfo> f)
   {
-    f = (List<FileSystemEntryInfo>) null;
+    f = null;
     if (Program.Options.DisableCache)
       return false;
     ListingEntry entry;
@@ -133,7 +133,7 @@ public sealed class FileInfoCache
       {
         ++this.listingFound;
         // Listings live twice as long as info entries, so 10000 ms with the default.
-        DateTime dateTime = entry.Timestamp.AddMilliseconds((double) (this.ExpiryMilliseconds * 2));
+        DateTime dateTime = entry.Timestamp.AddMilliseconds(this.ExpiryMilliseconds * 2);
         if (dateTime >= now)
         {
           ++this.listingHits;
@@ -150,7 +150,7 @@ public sealed class FileInfoCache
   {
     if (Program.Options.DisableCache)
       return;
-    FileSystemEntryInfo f = (FileSystemEntryInfo) null;
+    FileSystemEntryInfo f = null;
     e = NormalizePath(e);
     lock (this.infoLock)
     {
@@ -172,7 +172,7 @@ public sealed class FileInfoCache
     {
       // The matching keys are copied to a list first, because removing from a Dictionary while
       // enumerating it throws. Contains matches the path anywhere in a key, not only at its start.
-      foreach (string key in this.listings.Where<KeyValuePair<string, ListingEntry>>((Func<KeyValuePair<string, ListingEntry>, bool>) (pair => pair.Key.Contains(x))).Select<KeyValuePair<string, ListingEntry>, string>((Func<KeyValuePair<string, ListingEntry>, string>) (pair => pair.Key)).ToList<string>())
+      foreach (string key in this.listings.Where(pair => pair.Key.Contains(x)).Select(pair => pair.Key).ToList())
         this.listings.Remove(key);
     }
   }
@@ -184,7 +184,7 @@ public sealed class FileInfoCache
     // The text returned by Host.RootPath() is stripped from the path before lookup. Paths that still
     // contain it will not match a stored key.
     e = e.Replace(this.Host.RootPath(), string.Empty);
-    HashSet<Triple<string, uint, uint>> hashSet = (HashSet<Triple<string, uint, uint>>) null;
+    HashSet<Triple<string, uint, uint>> hashSet = null;
     lock (this.dependencyLock)
     {
       if (!this.dependenciesByPath.TryGetValue(e, out hashSet))
@@ -197,7 +197,7 @@ public sealed class FileInfoCache
 
   public FileSystemEntryInfo GetInfo(string e)
   {
-    FileSystemEntryInfo fileSystemEntryInfo = (FileSystemEntryInfo) null;
+    FileSystemEntryInfo fileSystemEntryInfo = null;
     e = NormalizePath(e);
     lock (this.infoLock)
     {
@@ -234,7 +234,7 @@ public sealed class FileInfoCache
       {
         ++this.dependencyFound;
         // Dependency stamps use the same doubled lifetime as listings.
-        DateTime dateTime2 = dateTime1.AddMilliseconds((double) (this.ExpiryMilliseconds * 2));
+        DateTime dateTime2 = dateTime1.AddMilliseconds(this.ExpiryMilliseconds * 2);
         if (dateTime2 >= now)
         {
           ++this.dependencyHits;
