@@ -106,8 +106,7 @@ public sealed class FileInfoCache
       ++this.infoFound;
       // With the default 5000 ms, an entry stored at 12:00:00.000 is still served up to
       // 12:00:05.000. An expired entry is removed on the spot.
-      DateTime dateTime = entry.Timestamp.AddMilliseconds(this.ExpiryMilliseconds);
-      if (dateTime >= now)
+      if (entry.Timestamp.AddMilliseconds(this.ExpiryMilliseconds) >= now)
       {
         ++this.infoHits;
         f = entry.Info;
@@ -133,8 +132,7 @@ public sealed class FileInfoCache
       {
         ++this.listingFound;
         // Listings live twice as long as info entries, so 10000 ms with the default.
-        DateTime dateTime = entry.Timestamp.AddMilliseconds(this.ExpiryMilliseconds * 2);
-        if (dateTime >= now)
+        if (entry.Timestamp.AddMilliseconds(this.ExpiryMilliseconds * 2) >= now)
         {
           ++this.listingHits;
           f = entry.Entries;
@@ -229,13 +227,12 @@ public sealed class FileInfoCache
     ++this.dependencyRequests;
     lock (this.dependencyLock)
     {
-      DateTime dateTime1;
-      if (this.dependencyTimes.TryGetValue(key, out dateTime1))
+      DateTime storedAt;
+      if (this.dependencyTimes.TryGetValue(key, out storedAt))
       {
         ++this.dependencyFound;
         // Dependency stamps use the same doubled lifetime as listings.
-        DateTime dateTime2 = dateTime1.AddMilliseconds(this.ExpiryMilliseconds * 2);
-        if (dateTime2 >= now)
+        if (storedAt.AddMilliseconds(this.ExpiryMilliseconds * 2) >= now)
         {
           ++this.dependencyHits;
           return true;
