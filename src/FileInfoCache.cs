@@ -38,9 +38,9 @@ public sealed class FileInfoCache
   {
   }
 
-  public FileInfoCache(CallbackFileSystem2 e)
+  public FileInfoCache(CallbackFileSystem2 host)
   {
-    this.Host = e;
+    this.Host = host;
     AppHelper.LogError(StringTable.GetString(-231600935));
     Thread thread = new Thread(new ThreadStart(this.ClearLoop));
     // A background thread does not keep the process alive, so this endless loop never blocks
@@ -78,30 +78,30 @@ public sealed class FileInfoCache
     }
   }
 
-  public void Invalidate(string e)
+  public void Invalidate(string path)
   {
-    this.RemoveInfo(e);
+    this.RemoveInfo(path);
     // The entries below a renamed or moved folder are stale too.
     lock (this.infoLock)
-      foreach (string key in this.infos.Keys.Where(key => key.StartsWith(NormalizePath(e) + System.IO.Path.DirectorySeparatorChar)).ToList())
+      foreach (string key in this.infos.Keys.Where(key => key.StartsWith(NormalizePath(path) + System.IO.Path.DirectorySeparatorChar)).ToList())
         this.infos.Remove(key);
-    this.RemoveListingsWithPrefix(e);
-    this.RemoveListingsWithPrefix(AppHelper.GetDirectory(e));
-    this.RemoveDependencies(e);
+    this.RemoveListingsWithPrefix(path);
+    this.RemoveListingsWithPrefix(AppHelper.GetDirectory(path));
+    this.RemoveDependencies(path);
   }
 
-  public bool TryGetInfo(string e, out FileSystemEntryInfo f)
+  public bool TryGetInfo(string path, out FileSystemEntryInfo info)
   {
-    f = null;
+    info = null;
     // When this option is set, the cache is bypassed: every lookup misses and every add or remove
     // does nothing.
     if (Program.Options.DisableCache)
       return false;
     InfoEntry entry;
     DateTime now = DateTime.Now;
-    e = NormalizePath(e);
+    path = NormalizePath(path);
     ++this.infoRequests;
-    if (this.infos.TryGetValue(e, out entry))
+    if (this.infos.TryGetValue(path, out entry))
     {
       ++this.infoFound;
       // With the default 5000 ms, an entry stored at 12:00:00.000 is still served up to
@@ -109,102 +109,102 @@ public sealed class FileInfoCache
       if (entry.Timestamp.AddMilliseconds(this.ExpiryMilliseconds) >= now)
       {
         ++this.infoHits;
-        f = entry.Info;
+        info = entry.Info;
         return true;
       }
-      this.infos.Remove(e);
+      this.infos.Remove(path);
     }
     ++this.infoMisses;
     return false;
   }
 
-  public bool TryGetListing(string e, out List<FileSystemEntryInfo> f)
+  public bool TryGetListing(string path, out List<FileSystemEntryInfo> entries)
   {
-    f = null;
+    entries = null;
     if (Program.Options.DisableCache)
       return false;
     ListingEntry entry;
     DateTime now = DateTime.Now;
-    e = NormalizePath(e);
+    path = NormalizePath(path);
     ++this.listingRequests;
     lock (this.listingLock)
-      if (this.listings.TryGetValue(e, out entry))
+      if (this.listings.TryGetValue(path, out entry))
       {
         ++this.listingFound;
         // Listings live twice as long as info entries, so 10000 ms with the default.
         if (entry.Timestamp.AddMilliseconds(this.ExpiryMilliseconds * 2) >= now)
         {
           ++this.listingHits;
-          f = entry.Entries;
+          entries = entry.Entries;
           return true;
         }
-        this.listings.Remove(e);
+        this.listings.Remove(path);
       }
     ++this.listingMisses;
     return false;
   }
 
-  public void RemoveInfo(string e)
+  public void RemoveInfo(string path)
   {
     if (Program.Options.DisableCache)
       return;
-    FileSystemEntryInfo f = null;
-    e = NormalizePath(e);
+    FileSystemEntryInfo info = null;
+    path = NormalizePath(path);
     lock (this.infoLock)
     {
       // TryGetInfo already removes an expired entry and returns false. Only a live entry remains
       // to remove here. Calling it inside infoLock keeps its dictionary access under the same
       // lock.
-      if (!this.TryGetInfo(e, out f))
+      if (!this.TryGetInfo(path, out info))
         return;
-      this.infos.Remove(e);
+      this.infos.Remove(path);
     }
   }
 
-  public void RemoveListingsWithPrefix(string e)
+  public void RemoveListingsWithPrefix(string path)
   {
     if (Program.Options.DisableCache)
       return;
-    string x = NormalizePath(e);
+    string normalizedPath = NormalizePath(path);
     lock (this.listingLock)
     {
       // The matching keys are copied to a list first, because removing from a Dictionary while
       // enumerating it throws. Contains matches the path anywhere in a key, not only at its start.
-      foreach (string key in this.listings.Where(pair => pair.Key.Contains(x)).Select(pair => pair.Key).ToList())
+      foreach (string key in this.listings.Where(pair => pair.Key.Contains(normalizedPath)).Select(pair => pair.Key).ToList())
         this.listings.Remove(key);
     }
   }
 
-  public void RemoveDependencies(string e)
+  public void RemoveDependencies(string path)
   {
     if (Program.Options.DisableCache)
       return;
     // The text returned by Host.RootPath() is stripped from the path before lookup. Paths that still
     // contain it will not match a stored key.
-    e = e.Replace(this.Host.RootPath(), string.Empty);
-    HashSet<Triple<string, uint, uint>> hashSet = null;
+    path = path.Replace(this.Host.RootPath(), string.Empty);
+    HashSet<Triple<string, uint, uint>> dependencies = null;
     lock (this.dependencyLock)
     {
-      if (!this.dependenciesByPath.TryGetValue(e, out hashSet))
+      if (!this.dependenciesByPath.TryGetValue(path, out dependencies))
         return;
-      foreach (Triple<string, uint, uint> key in hashSet)
+      foreach (Triple<string, uint, uint> key in dependencies)
         this.dependencyTimes.Remove(key);
-      this.dependenciesByPath.Remove(e);
+      this.dependenciesByPath.Remove(path);
     }
   }
 
-  public FileSystemEntryInfo GetInfo(string e)
+  public FileSystemEntryInfo GetInfo(string path)
   {
     FileSystemEntryInfo fileSystemEntryInfo = null;
-    e = NormalizePath(e);
+    path = NormalizePath(path);
     lock (this.infoLock)
     {
-      if (!this.TryGetInfo(e, out fileSystemEntryInfo))
+      if (!this.TryGetInfo(path, out fileSystemEntryInfo))
       {
         try
         {
           // An IOException leaves the result null.
-          fileSystemEntryInfo = File.GetFileSystemEntryInfo(e);
+          fileSystemEntryInfo = File.GetFileSystemEntryInfo(path);
         }
         catch (System.IO.IOException)
         {
@@ -212,18 +212,18 @@ public sealed class FileInfoCache
         // A null result is cached too, so a missing path keeps reporting as absent until the entry
         // expires or is invalidated.
         if (!Program.Options.DisableCache)
-          this.infos[e] = new InfoEntry(DateTime.Now, fileSystemEntryInfo);
+          this.infos[path] = new InfoEntry(DateTime.Now, fileSystemEntryInfo);
       }
     }
     return fileSystemEntryInfo;
   }
 
-  public bool IsDependencyCurrent(string e, uint f, uint g)
+  public bool IsDependencyCurrent(string path, uint f, uint g)
   {
     if (Program.Options.DisableCache)
       return false;
     DateTime now = DateTime.Now;
-    Triple<string, uint, uint> key = new Triple<string, uint, uint>(e, f, g);
+    Triple<string, uint, uint> key = new Triple<string, uint, uint>(path, f, g);
     ++this.dependencyRequests;
     lock (this.dependencyLock)
     {
@@ -239,9 +239,9 @@ public sealed class FileInfoCache
         }
         // The per-path set is trimmed along with the timestamp, so the two maps stay consistent
         // for RemoveDependencies.
-        HashSet<Triple<string, uint, uint>> hashSet;
-        if (this.dependenciesByPath.TryGetValue(e, out hashSet))
-          hashSet.Remove(key);
+        HashSet<Triple<string, uint, uint>> dependencies;
+        if (this.dependenciesByPath.TryGetValue(path, out dependencies))
+          dependencies.Remove(key);
         this.dependencyTimes.Remove(key);
       }
     }
@@ -249,59 +249,59 @@ public sealed class FileInfoCache
     return false;
   }
 
-  public bool Exists(string e)
+  public bool Exists(string path)
   {
-    return this.GetInfo(e) != null;
+    return this.GetInfo(path) != null;
   }
 
-  public bool IsDirectory(string e)
+  public bool IsDirectory(string path)
   {
-    FileSystemEntryInfo fileSystemEntryInfo = this.GetInfo(e);
+    FileSystemEntryInfo fileSystemEntryInfo = this.GetInfo(path);
     if (fileSystemEntryInfo != null)
       return fileSystemEntryInfo.IsDirectory;
     return false;
   }
 
-  public bool IsFile(string e)
+  public bool IsFile(string path)
   {
-    FileSystemEntryInfo fileSystemEntryInfo = this.GetInfo(e);
+    FileSystemEntryInfo fileSystemEntryInfo = this.GetInfo(path);
     if (fileSystemEntryInfo != null)
       return fileSystemEntryInfo.IsFile;
     return false;
   }
 
-  public void AddInfo(string e, FileSystemEntryInfo f)
+  public void AddInfo(string path, FileSystemEntryInfo info)
   {
     if (Program.Options.DisableCache)
       return;
-    e = NormalizePath(e);
+    path = NormalizePath(path);
     lock (this.infoLock)
-      this.infos[e] = new InfoEntry(DateTime.Now, f);
+      this.infos[path] = new InfoEntry(DateTime.Now, info);
   }
 
-  public void AddListing(string e, List<FileSystemEntryInfo> f)
+  public void AddListing(string path, List<FileSystemEntryInfo> entries)
   {
     if (Program.Options.DisableCache)
       return;
-    e = NormalizePath(e);
+    path = NormalizePath(path);
     lock (this.listingLock)
-      this.listings[e] = new ListingEntry(DateTime.Now, f);
+      this.listings[path] = new ListingEntry(DateTime.Now, entries);
   }
 
-  public void AddDependency(string e, uint f, uint g)
+  public void AddDependency(string path, uint f, uint g)
   {
     if (Program.Options.DisableCache)
       return;
     lock (this.dependencyLock)
     {
-      Triple<string, uint, uint> key = new Triple<string, uint, uint>(e, f, g);
-      HashSet<Triple<string, uint, uint>> hashSet;
-      if (!this.dependenciesByPath.TryGetValue(e, out hashSet))
+      Triple<string, uint, uint> key = new Triple<string, uint, uint>(path, f, g);
+      HashSet<Triple<string, uint, uint>> dependencies;
+      if (!this.dependenciesByPath.TryGetValue(path, out dependencies))
       {
-        hashSet = new HashSet<Triple<string, uint, uint>>();
-        this.dependenciesByPath.Add(e, hashSet);
+        dependencies = new HashSet<Triple<string, uint, uint>>();
+        this.dependenciesByPath.Add(path, dependencies);
       }
-      hashSet.Add(key);
+      dependencies.Add(key);
       // Adding the same triple again only refreshes its timestamp, because the HashSet ignores
       // duplicates.
       this.dependencyTimes[key] = DateTime.Now;
@@ -309,9 +309,9 @@ public sealed class FileInfoCache
   }
 
   // One spelling per path for keys and lookups: no trailing separator, except on a root.
-  private static string NormalizePath(string e)
+  private static string NormalizePath(string path)
   {
-    return e.Length > System.IO.Path.GetPathRoot(e).Length ? e.TrimEnd('\\', '/') : e;
+    return path.Length > System.IO.Path.GetPathRoot(path).Length ? path.TrimEnd('\\', '/') : path;
   }
 
   public struct InfoEntry
@@ -319,10 +319,10 @@ public sealed class FileInfoCache
     public DateTime Timestamp;
     public FileSystemEntryInfo Info;
 
-    public InfoEntry(DateTime e, FileSystemEntryInfo f)
+    public InfoEntry(DateTime timestamp, FileSystemEntryInfo info)
     {
-      this.Timestamp = e;
-      this.Info = f;
+      this.Timestamp = timestamp;
+      this.Info = info;
     }
   }
 
@@ -331,10 +331,10 @@ public sealed class FileInfoCache
     public DateTime Timestamp;
     public List<FileSystemEntryInfo> Entries;
 
-    public ListingEntry(DateTime e, List<FileSystemEntryInfo> f)
+    public ListingEntry(DateTime timestamp, List<FileSystemEntryInfo> entries)
     {
-      this.Timestamp = e;
-      this.Entries = f;
+      this.Timestamp = timestamp;
+      this.Entries = entries;
     }
   }
 }
