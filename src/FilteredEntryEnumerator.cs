@@ -18,11 +18,11 @@ public sealed class FilteredEntryEnumerator
 
     private FilteredEntryEnumerator() { }
 
-    public FilteredEntryEnumerator(CallbackFileSystem2 BoxRoot, string folder, string searchPattern)
+    public FilteredEntryEnumerator(CallbackFileSystem2 fileSystem, string folder, string searchPattern)
     {
 
-        CryptService = BoxRoot.GetCryptServices();
-        SupportNameEncryption = BoxRoot.GetCryptOptions().IsDefaultMode();
+        CryptService = fileSystem.GetCryptServices();
+        SupportNameEncryption = fileSystem.GetCryptOptions().IsDefaultMode();
 
         // Only "*" and "*.*" count as match-all. They skip per-entry matching, so names are never
         // decrypted.
@@ -42,7 +42,7 @@ public sealed class FilteredEntryEnumerator
 
         // Listings are cached under the encrypted path, so a repeated search does not touch the
         // disk.
-        if (BoxRoot.Caching.TryGetListing(path, out list))
+        if (fileSystem.Caching.TryGetListing(path, out list))
         {
             this.Enumerator = list.GetEnumerator();
         }
@@ -52,7 +52,7 @@ public sealed class FilteredEntryEnumerator
             {
                 // A cached full listing can serve any narrower pattern because TryMoveNext filters
                 // it. The result is not cached under the narrower path.
-                if (BoxRoot.Caching.TryGetListing(AppHelper.GetEncrypted(folder, "*.*"), out list))
+                if (fileSystem.Caching.TryGetListing(AppHelper.GetEncrypted(folder, "*.*"), out list))
                 {
                     this.Enumerator = list.GetEnumerator();
 
@@ -60,21 +60,21 @@ public sealed class FilteredEntryEnumerator
                 }
             }
 
-            List<FileSystemEntryInfo> elist = new List<FileSystemEntryInfo>();
+            List<FileSystemEntryInfo> entries = new List<FileSystemEntryInfo>();
 
-            using (FileSystemEntryEnumerator iorig = new FileSystemEntryEnumerator(path))
+            using (FileSystemEntryEnumerator entryEnumerator = new FileSystemEntryEnumerator(path))
             {
-                while (iorig.MoveNext())
+                while (entryEnumerator.MoveNext())
                 {
-                    elist.Add(iorig.Current);
+                    entries.Add(entryEnumerator.Current);
                 }
             }
 
             // The listing is cached as a complete list before enumeration starts, so later readers
             // never see a partial list.
-            BoxRoot.Caching.AddListing(path, elist);
+            fileSystem.Caching.AddListing(path, entries);
 
-            this.Enumerator = elist.GetEnumerator();
+            this.Enumerator = entries.GetEnumerator();
         }
     }
 
