@@ -13,9 +13,9 @@ public sealed class VolumeSession
 
 	public List<OpenFileEntry> OpenFiles = new List<OpenFileEntry>();
 
-	public VolumeSession(string name)
+	public VolumeSession(string volumePath)
 	{
-		VolumePath = name;
+		VolumePath = volumePath;
 	}
 }
 
@@ -40,8 +40,6 @@ public sealed class OpenFileEntry
 
 	public bool HasRights(FileSystemRights right)
 	{
-		bool hasRight = (Rights & right) == right;
-
-		return hasRight;
+		return (Rights & right) == right;
 	}
 }
