@@ -17,9 +17,9 @@ internal sealed class VolumeRegistry
 		return Settings.Default.advancedMode;
 	}
 
-	public static void SetAdvancedMode(bool adv)
+	public static void SetAdvancedMode(bool advancedMode)
 	{
-		Settings.Default.advancedMode = adv;
+		Settings.Default.advancedMode = advancedMode;
 		Settings.Default.Save();
 	}
 
@@ -32,9 +32,9 @@ internal sealed class VolumeRegistry
 	/// The volume list is re-saved whenever the provider changes, so the stored string always
 	/// matches the current encryption. The apw flag is true exactly when a provider is set.
 	/// </summary>
-	public static void SetPasswordProvider(StringProtector pwd)
+	public static void SetPasswordProvider(StringProtector provider)
 	{
-		passwordProvider = pwd;
+		passwordProvider = provider;
 
 		Settings.Default.apw = passwordProvider != null;
 		Settings.Default.Save();
@@ -80,12 +80,12 @@ internal sealed class VolumeRegistry
 					}
 				}
 
-				MemoryStream myStream = new MemoryStream(Convert.FromBase64String(decompressedString));
+				MemoryStream stream = new MemoryStream(Convert.FromBase64String(decompressedString));
 				XmlSerializer serializer = new XmlSerializer(typeof(List<SerializableDictionary<string, object>>));
 
 				AppHelper.LogInfo("Deserializing..");
 				List<SerializableDictionary<string, object>> serializedVols =
-					(List<SerializableDictionary<string, object>>)serializer.Deserialize(myStream);
+					(List<SerializableDictionary<string, object>>)serializer.Deserialize(stream);
 
 				List<CryptoMount> volumes = new List<CryptoMount>();
 				foreach (SerializableDictionary<string, object> serializedVolume in serializedVols)
@@ -95,9 +95,9 @@ internal sealed class VolumeRegistry
 
 				return volumes;
 			}
-			catch (Exception ee)
+			catch (Exception ex)
 			{
-				AppHelper.LogError(ee.ToString());
+				AppHelper.LogError(ex.ToString());
 				return new List<CryptoMount>();
 			}
 		}
@@ -115,11 +115,11 @@ internal sealed class VolumeRegistry
 			serializableVolumes.Add(volume.SaveSettings());
 		}
 
-		MemoryStream myStream = new MemoryStream();
+		MemoryStream stream = new MemoryStream();
 		XmlSerializer serializer = new XmlSerializer(typeof(List<SerializableDictionary<string, object>>));
-		serializer.Serialize(myStream, serializableVolumes);
+		serializer.Serialize(stream, serializableVolumes);
 
-		string base64Xml = Convert.ToBase64String(myStream.ToArray());
+		string base64Xml = Convert.ToBase64String(stream.ToArray());
 
 		if (GetPasswordProvider() != null)
 		{
