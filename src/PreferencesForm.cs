@@ -48,7 +48,7 @@ public sealed class PreferencesForm : Form
 			}
 			catch (Exception ex)
 			{
-				AppHelper.LogDebug("Invalid language: " + name, new object[] { ex });
+				AppHelper.LogDebug("Invalid language: " + name, ex);
 			}
 		}
 
@@ -63,7 +63,7 @@ public sealed class PreferencesForm : Form
 			}
 			catch (Exception ex)
 			{
-				AppHelper.LogDebug("Invalid selected language: ", new object[] { ex });
+				AppHelper.LogDebug("Invalid selected language: ", ex);
 			}
 		}
 
