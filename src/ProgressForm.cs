@@ -30,14 +30,14 @@ public sealed class ProgressForm : Form
 		cancelButton.Enabled = enabled;
 	}
 
-	public void AddProgressInt(int run)
+	public void AddProgressInt(int steps)
 	{
-		AddProgress((long)run);
+		AddProgress(steps);
 	}
 
-	public void AddProgress(long run)
+	public void AddProgress(long steps)
 	{
-		progressed += run;
+		progressed += steps;
 		if (TotalBytes > 0)
 		{
 			// The bar's Maximum is 1000, so the value is in tenths of a percent. For example, 250
