@@ -7,7 +7,7 @@ public sealed partial class PasswordForm2 : Form
 {
     #region Fields
 
-    private readonly string path;
+    private readonly string volumeList;
 
     private readonly LinkStatus status;
 
@@ -30,11 +30,11 @@ public sealed partial class PasswordForm2 : Form
         checkBoxCheckLink.Visible = false;
     }
 
-    /// <param name="path">Путь к зашифрованной папке</param>
-    public PasswordForm2(string path)
+    /// <param name="volumeList">The stored volume list, decompressed; the old password must verify it.</param>
+    public PasswordForm2(string volumeList)
     {
         InitializeComponent();
-        this.path = path;
+        this.volumeList = volumeList;
         status = LinkStatus.Opening;
         passwordSetter.Visible = false;
         passwordChanger.Check = new CheckPass(CheckPasswordHandler);
@@ -67,7 +67,7 @@ public sealed partial class PasswordForm2 : Form
     /// </summary>
     private bool CheckPasswordHandler(string password)
     {
-        return new StringProtector(password).Verify(path);
+        return new StringProtector(password).Verify(volumeList);
     }
 
     /// <summary>
