@@ -19,7 +19,7 @@ public sealed partial class CryptoMount
     private CryptorSettings key;
     public CryptoHelper ActiveCryptor;
 
-    public bool UnmountOnFailure;
+    public bool IsMounted;
     public Watcher FileWatcher;
 
     private Thread refreshThread;
@@ -389,7 +389,7 @@ public sealed partial class CryptoMount
                     {
                         throw new Exception(LocalizedResources.GetText82());
                     }
-                    UnmountOnFailure = true;
+                    IsMounted = true;
 
                     AppHelper.LogDebug(StringTable.GetString(-231589119));
                     if (FileWatcher == null)
@@ -459,7 +459,7 @@ public sealed partial class CryptoMount
                 AppHelper.LogInfo(StringTable.GetString(-231589304));
                 AppHelper.LogInfo(ex.ToString());
 
-                if (UnmountOnFailure)
+                if (IsMounted)
                 {
                     Unmount();
                 }
@@ -468,9 +468,9 @@ public sealed partial class CryptoMount
         }
         finally
         {
-            // Runs even after a successful mount. When UnmountOnFailure is set and the call came
+            // Runs even after a successful mount. When IsMounted is set and the call came
             // directly, an external program is started with the drive letter.
-            if (UnmountOnFailure)
+            if (IsMounted)
             {
                 if (directCall)
                 {
@@ -509,7 +509,7 @@ public sealed partial class CryptoMount
             {
                 Storage.DeleteStorage(true);
             }
-            UnmountOnFailure = false;
+            IsMounted = false;
 
             if (FileWatcher != null)
             {
@@ -644,7 +644,7 @@ public sealed partial class CryptoMount
         ProgressContext context = new ProgressContext();
         context.Progress = progress;
 
-        if (UnmountOnFailure)
+        if (IsMounted)
         {
             Unmount();
         }

@@ -187,7 +187,7 @@ public sealed partial class MainForm : Form
 
             // An unmounted drive is mounted. A mounted one is only unmounted and remounted when
             // its letter changed, so it moves to the new letter.
-            if (!Program.MainContext.CurrentVault().UnmountOnFailure)
+            if (!Program.MainContext.CurrentVault().IsMounted)
             {
                 Program.MainContext.CurrentVault().MountHidden();
             }
@@ -331,10 +331,10 @@ public sealed partial class MainForm : Form
             driveListControlChangePassword.Text = LocalizedResources.GetText28();
             // In simple mode these buttons act on the default drive. Both need it mounted, and
             // forgetting a password also needs one to be kept.
-            driveListControlChangePassword.Enabled = Program.MainContext.CurrentVault().UnmountOnFailure;
+            driveListControlChangePassword.Enabled = Program.MainContext.CurrentVault().IsMounted;
             items.Add(driveListControlChangePassword);
             menuItemForgetPassword.Text = LocalizedResources.GetText29();
-            menuItemForgetPassword.Enabled = Program.MainContext.CurrentVault().UnmountOnFailure && Program.MainContext.CurrentVault().keepPassword;
+            menuItemForgetPassword.Enabled = Program.MainContext.CurrentVault().IsMounted && Program.MainContext.CurrentVault().keepPassword;
             items.Add(menuItemForgetPassword);
         }
 
@@ -422,7 +422,7 @@ public sealed partial class MainForm : Form
         }
         else
         {
-            picture.Image = cloudStorage.UnmountOnFailure ? LocalizedResources.GetImage11() : LocalizedResources.GetImage15();
+            picture.Image = cloudStorage.IsMounted ? LocalizedResources.GetImage11() : LocalizedResources.GetImage15();
         }
 
         Label title = new Label();
@@ -509,9 +509,9 @@ public sealed partial class MainForm : Form
         driveListControlChange.Enabled = true;
         // Mount needs a volume that is present but not mounted. A drive with no volume can only be
         // removed or edited.
-        driveListControlMount.Enabled = !GetActiveCloudStorage().UnmountOnFailure && GetActiveCloudStorage().Volume() != null;
-        driveListControlUnmount.Enabled = GetActiveCloudStorage().UnmountOnFailure;
-        driveListControlChangePassword.Enabled = GetActiveCloudStorage().UnmountOnFailure;
+        driveListControlMount.Enabled = !GetActiveCloudStorage().IsMounted && GetActiveCloudStorage().Volume() != null;
+        driveListControlUnmount.Enabled = GetActiveCloudStorage().IsMounted;
+        driveListControlChangePassword.Enabled = GetActiveCloudStorage().IsMounted;
         menuItemForgetPassword.Enabled = GetActiveCloudStorage().keepPassword && !string.IsNullOrEmpty(GetActiveCloudStorage().CryptorSetting());
         row.BackColor = Color.FromArgb(125, 162, 206);
         row.Controls[StringTable.GetString(-231595527)].BackColor = Color.FromArgb(196, 222, 252);
@@ -523,14 +523,14 @@ public sealed partial class MainForm : Form
         }
         else
         {
-            pictureBox3.Image = GetActiveCloudStorage().UnmountOnFailure ? LocalizedResources.GetImage11() : LocalizedResources.GetImage15();
+            pictureBox3.Image = GetActiveCloudStorage().IsMounted ? LocalizedResources.GetImage11() : LocalizedResources.GetImage15();
         }
         labelDriveTitle.Text = GetActiveCloudStorage().NetworkHost() + StringTable.GetString(-231595554) + GetActiveCloudStorage().DriveLetter() + StringTable.GetString(-231599420);
         label5C.Text = GetActiveCloudStorage().LocalPath();
         // Each detail shows the "no volume" text when Volume() is null, so the later calls on
         // Volume() are reached only when it is present.
         label7.Text = GetActiveCloudStorage().Volume() == null ? LocalizedResources.GetText9() : GetActiveCloudStorage().rememberSettings ? LocalizedResources.GetText5() : LocalizedResources.GetText7();
-        label4.Text = GetActiveCloudStorage().Volume() == null ? LocalizedResources.GetText9() : GetActiveCloudStorage().UnmountOnFailure ? LocalizedResources.GetText5() : LocalizedResources.GetText7();
+        label4.Text = GetActiveCloudStorage().Volume() == null ? LocalizedResources.GetText9() : GetActiveCloudStorage().IsMounted ? LocalizedResources.GetText5() : LocalizedResources.GetText7();
         label3.Text = GetActiveCloudStorage().Volume() == null ? LocalizedResources.GetText9() : GetActiveCloudStorage().Volume().IsDefaultMode() ? LocalizedResources.GetText6() : LocalizedResources.GetText8();
         label14.Text = GetActiveCloudStorage().Volume() == null ? LocalizedResources.GetText9() : StringTable.GetString(-231595772) + GetActiveCloudStorage().Volume().Version;
         panel13.Visible = true;
@@ -563,7 +563,7 @@ public sealed partial class MainForm : Form
             if (e != null && e.Button == MouseButtons.Right)
             {
                 ContextMenuStrip cms = new ContextMenuStrip();
-                string mountUnmount = GetActiveCloudStorage().UnmountOnFailure ? string.Format(LocalizedResources.GetText113(), string.Empty) : LocalizedResources.GetText108();
+                string mountUnmount = GetActiveCloudStorage().IsMounted ? string.Format(LocalizedResources.GetText113(), string.Empty) : LocalizedResources.GetText108();
                 mountUnmount = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(mountUnmount);
                 var item = new ToolStripMenuItem(mountUnmount, null, new EventHandler(context.OnDefaultItemClick));
                 item.Font = new Font(item.Font, item.Font.Style | FontStyle.Bold);
@@ -572,7 +572,7 @@ public sealed partial class MainForm : Form
                 // Unmount, password and name-encryption entries are only offered for a mounted
                 // drive. The name-encryption entry reads Volume(), which the mounted state is
                 // taken to imply.
-                if (GetActiveCloudStorage().UnmountOnFailure)
+                if (GetActiveCloudStorage().IsMounted)
                 {
                     cms.Items.Add(new ToolStripMenuItem(CultureInfo.CurrentCulture.TextInfo.ToTitleCase(String.Format(LocalizedResources.GetText117(), string.Empty)), null, delegate { btnUnmount(null, null); }));
                     cms.Items.Add("-");
@@ -612,7 +612,7 @@ public sealed partial class MainForm : Form
                 menuItemClick(sender, null);
             }
 
-            if (GetActiveCloudStorage().UnmountOnFailure)
+            if (GetActiveCloudStorage().IsMounted)
             {
                 System.Diagnostics.Process.Start("explorer.exe", GetActiveCloudStorage().DriveLetter());
             }
@@ -738,7 +738,7 @@ public sealed partial class MainForm : Form
                     bool first = true;
                     foreach (CryptoMount cloudStorage in Program.MainContext.Vaults)
                     {
-                        if (!first && cloudStorage.UnmountOnFailure)
+                        if (!first && cloudStorage.IsMounted)
                         {
                             cloudStorage.Unmount();
                         }
@@ -973,7 +973,7 @@ public sealed partial class MainForm : Form
             {
                 return;
             }
-            if (GetActiveCloudStorage().UnmountOnFailure)
+            if (GetActiveCloudStorage().IsMounted)
             {
                 GetActiveCloudStorage().Unmount();
             }
@@ -1088,12 +1088,12 @@ public sealed partial class MainForm : Form
                     // win 8 only!!!
 
                     // automagic startup is done for this instance ==> start explorer
-                    if (Program.MainContext.IsRegistered() && Program.MainContext.Vaults != null && Program.MainContext.Vaults.Any(c => c.UnmountOnFailure))
+                    if (Program.MainContext.IsRegistered() && Program.MainContext.Vaults != null && Program.MainContext.Vaults.Any(c => c.IsMounted))
                     {
-                        AppHelper.LogInfo("automagic should start: explorer: " + Program.MainContext.Vaults.First(c => c.UnmountOnFailure).DriveLetter() + StringTable.GetString(-231599247));
-                        Process.Start("explorer.exe", Program.MainContext.Vaults.First(c => c.UnmountOnFailure).DriveLetter() + StringTable.GetString(-231599247));
+                        AppHelper.LogInfo("automagic should start: explorer: " + Program.MainContext.Vaults.First(c => c.IsMounted).DriveLetter() + StringTable.GetString(-231599247));
+                        Process.Start("explorer.exe", Program.MainContext.Vaults.First(c => c.IsMounted).DriveLetter() + StringTable.GetString(-231599247));
                     }
-                    else if (!Program.MainContext.IsRegistered() && Program.MainContext.CurrentVault() != null && Program.MainContext.CurrentVault().UnmountOnFailure)
+                    else if (!Program.MainContext.IsRegistered() && Program.MainContext.CurrentVault() != null && Program.MainContext.CurrentVault().IsMounted)
                     {
                         AppHelper.LogInfo("automagic should start: explorer: " + Program.MainContext.CurrentVault().DriveLetter() + StringTable.GetString(-231599247));
                         Process.Start("explorer.exe", Program.MainContext.CurrentVault().DriveLetter() + StringTable.GetString(-231599247));

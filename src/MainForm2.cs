@@ -1000,9 +1000,9 @@ public sealed class MainForm2 : Form
 			{
 				// The flag is read before Unmount, so an edited mount is hidden-mounted again only
 				// if it was set before the settings changed.
-				bool wasMounted = this.newMount.UnmountOnFailure;
+				bool wasMounted = this.newMount.IsMounted;
 
-				if (this.newMount.UnmountOnFailure)
+				if (this.newMount.IsMounted)
 				{
 					this.newMount.Unmount();
 				}
@@ -1030,7 +1030,7 @@ public sealed class MainForm2 : Form
 		}
 		else
 		{
-			if (Program.MainContext.CurrentVault().UnmountOnFailure)
+			if (Program.MainContext.CurrentVault().IsMounted)
 			{
 				Program.MainContext.CurrentVault().Unmount();
 			}

@@ -45,10 +45,10 @@ public sealed class PasswordForm : System.Windows.Forms.Form {
             Entry.keepPassword = keepPasswordCheckBox.Checked;
             Entry.CryptorSetting(password);
             VolumeRegistry.SaveVolumes(Program.MainContext.Vaults);
-            // The dialog closes before mounting; with UnmountOnFailure set, the entry is saved but
+            // The dialog closes before mounting; with IsMounted set, the entry is saved but
             // not mounted.
             Close();
-            if (!Entry.UnmountOnFailure) {
+            if (!Entry.IsMounted) {
                 Entry.MountVolume(ReturnToList);
             }
         } catch (System.Exception ex) {

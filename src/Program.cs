@@ -494,7 +494,7 @@ internal sealed partial class Program
 		{
 			foreach (CryptoMount volume in MainContext.Vaults)
 			{
-				if (volume.UnmountOnFailure)
+				if (volume.IsMounted)
 				{
 					volume.Unmount();
 				}

@@ -156,8 +156,8 @@ internal sealed class TrayController {
                     VaultRegistry.Register(vault);
 
                     // Each vault's mount is tried separately, so one failing vault does not stop
-                    // the others from mounting at startup. The code treats UnmountOnFailure as the
-                    // "is mounted" flag, and rememberSettings as "mount at startup".
+                    // the others from mounting at startup. rememberSettings is read as "mount at
+                    // startup".
                     try {
 					    if (vault.rememberSettings) {
 						    vault.MountHidden();
@@ -410,14 +410,14 @@ internal sealed class TrayController {
 
 					// Only mounted vaults get an "open" entry. Every vault gets a toggle whose
 					// text depends on whether it is mounted.
-					if (p.UnmountOnFailure == true) {
+					if (p.IsMounted == true) {
 						MenuItem openPackageItem = new MenuItem(String.Format(StringTable.GetString(-231594837) + LocalizedResources.GetText113(), packageName));
 						openPackageItem.Tag = p;
 						openPackageItem.Click += new EventHandler(this.OnOpenClick);
 						menuItems.Add(openPackageItem);
 					}
 
-					MenuItem togglePackageItem = new MenuItem(String.Format(StringTable.GetString(-231594837) + (p.UnmountOnFailure ? LocalizedResources.GetText119() : LocalizedResources.GetText111()), packageName));
+					MenuItem togglePackageItem = new MenuItem(String.Format(StringTable.GetString(-231594837) + (p.IsMounted ? LocalizedResources.GetText119() : LocalizedResources.GetText111()), packageName));
 					togglePackageItem.Tag = p;
 					togglePackageItem.Click += new EventHandler(this.OnToggleClick);
 					menuItems.Add(togglePackageItem);
@@ -429,8 +429,8 @@ internal sealed class TrayController {
 
 				if (Program.MainContext != null && Program.MainContext.Vaults != null && Program.MainContext.Vaults.Count > 1) {
 
-					IEnumerable<CryptoMount> openedVaults = Program.MainContext.Vaults.Where(vault => vault.UnmountOnFailure);
-					IEnumerable<CryptoMount> closedVaults = Program.MainContext.Vaults.Where(vault => !vault.UnmountOnFailure);
+					IEnumerable<CryptoMount> openedVaults = Program.MainContext.Vaults.Where(vault => vault.IsMounted);
+					IEnumerable<CryptoMount> closedVaults = Program.MainContext.Vaults.Where(vault => !vault.IsMounted);
 
 					MenuItem enableAllAccounts = new MenuItem(StringTable.GetString(-231594837) + LocalizedResources.GetText109());
 					enableAllAccounts.Click += new EventHandler(this.OnMountAllClick);
@@ -466,7 +466,7 @@ internal sealed class TrayController {
 
 				if (this.Vaults.Count == 0) {
 					this.OpenItem.Text = StringTable.GetString(-231594837) + String.Format(LocalizedResources.GetText116(), String.Empty);
-				} else if (CurrentVault().UnmountOnFailure) {
+				} else if (CurrentVault().IsMounted) {
 					this.OpenItem.Text = StringTable.GetString(-231594837) + String.Format(LocalizedResources.GetText113(), String.Empty);
 				} else {
 					this.OpenItem.Text = StringTable.GetString(-231594837) + String.Format(LocalizedResources.GetText110(), String.Empty);
@@ -497,10 +497,10 @@ internal sealed class TrayController {
 			// follows only the first vault.
 			if (VolumeRegistry.GetAdvancedMode()) {
 				foreach (CryptoMount p in Vaults) {
-					atLeastOnePackageOpened = atLeastOnePackageOpened || p.UnmountOnFailure;
+					atLeastOnePackageOpened = atLeastOnePackageOpened || p.IsMounted;
 				}
 			} else {
-				atLeastOnePackageOpened = CurrentVault().UnmountOnFailure;
+				atLeastOnePackageOpened = CurrentVault().IsMounted;
 			}
 			this.TrayIcon.Icon = atLeastOnePackageOpened ? LocalizedResources.GetIcon2() : LocalizedResources.GetIcon3();
 
@@ -508,7 +508,7 @@ internal sealed class TrayController {
 
 			string tooltip = string.Empty;
 
-			if (!VolumeRegistry.GetAdvancedMode() && CurrentVault().UnmountOnFailure) {
+			if (!VolumeRegistry.GetAdvancedMode() && CurrentVault().IsMounted) {
 				tooltip = " " + CurrentVault().NetworkHost() + " (" + CurrentVault().DriveLetter() + ")";
 			}
 
@@ -746,7 +746,7 @@ internal sealed class TrayController {
 
                 // In advanced mode, the sender is always a menu item tagged with its vault.
                 // Explorer opens only when that vault is mounted.
-                if (vault.UnmountOnFailure == true) {
+                if (vault.IsMounted == true) {
                     Process.Start("explorer.exe", vault.DriveLetter());
                 }
 
@@ -772,7 +772,7 @@ internal sealed class TrayController {
 
                     // A single click either browses a mounted drive or mounts an unmounted one. It
                     // never unmounts.
-                    if (this.CurrentVault().UnmountOnFailure) {
+                    if (this.CurrentVault().IsMounted) {
                         Process.Start("explorer.exe", this.CurrentVault().DriveLetter());
                     } else {
                         this.CurrentVault().MountHidden();
@@ -789,7 +789,7 @@ internal sealed class TrayController {
         try {
             CryptoMount vault = (CryptoMount)((MenuItem)sender).Tag;
 
-            if (vault.UnmountOnFailure) {
+            if (vault.IsMounted) {
                 vault.Unmount();
             } else {
                 vault.MountHidden();
@@ -836,7 +836,7 @@ internal sealed class TrayController {
         try {
             // Each vault is unmounted separately, so one error is reported and the loop continues
             // with the rest.
-            foreach (CryptoMount vault in Program.MainContext.Vaults.Where(mounted => mounted.UnmountOnFailure == true)) {
+            foreach (CryptoMount vault in Program.MainContext.Vaults.Where(mounted => mounted.IsMounted == true)) {
                 try {
                     vault.Unmount();
                 } catch (Exception vaultException) {
@@ -854,7 +854,7 @@ internal sealed class TrayController {
         try {
             // Only unmounted vaults are mounted. A failure on one is reported without stopping the
             // others.
-            foreach (CryptoMount vault in Program.MainContext.Vaults.Where(unmounted => unmounted.UnmountOnFailure == false)) {
+            foreach (CryptoMount vault in Program.MainContext.Vaults.Where(unmounted => unmounted.IsMounted == false)) {
                 try {
                     vault.MountHidden();
                 } catch (Exception vaultException) {

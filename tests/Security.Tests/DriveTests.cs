@@ -23,7 +23,7 @@ public class DriveTests
 			beforeMount?.Invoke(this.Mount);
 			CallbackFileSystem.SetRegistered(true);
 			this.Mount.MountHidden();
-			Assert.True(this.Mount.UnmountOnFailure);
+			Assert.True(this.Mount.IsMounted);
 		}
 
 		public CallbackFileSystem2 Fs { get { return this.Mount.Storage; } }

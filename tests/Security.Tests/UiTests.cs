@@ -39,7 +39,7 @@ public class UiTests : IDisposable
 
 	public void Dispose()
 	{
-		foreach (CryptoMount vault in Program.MainContext.Vaults.Where(v => v.UnmountOnFailure).ToList())
+		foreach (CryptoMount vault in Program.MainContext.Vaults.Where(v => v.IsMounted).ToList())
 		{
 			vault.Unmount();
 		}
@@ -151,11 +151,11 @@ public class UiTests : IDisposable
 		Assert.True(tray.OpenItem.DefaultItem);
 
 		tray.OpenItem.PerformClick();
-		Assert.True(vault.UnmountOnFailure);
+		Assert.True(vault.IsMounted);
 		Assert.Contains(string.Format(LocalizedResources.GetText113(), string.Empty), tray.OpenItem.Text, StringComparison.OrdinalIgnoreCase);
 		tray.OpenItem.PerformClick();
 		Assert.Equal(vault.DriveLetter(), ExplorerOpened());
-		Assert.True(vault.UnmountOnFailure);
+		Assert.True(vault.IsMounted);
 
 		tray.ShowMainItem.PerformClick();
 		Assert.True(tray.MainWindow.Visible);
@@ -176,7 +176,7 @@ public class UiTests : IDisposable
 		Assert.Equal(new[] { true, false }, new[] { menu[3].Enabled, menu[4].Enabled });
 
 		menu[3].PerformClick();
-		Assert.True(docs.UnmountOnFailure && photos.UnmountOnFailure);
+		Assert.True(docs.IsMounted && photos.IsMounted);
 		menu = TrayMenu(tray);
 		// A mounted vault has a browse entry before its unmount entry.
 		Assert.Equal(new object[] { docs, docs, photos, photos }, menu.Skip(1).Take(4).Select(i => i.Tag));
@@ -185,11 +185,11 @@ public class UiTests : IDisposable
 		Assert.Equal(photos.DriveLetter(), ExplorerOpened());
 
 		menu[2].PerformClick();
-		Assert.False(docs.UnmountOnFailure);
+		Assert.False(docs.IsMounted);
 		menu = TrayMenu(tray);
 		Assert.Equal(new[] { true, true }, new[] { menu[4].Enabled, menu[5].Enabled });
 		menu[5].PerformClick();
-		Assert.False(photos.UnmountOnFailure);
+		Assert.False(photos.IsMounted);
 	}
 
 	[Fact]
@@ -213,7 +213,7 @@ public class UiTests : IDisposable
 		letters.SelectedIndex = letters.Items.IndexOf("Q" + StringTable.GetString(-231598888));
 		Get<Button>(main, "btnConfirmChanges").PerformClick();
 		Assert.False(main.Visible);
-		Assert.True(vault.UnmountOnFailure);
+		Assert.True(vault.IsMounted);
 		Assert.Equal(letters.SelectedItem, vault.DriveLetter());
 		Assert.Equal(vault.DriveLetter(), VolumeRegistry.LoadVolumes().Single().DriveLetter());
 	}
@@ -282,7 +282,7 @@ public class UiTests : IDisposable
 		Assert.Equal(4, menu.Items.Count);
 		Assert.True(menu.Items[0].Font.Bold);
 		menu.Items[0].PerformClick();
-		Assert.True(tray.Vaults[1].UnmountOnFailure);
+		Assert.True(tray.Vaults[1].IsMounted);
 		menu.Dispose();
 
 		// Mounted: browse, unmount, change password, forget password, name encryption, edit, remove.
@@ -291,7 +291,7 @@ public class UiTests : IDisposable
 		menu = OpenContextMenu();
 		Assert.Equal(7, menu.Items.OfType<ToolStripMenuItem>().Count());
 		menu.Items[1].PerformClick();
-		Assert.False(tray.Vaults[1].UnmountOnFailure);
+		Assert.False(tray.Vaults[1].IsMounted);
 		menu.Dispose();
 	}
 
@@ -307,7 +307,7 @@ public class UiTests : IDisposable
 		Assert.Equal(new[] { LocalizedResources.GetText168() }, Answering(switchMode.PerformClick, Press(0)));
 		Assert.False(VolumeRegistry.GetAdvancedMode());
 		Assert.Equal(tray.Vaults.Take(1), VolumeRegistry.LoadVolumes().Select(v => tray.Vaults.Single(k => k.LocalPath() == v.LocalPath())));
-		Assert.False(photos.UnmountOnFailure);
+		Assert.False(photos.IsMounted);
 		Assert.True(Get<Panel>(tray.MainWindow, "MainPanel").Visible);
 
 		Assert.Equal(new[] { LocalizedResources.GetText166() }, Answering(switchMode.PerformClick, Press(0)));

@@ -30,7 +30,7 @@ public class VaultTests : IDisposable
 
 	public void Dispose()
 	{
-		foreach (CryptoMount vault in Program.MainContext.Vaults.Where(v => v.UnmountOnFailure))
+		foreach (CryptoMount vault in Program.MainContext.Vaults.Where(v => v.IsMounted))
 		{
 			vault.Unmount();
 		}
@@ -174,7 +174,7 @@ public class VaultTests : IDisposable
 		}
 		Assert.Empty(messages);
 		CryptoMount vault = Assert.Single(tray.Vaults);
-		Assert.True(vault.UnmountOnFailure);
+		Assert.True(vault.IsMounted);
 		Assert.Equal("X:", Assert.Single(VolumeRegistry.LoadVolumes()).DriveLetter());
 		Assert.Same(Get<TabPage>(wizard, "finishPage"), Get<TabControl>(wizard, "wizardTabs").SelectedTab);
 	}
@@ -270,7 +270,7 @@ public class VaultTests : IDisposable
 		CryptoMount saved = Assert.Single(VolumeRegistry.LoadVolumes());
 		Assert.Equal(Tuple.Create("V:", "Renamed", true), Tuple.Create(saved.DriveLetter(), saved.NetworkHost(), saved.ForceRemovableMode()));
 		Assert.Same(vault, Assert.Single(tray.Vaults));
-		Assert.Equal(mounted, vault.UnmountOnFailure);
+		Assert.Equal(mounted, vault.IsMounted);
 		if (mounted)
 		{
 			Assert.Equal(vault.LocalPath(), Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\RenteVia\MountPoints").GetValue("V:"));
@@ -306,10 +306,10 @@ public class VaultTests : IDisposable
 		for (int i = 0; i < mounts.Length; i++)
 		{
 			mounts[i]();
-			Assert.True(vault.UnmountOnFailure);
+			Assert.True(vault.IsMounted);
 			Assert.Empty(messages);
 			unmounts[i]();
-			Assert.False(vault.UnmountOnFailure);
+			Assert.False(vault.IsMounted);
 			Assert.False(vault.Storage.StoragePresent);
 		}
 	}
@@ -360,7 +360,7 @@ public class VaultTests : IDisposable
 		Click(prompt, "OnOkClick");
 		Assert.True(prompt.IsDisposed);
 		Assert.Equal(keep ? Password : "", Assert.Single(VolumeRegistry.LoadVolumes()).CryptorSetting());
-		Assert.True(vault.UnmountOnFailure);
+		Assert.True(vault.IsMounted);
 		Assert.Empty(messages);
 		if (!keep)
 		{
@@ -467,7 +467,7 @@ public class VaultTests : IDisposable
 		{
 			Unlock(vault);
 		}
-		Assert.Equal(!inUse, vault.UnmountOnFailure);
+		Assert.Equal(!inUse, vault.IsMounted);
 		if (inUse)
 		{
 			Assert.Equal(before, Names(folder));
@@ -528,7 +528,7 @@ public class VaultTests : IDisposable
 		CryptoMount vault = MountedVault();
 		Click(tray.MainWindow, "btnRemove");
 
-		Assert.False(vault.UnmountOnFailure);
+		Assert.False(vault.IsMounted);
 		Assert.Empty(tray.Vaults);
 		Assert.Empty(VolumeRegistry.LoadVolumes());
 	}
@@ -628,6 +628,6 @@ public class VaultTests : IDisposable
 		Click(tray.MainWindow, "btnMount");
 
 		Assert.Equal(new[] { element == null ? Text(text) : LocalizedResources.GetText61() + " " + Text(text) }, messages);
-		Assert.False(vault.UnmountOnFailure);
+		Assert.False(vault.IsMounted);
 	}
 }
