@@ -91,7 +91,7 @@ public partial class CryptoMount
                 {
                     retry = false;
                     // The settings file and one specially named file are never renamed.
-                    if (transfer.File.FullName == Path.GetFullPath(MountPoint())) continue;
+                    if (transfer.File.FullName == Path.GetFullPath(ConfigFile())) continue;
                     if (transfer.File.Name.Equals(StringTable.GetString(-231600013))) continue;
 
                     string path = transfer.File.FullName;

@@ -117,9 +117,9 @@ public sealed partial class CryptoMount
         if (key == null) try
             {
                 // If the primary config file is missing but the backup one exists, the backup path
-                // becomes the mount point before loading.
-                if (!File.Exists(MountPoint()) && File.Exists(FallbackMountPoint())) MountPoint(FallbackMountPoint());
-                key = CryptorSettings.Load(MountPoint());
+                // becomes the config file before loading.
+                if (!File.Exists(ConfigFile()) && File.Exists(FallbackConfigFile())) ConfigFile(FallbackConfigFile());
+                key = CryptorSettings.Load(ConfigFile());
             }
             catch (Exception) { };
         return key;
@@ -206,9 +206,9 @@ public sealed partial class CryptoMount
     /// file in the local folder. If that file is missing and the folder lies inside the Box sync
     /// folder, the backup config file name is used instead.
     /// </summary>
-    public string MountPoint()
+    public string ConfigFile()
     {
-        if (this == Program.MainContext.CurrentVault() && !String.IsNullOrEmpty(Program.Options.MountPoint)) return Program.Options.MountPoint;
+        if (this == Program.MainContext.CurrentVault() && !String.IsNullOrEmpty(Program.Options.ConfigFile)) return Program.Options.ConfigFile;
         if (String.IsNullOrEmpty(KeyPath()))
         {
             KeyPath(System.IO.Path.Combine(LocalPath(), CryptorSettings.PrimaryConfigFileName));
@@ -230,12 +230,12 @@ public sealed partial class CryptoMount
         }
         return KeyPath();
     }
-    public void MountPoint(string path)
+    public void ConfigFile(string path)
     {
-        if (this == Program.MainContext.CurrentVault() && !String.IsNullOrEmpty(Program.Options.MountPoint)) Program.Options.MountPoint = path;
+        if (this == Program.MainContext.CurrentVault() && !String.IsNullOrEmpty(Program.Options.ConfigFile)) Program.Options.ConfigFile = path;
         KeyPath(path);
     }
-    public string FallbackMountPoint()
+    public string FallbackConfigFile()
     {
         return AppHelper.CombinePath(LocalPath(), CryptorSettings.BackupConfigFileName);
     }
@@ -269,8 +269,8 @@ public sealed partial class CryptoMount
 
         // The same backup-file fallback as in Volume(). This load is not guarded, so a bad
         // settings file throws here.
-        if (!File.Exists(MountPoint()) && File.Exists(FallbackMountPoint())) MountPoint(FallbackMountPoint());
-        Volume(CryptorSettings.Load(MountPoint()));
+        if (!File.Exists(ConfigFile()) && File.Exists(FallbackConfigFile())) ConfigFile(FallbackConfigFile());
+        Volume(CryptorSettings.Load(ConfigFile()));
 
         DriveInfo[] drives = DriveInfo.GetDrives();
         foreach (DriveInfo drive in drives)
@@ -676,7 +676,7 @@ public sealed partial class CryptoMount
         bool result = CryptFolder(new DirectoryInfo(LocalPath()), form, context.Progress, conversionLog, false);
 
         Volume().SetDefaultMode(!Volume().IsDefaultMode());
-        Volume().Save(MountPoint());
+        Volume().Save(ConfigFile());
         form.Invoke(new Action(MountHidden));
 
         return result;

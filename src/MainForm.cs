@@ -145,7 +145,7 @@ public sealed partial class MainForm : Form
     /// <summary>
     /// Saves the simple-mode settings for the default drive, then remounts as needed. The three
     /// checks run in this order so that each message names the first missing prerequisite: no
-    /// drive, missing local folder, then missing mount point file.
+    /// drive, missing local folder, then missing config file.
     /// </summary>
     void changeStorage(object sender, EventArgs e)
     {
@@ -163,7 +163,7 @@ public sealed partial class MainForm : Form
                 return;
             }
 
-            if (!Alphaleonis.Win32.Filesystem.File.Exists(Program.MainContext.CurrentVault().MountPoint()))
+            if (!Alphaleonis.Win32.Filesystem.File.Exists(Program.MainContext.CurrentVault().ConfigFile()))
             {
                 MessageBox.Show(LocalizedResources.GetText129());
                 return;

@@ -448,11 +448,11 @@ public sealed class MainForm2 : Form
 
 			// A configuration path other than the folder's default file means a custom location
 			// was used. The custom option is turned on so that CreateMount keeps that path.
-			if (!this.editedMount.MountPoint().Equals(AlphaFS.Path.Combine(this.editedMount.LocalPath(), CryptorSettings.PrimaryConfigFileName)))
+			if (!this.editedMount.ConfigFile().Equals(AlphaFS.Path.Combine(this.editedMount.LocalPath(), CryptorSettings.PrimaryConfigFileName)))
 			{
 				this.customConfigCheckBox.Checked = true;
 
-				this.configFileTextBox.Text = this.editedMount.MountPoint();
+				this.configFileTextBox.Text = this.editedMount.ConfigFile();
 			}
 
 			this.providerTablePanel.Visible = false;
@@ -860,7 +860,7 @@ public sealed class MainForm2 : Form
 
 				if (answer == DialogResult.Yes)
 				{
-					this.newMount.MountPoint(this.configFileTextBox.Text);
+					this.newMount.ConfigFile(this.configFileTextBox.Text);
 				}
 				else
 				{
@@ -908,14 +908,14 @@ public sealed class MainForm2 : Form
 
 				// Order matters here. The key length and wrapped key come from the new cryptor,
 				// the salt is taken from its key, and only then is the configuration saved to
-				// MountPoint().
+				// ConfigFile().
 				this.newMount.Volume().KeyLengthBytes = this.newMount.ActiveCryptor.GetKeyLength();
 
 				this.newMount.Volume().WrappedKey = this.newMount.ActiveCryptor.WrapKey(this.newMount.CryptorSetting());
 
 				this.newMount.Volume().SetSalt(this.newMount.ActiveCryptor.Key);
 
-				this.newMount.Volume().Save(this.newMount.MountPoint());
+				this.newMount.Volume().Save(this.newMount.ConfigFile());
 
 				// The info file and the two helper files are written last. A failure here is only
 				// logged, so a vault whose configuration was saved is still kept.
@@ -964,9 +964,9 @@ public sealed class MainForm2 : Form
 				// swallowed so that the original exception is the one reported.
 				try
 				{
-					if (AlphaFS.File.Exists(this.newMount.MountPoint()))
+					if (AlphaFS.File.Exists(this.newMount.ConfigFile()))
 					{
-						AlphaFS.File.Delete(this.newMount.MountPoint());
+						AlphaFS.File.Delete(this.newMount.ConfigFile());
 					}
 
 					if (AlphaFS.Directory.Exists(this.resultPathLabel.Text))
@@ -1462,7 +1462,7 @@ public sealed class MainForm2 : Form
 				// The backup is a copy of the mount's configuration file. The file must already
 				// exist, so this is reached only from the finish page, after CreateMount has
 				// stored the settings.
-				AlphaFS.File.Copy(this.newMount.MountPoint(), backupPath, true);
+				AlphaFS.File.Copy(this.newMount.ConfigFile(), backupPath, true);
 
 				MessageBox.Show(LocalizedResources.GetText120(), LocalizedResources.GetText121());
 

@@ -111,7 +111,7 @@ public sealed partial class PasswordForm2 : Form
             if (status == LinkStatus.New)
             {
                 mount.Volume().WrappedKey = mount.ActiveCryptor.WrapKey(NewPassword());
-                mount.Volume().Save(mount.MountPoint());
+                mount.Volume().Save(mount.ConfigFile());
                 if (mount.keepPassword)
                 {
                     mount.CryptorSetting(NewPassword());

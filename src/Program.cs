@@ -442,7 +442,7 @@ internal sealed partial class Program
 				}
 				else if (arg == StringTable.GetString(-231592773))
 				{
-					Options.MountPoint = args[++j];
+					Options.ConfigFile = args[++j];
 				}
 				else if (arg == StringTable.GetString(-231592759))
 				{
@@ -577,7 +577,7 @@ internal sealed partial class Program
 		public int MountTimeout;
 		public string DriveLetter;
 		public string LanguageCode;
-		public string MountPoint;
+		public string ConfigFile;
 		public bool Verbose;
 		public bool Quiet;
 		public bool DisableCache;
@@ -609,7 +609,7 @@ internal sealed partial class Program
 			MountTimeout = 30000;
 			DriveLetter = null;
 			LanguageCode = null;
-			MountPoint = null;
+			ConfigFile = null;
 			Verbose = false;
 			Quiet = false;
 			DisableCache = false;

@@ -32,7 +32,7 @@ static class TestSupport
 		mount.Volume().KeyLengthBytes = mount.ActiveCryptor.GetKeyLength();
 		mount.Volume().WrappedKey = mount.ActiveCryptor.WrapKey(mount.CryptorSetting());
 		mount.Volume().SetSalt(mount.ActiveCryptor.Key);
-		mount.Volume().Save(mount.MountPoint());
+		mount.Volume().Save(mount.ConfigFile());
 		return mount;
 	}
 

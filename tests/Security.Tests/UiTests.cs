@@ -238,7 +238,7 @@ public class UiTests : IDisposable
 			}
 			else
 			{
-				File.Delete(vault.MountPoint());
+				File.Delete(vault.ConfigFile());
 			}
 		}
 		tray.MainWindow.Show();

@@ -406,7 +406,7 @@ public class VaultTests : IDisposable
 		});
 
 		Assert.True(refused);
-		CryptorSettings key = CryptorSettings.Load(vault.MountPoint());
+		CryptorSettings key = CryptorSettings.Load(vault.ConfigFile());
 		Assert.Equal(StringTable.GetString(-231601014), Assert.Throws<CryptoException>(() => Open(key, Password)).Data[0]);
 		Assert.Equal(vault.ActiveCryptor.EncryptName("a.txt"), Open(key, "new word").EncryptName("a.txt"));
 		Assert.Equal("new word", Assert.Single(VolumeRegistry.LoadVolumes()).CryptorSetting());
@@ -462,7 +462,7 @@ public class VaultTests : IDisposable
 			});
 		}
 
-		Assert.Equal(encrypted == inUse, CryptorSettings.Load(vault.MountPoint()).IsDefaultMode());
+		Assert.Equal(encrypted == inUse, CryptorSettings.Load(vault.ConfigFile()).IsDefaultMode());
 		if (!keep)
 		{
 			Unlock(vault);
@@ -612,7 +612,7 @@ public class VaultTests : IDisposable
 	{
 		CryptoMount vault = Vault();
 		XmlDocument key = new XmlDocument { XmlResolver = null };
-		key.Load(vault.MountPoint());
+		key.Load(vault.ConfigFile());
 		if (element == null)
 		{
 			Directory.Delete(vault.LocalPath(), true);
@@ -620,7 +620,7 @@ public class VaultTests : IDisposable
 		else
 		{
 			key.SelectSingleNode("//Metadata/" + element).InnerText = value;
-			key.Save(vault.MountPoint());
+			key.Save(vault.ConfigFile());
 		}
 		CallbackFileSystem.SetRegistered(true);
 		tray.MainWindow.Show();
