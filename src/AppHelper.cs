@@ -198,7 +198,7 @@ internal static class AppHelper
 	{
 		foreach (CryptoMount vault in Program.MainContext.Vaults.Where(v => v.LocalPath() == id))
 		{
-			vault.CryptorSetting(null);
+			vault.Password(null);
 		}
 	}
 

@@ -39,7 +39,7 @@ public sealed partial class CryptoMount
 
     private string _LocalPath = string.Empty;
     private string _DriveLetter = string.Empty;
-    private string _CryptorSetting = string.Empty;
+    private string _Password = string.Empty;
     private string _NetworkHost = StringTable.GetString(-231588979);
 
     private static int processedCount = 0;
@@ -80,18 +80,18 @@ public sealed partial class CryptoMount
         _DriveLetter = driveLetter;
     }
 
-    public string CryptorSetting()
+    public string Password()
     {
         if (this == Program.MainContext.CurrentVault() &&
-            !String.IsNullOrEmpty(Program.Options.CryptorSetting)) { return Program.Options.CryptorSetting; };
-        return _CryptorSetting;
+            !String.IsNullOrEmpty(Program.Options.Password)) { return Program.Options.Password; };
+        return _Password;
     }
         
-    public void CryptorSetting(string password)
+    public void Password(string password)
     {
         if (this == Program.MainContext.CurrentVault() &&
-            !String.IsNullOrEmpty(Program.Options.CryptorSetting)) { Program.Options.CryptorSetting = password; };
-        _CryptorSetting = password;
+            !String.IsNullOrEmpty(Program.Options.Password)) { Program.Options.Password = password; };
+        _Password = password;
     }
 
     public string NetworkHost()
@@ -287,7 +287,7 @@ public sealed partial class CryptoMount
         try
         {
             ActiveCryptor = new CryptoHelper(
-                CryptorSetting(),
+                Password(),
                 Volume().WrappedKey, 
                 Volume().KeySizeBits, 
                 Volume().ChunkSize,
@@ -311,7 +311,7 @@ public sealed partial class CryptoMount
                 {
                     // The stored secret is cleared before the prompt opens. The mount then ends
                     // quietly here, and the form is left to retry.
-                    CryptorSetting(null);
+                    Password(null);
                     var dialog = new PasswordForm(this, directCall);
                     dialog.Show();
                     dialog.Focus();
@@ -326,7 +326,7 @@ public sealed partial class CryptoMount
             // outlives this attempt.
             if (!keepPassword)
             {
-                CryptorSetting(null);
+                Password(null);
             }
         }
 
@@ -722,7 +722,7 @@ public sealed partial class CryptoMount
         settings.Add(StringTable.GetString(-231596962), FormatVersion);
         settings.Add(StringTable.GetString(-231591199), _LocalPath);
         settings.Add(StringTable.GetString(-231591172), _DriveLetter);
-        settings.Add(StringTable.GetString(-231591411), keepPassword ? _CryptorSetting : string.Empty);
+        settings.Add(StringTable.GetString(-231591411), keepPassword ? _Password : string.Empty);
         settings.Add(StringTable.GetString(-231595582), _NetworkHost);
         settings.Add(StringTable.GetString(-231591394), encryptNames);
         settings.Add(StringTable.GetString(-231589609), keepPassword);
@@ -795,7 +795,7 @@ public sealed partial class CryptoMount
         {
             mount._LocalPath = (string)settings[StringTable.GetString(-231591199)];
             mount._DriveLetter = (string)settings[StringTable.GetString(-231591172)];
-            try { mount._CryptorSetting = (string)settings[StringTable.GetString(-231591411)]; }
+            try { mount._Password = (string)settings[StringTable.GetString(-231591411)]; }
             catch (Exception) { }
             try { mount._NetworkHost = (string)settings[StringTable.GetString(-231595582)]; }
             catch (Exception) { }

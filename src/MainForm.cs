@@ -512,7 +512,7 @@ public sealed partial class MainForm : Form
         driveListControlMount.Enabled = !GetActiveCloudStorage().IsMounted && GetActiveCloudStorage().Volume() != null;
         driveListControlUnmount.Enabled = GetActiveCloudStorage().IsMounted;
         driveListControlChangePassword.Enabled = GetActiveCloudStorage().IsMounted;
-        menuItemForgetPassword.Enabled = GetActiveCloudStorage().keepPassword && !string.IsNullOrEmpty(GetActiveCloudStorage().CryptorSetting());
+        menuItemForgetPassword.Enabled = GetActiveCloudStorage().keepPassword && !string.IsNullOrEmpty(GetActiveCloudStorage().Password());
         row.BackColor = Color.FromArgb(125, 162, 206);
         row.Controls[StringTable.GetString(-231595527)].BackColor = Color.FromArgb(196, 222, 252);
         // Three states drive the icon: no volume, mounted, and present but unmounted. The same
@@ -798,7 +798,7 @@ public sealed partial class MainForm : Form
             PasswordForm2 passwordForm = new PasswordForm2(GetActiveCloudStorage());
             passwordForm.Focus();
             passwordForm.ShowDialog();
-            menuItemForgetPassword.Enabled = GetActiveCloudStorage().keepPassword && !string.IsNullOrEmpty(GetActiveCloudStorage().CryptorSetting());
+            menuItemForgetPassword.Enabled = GetActiveCloudStorage().keepPassword && !string.IsNullOrEmpty(GetActiveCloudStorage().Password());
         }
         catch (Exception ex)
         {
@@ -819,7 +819,7 @@ public sealed partial class MainForm : Form
             if (dr == DialogResult.Yes)
             {
                 GetActiveCloudStorage().keepPassword = false;
-                GetActiveCloudStorage().CryptorSetting(string.Empty);
+                GetActiveCloudStorage().Password(string.Empty);
                 VolumeRegistry.SaveVolumes(Program.MainContext.Vaults);
                 MessageBox.Show(LocalizedResources.GetText150());
                 Program.MainContext.RebuildMenu();

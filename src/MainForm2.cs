@@ -876,8 +876,8 @@ public sealed class MainForm2 : Form
 			AlphaFS.Directory.CreateDirectory(resultPathLabel.Text);
 
 			// The password is stored on the mount before the cryptor is built, because WrapKey
-			// below reads it back through CryptorSetting().
-			this.newMount.CryptorSetting(passwordSetter.NewPassword);
+			// below reads it back through Password().
+			this.newMount.Password(passwordSetter.NewPassword);
 
 			this.newMount.keepPassword = this.keepPasswordCheckBox.Checked;
 
@@ -911,7 +911,7 @@ public sealed class MainForm2 : Form
 				// ConfigFile().
 				this.newMount.Volume().KeyLengthBytes = this.newMount.ActiveCryptor.GetKeyLength();
 
-				this.newMount.Volume().WrappedKey = this.newMount.ActiveCryptor.WrapKey(this.newMount.CryptorSetting());
+				this.newMount.Volume().WrappedKey = this.newMount.ActiveCryptor.WrapKey(this.newMount.Password());
 
 				this.newMount.Volume().SetSalt(this.newMount.ActiveCryptor.Key);
 
@@ -1047,7 +1047,7 @@ public sealed class MainForm2 : Form
 		// SaveVolumes, so it is not written to the registry.
 		if (!this.newMount.keepPassword)
 		{
-			this.newMount.CryptorSetting(null);
+			this.newMount.Password(null);
 		}
 
 		VolumeRegistry.SaveVolumes(Program.MainContext.Vaults);

@@ -40,10 +40,10 @@ public sealed class PasswordForm : System.Windows.Forms.Form {
             // skips everything below, so nothing is saved.
             new CryptoHelper(password, Entry.Volume().WrappedKey, Entry.Volume().KeySizeBits, Entry.Volume().ChunkSize, System.Convert.FromBase64String(Entry.Volume().Salt), Entry.Volume().Iterations, Entry.CanEncryptNames());
             this.Cursor = System.Windows.Forms.Cursors.Default;
-            // Set before CryptorSetting and SaveVolumes so the saved folder list records the
+            // Set before Password and SaveVolumes so the saved folder list records the
             // checkbox choice.
             Entry.keepPassword = keepPasswordCheckBox.Checked;
-            Entry.CryptorSetting(password);
+            Entry.Password(password);
             VolumeRegistry.SaveVolumes(Program.MainContext.Vaults);
             // The dialog closes before mounting; with IsMounted set, the entry is saved but
             // not mounted.

@@ -114,7 +114,7 @@ public sealed partial class PasswordForm2 : Form
                 mount.Volume().Save(mount.ConfigFile());
                 if (mount.keepPassword)
                 {
-                    mount.CryptorSetting(NewPassword());
+                    mount.Password(NewPassword());
                 }
                 VolumeRegistry.SaveVolumes(Program.MainContext.Vaults);
             }

@@ -582,7 +582,7 @@ internal sealed partial class Program
 		public bool Quiet;
 		public bool DisableCache;
 		public string NetworkHost;
-		public string CryptorSetting;
+		public string Password;
 		public string SetupAccount;
 		public string SetupPassword;
 		public bool ShowSetup;
@@ -614,7 +614,7 @@ internal sealed partial class Program
 			Quiet = false;
 			DisableCache = false;
 			NetworkHost = null;
-			CryptorSetting = null;
+			Password = null;
 			SetupAccount = null;
 			SetupPassword = null;
 			ShowSetup = false;

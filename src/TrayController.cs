@@ -119,7 +119,7 @@ internal sealed class TrayController {
                     legacyVault.NetworkHost(Settings.Default.label);
                     legacyVault.LocalPath(Settings.Default.checkKey);
                     try {
-                        legacyVault.CryptorSetting(CryptoHelper.DecodeSetting(Settings.Default.passphrase)); // this might have failed on older configurations where the passphrase was stored in encrypted form. not needed anymore
+                        legacyVault.Password(CryptoHelper.DecodeSetting(Settings.Default.passphrase)); // this might have failed on older configurations where the passphrase was stored in encrypted form. not needed anymore
                     } catch (Exception) {
                     }
                     this.Vaults.Add(legacyVault);

@@ -25,12 +25,12 @@ static class TestSupport
 	public static CryptoMount NewVault(string drive, bool encryptNames)
 	{
 		CryptoMount mount = new CryptoMount(NewFolder(), drive);
-		mount.CryptorSetting("pass word");
+		mount.Password("pass word");
 		mount.Volume(new CryptorSettings());
 		mount.Volume().SetDefaultMode(encryptNames);
 		mount.ActiveCryptor = new CryptoHelper(mount.Volume().KeySizeBits, mount.Volume().ChunkSize, mount.Volume().Iterations, mount.CanEncryptNames());
 		mount.Volume().KeyLengthBytes = mount.ActiveCryptor.GetKeyLength();
-		mount.Volume().WrappedKey = mount.ActiveCryptor.WrapKey(mount.CryptorSetting());
+		mount.Volume().WrappedKey = mount.ActiveCryptor.WrapKey(mount.Password());
 		mount.Volume().SetSalt(mount.ActiveCryptor.Key);
 		mount.Volume().Save(mount.ConfigFile());
 		return mount;

@@ -359,7 +359,7 @@ public class VaultTests : IDisposable
 		Get<CheckBox>(prompt, "keepPasswordCheckBox").Checked = keep;
 		Click(prompt, "OnOkClick");
 		Assert.True(prompt.IsDisposed);
-		Assert.Equal(keep ? Password : "", Assert.Single(VolumeRegistry.LoadVolumes()).CryptorSetting());
+		Assert.Equal(keep ? Password : "", Assert.Single(VolumeRegistry.LoadVolumes()).Password());
 		Assert.True(vault.IsMounted);
 		Assert.Empty(messages);
 		if (!keep)
@@ -409,7 +409,7 @@ public class VaultTests : IDisposable
 		CryptorSettings key = CryptorSettings.Load(vault.ConfigFile());
 		Assert.Equal(StringTable.GetString(-231601014), Assert.Throws<CryptoException>(() => Open(key, Password)).Data[0]);
 		Assert.Equal(vault.ActiveCryptor.EncryptName("a.txt"), Open(key, "new word").EncryptName("a.txt"));
-		Assert.Equal("new word", Assert.Single(VolumeRegistry.LoadVolumes()).CryptorSetting());
+		Assert.Equal("new word", Assert.Single(VolumeRegistry.LoadVolumes()).Password());
 	}
 
 	[Fact]
@@ -422,7 +422,7 @@ public class VaultTests : IDisposable
 
 		Assert.Equal(new[] { LocalizedResources.GetText162(), LocalizedResources.GetText150() }, messages);
 		CryptoMount saved = Assert.Single(VolumeRegistry.LoadVolumes());
-		Assert.Equal(Tuple.Create(false, ""), Tuple.Create(saved.keepPassword, saved.CryptorSetting()));
+		Assert.Equal(Tuple.Create(false, ""), Tuple.Create(saved.keepPassword, saved.Password()));
 	}
 
 	// The vault's entries below the folder, as relative paths.
@@ -550,7 +550,7 @@ public class VaultTests : IDisposable
 		CryptoMount vault = Vault();
 
 		CryptoMount loaded = Assert.Single(NextRun().Vaults);
-		Assert.Equal(new[] { vault.LocalPath(), vault.DriveLetter(), Password }, new[] { loaded.LocalPath(), loaded.DriveLetter(), loaded.CryptorSetting() });
+		Assert.Equal(new[] { vault.LocalPath(), vault.DriveLetter(), Password }, new[] { loaded.LocalPath(), loaded.DriveLetter(), loaded.Password() });
 		Assert.Empty(messages);
 	}
 
@@ -571,7 +571,7 @@ public class VaultTests : IDisposable
 		for (int run = 0; run < 2; run++)
 		{
 			CryptoMount vault = Assert.Single(NextRun().Vaults);
-			Assert.Equal(new[] { folder, "Q:", "Old", Password }, new[] { vault.LocalPath(), vault.DriveLetter(), vault.NetworkHost(), vault.CryptorSetting() });
+			Assert.Equal(new[] { folder, "Q:", "Old", Password }, new[] { vault.LocalPath(), vault.DriveLetter(), vault.NetworkHost(), vault.Password() });
 			Assert.True(string.IsNullOrEmpty(Settings.Default.root));
 		}
 	}
