@@ -40,7 +40,7 @@ public sealed partial class CryptoMount
     private string _LocalPath = string.Empty;
     private string _DriveLetter = string.Empty;
     private string _Password = string.Empty;
-    private string _NetworkHost = StringTable.GetString(-231588979);
+    private string _VolumeName = StringTable.GetString(-231588979);
 
     private static int processedCount = 0;
 
@@ -94,18 +94,18 @@ public sealed partial class CryptoMount
         _Password = password;
     }
 
-    public string NetworkHost()
+    public string VolumeName()
     {
         if (this == Program.MainContext.CurrentVault() &&
-            !String.IsNullOrEmpty(Program.Options.NetworkHost)) { return Program.Options.NetworkHost; };
-        return _NetworkHost;
+            !String.IsNullOrEmpty(Program.Options.VolumeName)) { return Program.Options.VolumeName; };
+        return _VolumeName;
     }
 
-    public void NetworkHost(string host)
+    public void VolumeName(string name)
     {
         if (this == Program.MainContext.CurrentVault() &&
-            !String.IsNullOrEmpty(Program.Options.NetworkHost)) { Program.Options.NetworkHost = host; };
-        _NetworkHost = host;
+            !String.IsNullOrEmpty(Program.Options.VolumeName)) { Program.Options.VolumeName = name; };
+        _VolumeName = name;
     }
 
     /// <summary>
@@ -415,7 +415,7 @@ public sealed partial class CryptoMount
                     string driveLetter = DriveLetter();
                     if (CurrentStorageKind == StorageKind.Network)
                     {
-                        driveLetter = StorageMapping.GetNetworkPath(LocalPath(), NetworkHost(), DriveLetter());
+                        driveLetter = StorageMapping.GetNetworkPath(LocalPath(), VolumeName(), DriveLetter());
                     }
 
                     AppHelper.RegisterMountPoint(LocalPath(), driveLetter, mountFlags, null);
@@ -723,7 +723,7 @@ public sealed partial class CryptoMount
         settings.Add(StringTable.GetString(-231591199), _LocalPath);
         settings.Add(StringTable.GetString(-231591172), _DriveLetter);
         settings.Add(StringTable.GetString(-231591411), keepPassword ? _Password : string.Empty);
-        settings.Add(StringTable.GetString(-231595582), _NetworkHost);
+        settings.Add(StringTable.GetString(-231595582), _VolumeName);
         settings.Add(StringTable.GetString(-231591394), encryptNames);
         settings.Add(StringTable.GetString(-231589609), keepPassword);
         settings.Add(StringTable.GetString(-231589571), rememberSettings);
@@ -797,7 +797,7 @@ public sealed partial class CryptoMount
             mount._DriveLetter = (string)settings[StringTable.GetString(-231591172)];
             try { mount._Password = (string)settings[StringTable.GetString(-231591411)]; }
             catch (Exception) { }
-            try { mount._NetworkHost = (string)settings[StringTable.GetString(-231595582)]; }
+            try { mount._VolumeName = (string)settings[StringTable.GetString(-231595582)]; }
             catch (Exception) { }
             try { mount.encryptNames = (bool)settings[StringTable.GetString(-231591394)]; }
             catch (Exception) { }

@@ -429,7 +429,7 @@ public sealed partial class MainForm : Form
         title.Name = StringTable.GetString(-231595582);
         title.AutoSize = true;
         title.Location = new Point(56, 7);
-        title.Text = cloudStorage.NetworkHost() + StringTable.GetString(-231595554) + cloudStorage.DriveLetter() + StringTable.GetString(-231599420);
+        title.Text = cloudStorage.VolumeName() + StringTable.GetString(-231595554) + cloudStorage.DriveLetter() + StringTable.GetString(-231599420);
         title.MouseClick += new MouseEventHandler(menuItemClick);
         title.DoubleClick += new EventHandler(menuItemDoubleClick);
 
@@ -525,7 +525,7 @@ public sealed partial class MainForm : Form
         {
             pictureBox3.Image = GetActiveCloudStorage().IsMounted ? LocalizedResources.GetImage11() : LocalizedResources.GetImage15();
         }
-        labelDriveTitle.Text = GetActiveCloudStorage().NetworkHost() + StringTable.GetString(-231595554) + GetActiveCloudStorage().DriveLetter() + StringTable.GetString(-231599420);
+        labelDriveTitle.Text = GetActiveCloudStorage().VolumeName() + StringTable.GetString(-231595554) + GetActiveCloudStorage().DriveLetter() + StringTable.GetString(-231599420);
         label5C.Text = GetActiveCloudStorage().LocalPath();
         // Each detail shows the "no volume" text when Volume() is null, so the later calls on
         // Volume() are reached only when it is present.

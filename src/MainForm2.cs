@@ -426,7 +426,7 @@ public sealed class MainForm2 : Form
 
 			this.keepPasswordCheckBox.Checked = this.editedMount.keepPassword;
 
-			this.volumeNameTextBox.Text = this.editedMount.NetworkHost();
+			this.volumeNameTextBox.Text = this.editedMount.VolumeName();
 
 			this.keySizeComboBox.SelectedValue = this.editedMount.Volume().KeySizeBits;
 
@@ -840,7 +840,7 @@ public sealed class MainForm2 : Form
 
 		if (this.IsAdvancedMode() || this.IsEditMode())
 		{
-			this.newMount.NetworkHost(this.volumeNameTextBox.Text);
+			this.newMount.VolumeName(this.volumeNameTextBox.Text);
 
 			this.newMount.rememberSettings = this.rememberSettingsCheckBox.Checked;
 

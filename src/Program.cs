@@ -581,7 +581,7 @@ internal sealed partial class Program
 		public bool Verbose;
 		public bool Quiet;
 		public bool DisableCache;
-		public string NetworkHost;
+		public string VolumeName;
 		public string Password;
 		public string SetupAccount;
 		public string SetupPassword;
@@ -613,7 +613,7 @@ internal sealed partial class Program
 			Verbose = false;
 			Quiet = false;
 			DisableCache = false;
-			NetworkHost = null;
+			VolumeName = null;
 			Password = null;
 			SetupAccount = null;
 			SetupPassword = null;

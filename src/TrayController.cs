@@ -116,7 +116,7 @@ internal sealed class TrayController {
                 string oldMountPoint = Settings.Default.mountPoint;
                 if (!(string.IsNullOrEmpty(oldRoot)) && !(string.IsNullOrEmpty(oldMountPoint))) {
                     CryptoMount legacyVault = new CryptoMount(oldRoot, oldMountPoint);
-                    legacyVault.NetworkHost(Settings.Default.label);
+                    legacyVault.VolumeName(Settings.Default.label);
                     legacyVault.LocalPath(Settings.Default.checkKey);
                     try {
                         legacyVault.Password(CryptoHelper.DecodeSetting(Settings.Default.passphrase)); // this might have failed on older configurations where the passphrase was stored in encrypted form. not needed anymore
@@ -406,7 +406,7 @@ internal sealed class TrayController {
 
 				foreach (CryptoMount p in Vaults) {
 
-					string packageName = p.NetworkHost() + " (" + p.DriveLetter() + ")";
+					string packageName = p.VolumeName() + " (" + p.DriveLetter() + ")";
 
 					// Only mounted vaults get an "open" entry. Every vault gets a toggle whose
 					// text depends on whether it is mounted.
@@ -509,7 +509,7 @@ internal sealed class TrayController {
 			string tooltip = string.Empty;
 
 			if (!VolumeRegistry.GetAdvancedMode() && CurrentVault().IsMounted) {
-				tooltip = " " + CurrentVault().NetworkHost() + " (" + CurrentVault().DriveLetter() + ")";
+				tooltip = " " + CurrentVault().VolumeName() + " (" + CurrentVault().DriveLetter() + ")";
 			}
 
 			string trayText = (this.IsRegistered() ? LocalizedResources.GetText189() + " - " : LocalizedResources.GetText188() + " - ") + Application.ProductVersion;

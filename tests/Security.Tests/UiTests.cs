@@ -58,7 +58,7 @@ public class UiTests : IDisposable
 	static CryptoMount NewVault(string name, string letter)
 	{
 		CryptoMount vault = TestSupport.NewVault(letter, false);
-		vault.NetworkHost(name);
+		vault.VolumeName(name);
 		vault.rememberSettings = false;
 		return vault;
 	}

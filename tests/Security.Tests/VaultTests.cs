@@ -268,7 +268,7 @@ public class VaultTests : IDisposable
 		// The vault's own key file is no custom one, so the wizard does not ask about it.
 		Assert.DoesNotContain(LocalizedResources.GetText153(), messages);
 		CryptoMount saved = Assert.Single(VolumeRegistry.LoadVolumes());
-		Assert.Equal(Tuple.Create("V:", "Renamed", true), Tuple.Create(saved.DriveLetter(), saved.NetworkHost(), saved.ForceRemovableMode()));
+		Assert.Equal(Tuple.Create("V:", "Renamed", true), Tuple.Create(saved.DriveLetter(), saved.VolumeName(), saved.ForceRemovableMode()));
 		Assert.Same(vault, Assert.Single(tray.Vaults));
 		Assert.Equal(mounted, vault.IsMounted);
 		if (mounted)
@@ -571,7 +571,7 @@ public class VaultTests : IDisposable
 		for (int run = 0; run < 2; run++)
 		{
 			CryptoMount vault = Assert.Single(NextRun().Vaults);
-			Assert.Equal(new[] { folder, "Q:", "Old", Password }, new[] { vault.LocalPath(), vault.DriveLetter(), vault.NetworkHost(), vault.Password() });
+			Assert.Equal(new[] { folder, "Q:", "Old", Password }, new[] { vault.LocalPath(), vault.DriveLetter(), vault.VolumeName(), vault.Password() });
 			Assert.True(string.IsNullOrEmpty(Settings.Default.root));
 		}
 	}
