@@ -212,7 +212,7 @@ public sealed partial class MainForm : Form
         try
         {
             MainForm2 wizard = new MainForm2();
-            wizard.SwitchToExistingVault();
+            wizard.SwitchToBasicMode();
             wizard.ShowDialog();
         }
         catch (Exception ex)
@@ -231,7 +231,7 @@ public sealed partial class MainForm : Form
         try
         {
             MainForm2 wizard = new MainForm2();
-            wizard.SwitchToNewMode();
+            wizard.SwitchToBasicOpenMode();
             wizard.ShowDialog();
         }
         catch (Exception ex)

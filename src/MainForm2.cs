@@ -516,7 +516,7 @@ public sealed class MainForm2 : Form
 		this.PrepareForm();
 	}
 
-	public void SwitchToExistingVault()
+	public void SwitchToBasicMode()
 	{
 		this.mode = 2;
 
@@ -614,7 +614,7 @@ public sealed class MainForm2 : Form
 	/// SwitchToImportMode calls PrepareForm while the mode is 1. Mode 3 is set afterwards, so
 	/// PrepareForm runs again to rebuild the drive list for basic mode.
 	/// </summary>
-	public void SwitchToNewMode()
+	public void SwitchToBasicOpenMode()
 	{
 		this.SwitchToImportMode();
 
@@ -706,7 +706,7 @@ public sealed class MainForm2 : Form
 					}
 					else if (this.IsBasicMode())
 					{
-						this.SwitchToNewMode();
+						this.SwitchToBasicOpenMode();
 					}
 				}
 			}
@@ -770,7 +770,7 @@ public sealed class MainForm2 : Form
 
 					form.ReopenAsFirstPage();
 
-					form.SwitchToExistingVault();
+					form.SwitchToBasicMode();
 
 					form.ShowDialog();
 

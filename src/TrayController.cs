@@ -190,7 +190,7 @@ internal sealed class TrayController {
 				setupForm.ShowIcon = true;
 				setupForm.ShowInTaskbar = true;
 				setupForm.ReopenAsFirstPage();
-				setupForm.SwitchToExistingVault();
+				setupForm.SwitchToBasicMode();
 				setupForm.ShowDialog();
 
 				RebuildMenu();
@@ -762,7 +762,7 @@ internal sealed class TrayController {
                         setupForm.ShowIcon = true;
                         setupForm.ShowInTaskbar = true;
                         setupForm.ReopenAsFirstPage();
-                        setupForm.SwitchToExistingVault();
+                        setupForm.SwitchToBasicMode();
                         setupForm.ShowDialog();
 
                         this.RebuildMenu();

@@ -127,7 +127,7 @@ public class VaultTests : IDisposable
 		{
 			Settings.Default.advancedMode = false;
 			wizard.ReopenAsFirstPage();
-			wizard.SwitchToExistingVault();
+			wizard.SwitchToBasicMode();
 		}
 		wizard.Show();
 		if (firstRun)
