@@ -9,7 +9,7 @@ public sealed partial class MainForm
         /// </summary>
         public void OnDefaultItemClick(object sender, EventArgs e)
         {
-            Owner.menuItemDoubleClick(ClickedRow, null);
+            Owner.driveRowDoubleClick(ClickedRow, null);
         }
     }
 

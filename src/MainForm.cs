@@ -352,7 +352,7 @@ public sealed partial class MainForm : Form
             // Its name is what getActivePanel checks to clear the selection.
             Panel emptyRow = new Panel();
             emptyRow.Name = "tableRowEmpty";
-            emptyRow.MouseClick += new MouseEventHandler(menuItemClick);
+            emptyRow.MouseClick += new MouseEventHandler(driveRowClick);
             int emptyRowIndex = tableLayoutPanelClassic.RowCount;
             tableLayoutPanelClassic.RowCount = emptyRowIndex + 1;
             tableLayoutPanelClassic.RowStyles.Add(new RowStyle(SizeType.Absolute, 1f));
@@ -414,8 +414,8 @@ public sealed partial class MainForm : Form
         picture.BackColor = Color.Transparent;
         picture.Location = new Point(4, -10);
         picture.Size = new Size(50, 50);
-        picture.MouseClick += new MouseEventHandler(menuItemClick);
-        picture.DoubleClick += new EventHandler(menuItemDoubleClick);
+        picture.MouseClick += new MouseEventHandler(driveRowClick);
+        picture.DoubleClick += new EventHandler(driveRowDoubleClick);
         if (cloudStorage.Volume() == null)
         {
             picture.Image = LocalizedResources.GetImage10();
@@ -430,8 +430,8 @@ public sealed partial class MainForm : Form
         title.AutoSize = true;
         title.Location = new Point(56, 7);
         title.Text = cloudStorage.VolumeName() + StringTable.GetString(-231595554) + cloudStorage.DriveLetter() + StringTable.GetString(-231599420);
-        title.MouseClick += new MouseEventHandler(menuItemClick);
-        title.DoubleClick += new EventHandler(menuItemDoubleClick);
+        title.MouseClick += new MouseEventHandler(driveRowClick);
+        title.DoubleClick += new EventHandler(driveRowDoubleClick);
 
         Label path = new Label();
         path.Name = StringTable.GetString(-231595561);
@@ -439,8 +439,8 @@ public sealed partial class MainForm : Form
         path.ForeColor = SystemColors.GrayText;
         path.Location = new Point(56, 23);
         path.Text = cloudStorage.LocalPath();
-        path.MouseClick += new MouseEventHandler(menuItemClick);
-        path.DoubleClick += new EventHandler(menuItemDoubleClick);
+        path.MouseClick += new MouseEventHandler(driveRowClick);
+        path.DoubleClick += new EventHandler(driveRowDoubleClick);
 
         Panel inner = new Panel();
         inner.Name = StringTable.GetString(-231595527);
@@ -449,8 +449,8 @@ public sealed partial class MainForm : Form
         inner.Controls.Add(path);
         inner.Dock = DockStyle.Fill;
         inner.Location = new Point(1, 1);
-        inner.MouseClick += new MouseEventHandler(menuItemClick);
-        inner.DoubleClick += new EventHandler(menuItemDoubleClick);
+        inner.MouseClick += new MouseEventHandler(driveRowClick);
+        inner.DoubleClick += new EventHandler(driveRowDoubleClick);
 
         Panel tableRow = new Panel();
         tableRow.Name = "tableRow";
@@ -458,9 +458,9 @@ public sealed partial class MainForm : Form
         tableRow.Dock = DockStyle.Fill;
         tableRow.Location = new Point(8, 3);
         tableRow.Padding = new Padding(1);
-        tableRow.MouseClick += new MouseEventHandler(menuItemClick);
+        tableRow.MouseClick += new MouseEventHandler(driveRowClick);
         tableRow.MouseEnter += new EventHandler(driveRowMouseEnter);
-        tableRow.DoubleClick += new EventHandler(menuItemDoubleClick);
+        tableRow.DoubleClick += new EventHandler(driveRowDoubleClick);
         tableRow.Tag = cloudStorage;
 
         int rowIndex = tableLayoutPanelClassic.RowCount;
@@ -540,7 +540,7 @@ public sealed partial class MainForm : Form
     /// Left click selects. Right click also selects, then builds a fresh context menu for the drive
     /// now active. A row is only re-marked when it differs from the current selection.
     /// </summary>
-    void menuItemClick(object sender, MouseEventArgs e)
+    void driveRowClick(object sender, MouseEventArgs e)
     {
         Control selected;
         ContextMenuContext context = new ContextMenuContext();
@@ -603,13 +603,13 @@ public sealed partial class MainForm : Form
     /// A real double-click event selects the row first. Callers passing null must have set the
     /// selection already. A mounted drive is opened in Explorer; otherwise it is mounted.
     /// </summary>
-    void menuItemDoubleClick(object sender, EventArgs e)
+    void driveRowDoubleClick(object sender, EventArgs e)
     {
         try
         {
             if (e != null)
             {
-                menuItemClick(sender, null);
+                driveRowClick(sender, null);
             }
 
             if (GetActiveCloudStorage().IsMounted)

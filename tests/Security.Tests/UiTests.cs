@@ -269,7 +269,7 @@ public class UiTests : IDisposable
 
 		// A click on a row's path label selects the row.
 		Control path = Row(main, 1).Controls[0].Controls[2];
-		Call(main, "menuItemClick", path, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+		Call(main, "driveRowClick", path, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
 		Assert.True(Get<Panel>(main, "panel13").Visible);
 		Assert.Equal(tray.Vaults[1].LocalPath(), Get<Label>(main, "label5C").Text);
 		Assert.Equal(LocalizedResources.GetText7(), Get<Label>(main, "label4").Text);
@@ -277,7 +277,7 @@ public class UiTests : IDisposable
 		Assert.False(Get<ToolStripButton>(main, "driveListControlUnmount").Enabled);
 
 		// Right click: mount (bold, the default), edit, remove.
-		Call(main, "menuItemClick", path, new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
+		Call(main, "driveRowClick", path, new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
 		ContextMenuStrip menu = OpenContextMenu();
 		Assert.Equal(4, menu.Items.Count);
 		Assert.True(menu.Items[0].Font.Bold);
@@ -286,7 +286,7 @@ public class UiTests : IDisposable
 		menu.Dispose();
 
 		// Mounted: browse, unmount, change password, forget password, name encryption, edit, remove.
-		Call(main, "menuItemClick", Row(main, 1), new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
+		Call(main, "driveRowClick", Row(main, 1), new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
 		Assert.Equal(LocalizedResources.GetText5(), Get<Label>(main, "label4").Text);
 		menu = OpenContextMenu();
 		Assert.Equal(7, menu.Items.OfType<ToolStripMenuItem>().Count());

@@ -282,7 +282,7 @@ public class VaultTests : IDisposable
 	{
 		Call(tray.MainWindow, "RefreshLayout");
 		Control row = Get<Control>(tray.MainWindow, "tableLayoutPanelClassic").Controls.Cast<Control>().Single(c => c.Tag == vault);
-		Call(tray.MainWindow, "menuItemClick", row, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+		Call(tray.MainWindow, "driveRowClick", row, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
 		return row;
 	}
 
@@ -301,7 +301,7 @@ public class VaultTests : IDisposable
 		tray.MainWindow.Show();
 		CallbackFileSystem.SetRegistered(true);
 		Action toggle = () => Answering(Toggle(vault).PerformClick);
-		Action[] mounts = { toggle, () => { Select(vault); Click(tray.MainWindow, "btnMount"); }, () => Answering(() => Call(tray.MainWindow, "menuItemDoubleClick", Select(vault), EventArgs.Empty)) };
+		Action[] mounts = { toggle, () => { Select(vault); Click(tray.MainWindow, "btnMount"); }, () => Answering(() => Call(tray.MainWindow, "driveRowDoubleClick", Select(vault), EventArgs.Empty)) };
 		Action[] unmounts = { toggle, () => { Select(vault); Click(tray.MainWindow, "btnUnmount"); }, toggle };
 		for (int i = 0; i < mounts.Length; i++)
 		{
