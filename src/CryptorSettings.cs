@@ -121,51 +121,51 @@ public sealed class CryptorSettings
 				// element.
 				xmlDocument.AppendChild(xmlDocument.CreateXmlDeclaration("1.0", "utf-8", null));
 				xmlDocument.AppendChild(xmlDocument.CreateDocumentType("BoxCryptorKeyFile", null, null, null));
-				XmlElement keyFile = xmlDocument.CreateElement("BoxCryptorKeyFile");
-				keyFile.SetAttribute("Scheme", "urn:Fenvivia-BoxCryptor:xml:KeyFile");
-				keyFile.SetAttribute("Version", "Fenvivia-BoxCryptor:KeyFile");
-				xmlDocument.AppendChild(keyFile);
-				XmlElement metadata = xmlDocument.CreateElement("Metadata");
-				metadata.SetAttribute("Id", "BigEndian");
-				metadata.SetAttribute("type", "BigEndian");
-				metadata.SetAttribute("Version", "1.0");
-				keyFile.AppendChild(metadata);
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "Version", StringTable.GetString(-231595101)));
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "Application", "BoxCryptor+Classic+" + Assembly.GetExecutingAssembly().GetName().Version.ToString()));
-				XmlElement keyEncryptionMethods = xmlDocument.CreateElement("keyEncryptionMethods");
-				keyEncryptionMethods.SetAttribute("Id", "keyEncryptionMethods");
-				keyEncryptionMethods.SetAttribute("type", "BigEndian");
-				keyEncryptionMethods.SetAttribute("Version", "BigEndian");
-				keyEncryptionMethods.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "algorithm", "RSA"));
-				keyEncryptionMethods.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "encoding", "PKCS#1"));
-				keyEncryptionMethods.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "endian", "BigEndian"));
-				metadata.AppendChild(keyEncryptionMethods);
-				XmlElement publicKeyEncryptionMethod = xmlDocument.CreateElement("PublicKeyEncryptionMethod");
-				publicKeyEncryptionMethod.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "algorithm", this.DerivationMode));
+				XmlElement xmlElement = xmlDocument.CreateElement("BoxCryptorKeyFile");
+				xmlElement.SetAttribute("Scheme", "urn:Fenvivia-BoxCryptor:xml:KeyFile");
+				xmlElement.SetAttribute("Version", "Fenvivia-BoxCryptor:KeyFile");
+				xmlDocument.AppendChild(xmlElement);
+				XmlElement xmlElement2 = xmlDocument.CreateElement("Metadata");
+				xmlElement2.SetAttribute("Id", "BigEndian");
+				xmlElement2.SetAttribute("type", "BigEndian");
+				xmlElement2.SetAttribute("Version", "1.0");
+				xmlElement.AppendChild(xmlElement2);
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "Version", StringTable.GetString(-231595101)));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "Application", "BoxCryptor+Classic+" + Assembly.GetExecutingAssembly().GetName().Version.ToString()));
+				XmlElement xmlElement3 = xmlDocument.CreateElement("keyEncryptionMethods");
+				xmlElement3.SetAttribute("Id", "keyEncryptionMethods");
+				xmlElement3.SetAttribute("type", "BigEndian");
+				xmlElement3.SetAttribute("Version", "BigEndian");
+				xmlElement3.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "algorithm", "RSA"));
+				xmlElement3.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "encoding", "PKCS#1"));
+				xmlElement3.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "endian", "BigEndian"));
+				xmlElement2.AppendChild(xmlElement3);
+				XmlElement xmlElement4 = xmlDocument.CreateElement("PublicKeyEncryptionMethod");
+				xmlElement4.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "algorithm", this.DerivationMode));
 				// The major number is stored under "encoding" and the minor under "endian". Load
 				// reads the same names, so a rename must change both places.
-				publicKeyEncryptionMethod.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "encoding", this.FormatMajor.ToString()));
-				publicKeyEncryptionMethod.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "endian", this.FormatMinor.ToString()));
-				metadata.AppendChild(publicKeyEncryptionMethod);
+				xmlElement4.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "encoding", this.FormatMajor.ToString()));
+				xmlElement4.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "endian", this.FormatMinor.ToString()));
+				xmlElement2.AppendChild(xmlElement4);
 				// Element names do not match the field names, for example KeySizeBits is stored as
 				// DkRounds. Load relies on this exact mapping.
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "DkRounds", this.KeySizeBits.ToString()));
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "IvRoundLength", this.ChunkSize.ToString()));
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "Compression", Convert.ToInt32(this.CompressionEnabled).ToString()));
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "DupFileNames", Convert.ToInt32(this.ChecksumEnabled).ToString()));
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "FileId", Convert.ToInt32(this.LegacyModeEnabled).ToString()));
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "SaltLength", this.ExtraBlockCount.ToString()));
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "IvLength", this.ExtraBlockSize.ToString()));
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "HmacEnabled", Convert.ToInt32(this.VerifyOnSave).ToString()));
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "HmacLength", this.KeyLengthBytes.ToString()));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "DkRounds", this.KeySizeBits.ToString()));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "IvRoundLength", this.ChunkSize.ToString()));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "Compression", Convert.ToInt32(this.CompressionEnabled).ToString()));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "DupFileNames", Convert.ToInt32(this.ChecksumEnabled).ToString()));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "FileId", Convert.ToInt32(this.LegacyModeEnabled).ToString()));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "SaltLength", this.ExtraBlockCount.ToString()));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "IvLength", this.ExtraBlockSize.ToString()));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "HmacEnabled", Convert.ToInt32(this.VerifyOnSave).ToString()));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "HmacLength", this.KeyLengthBytes.ToString()));
 				// The trailing newline is only layout. Load trims the value, so the round-trip
 				// comparison still matches.
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "HmacValue", this.WrappedKey + "\n"));
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "KeyLength", this.SaltLength.ToString()));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "HmacValue", this.WrappedKey + "\n"));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "KeyLength", this.SaltLength.ToString()));
 				// Same as above: Load trims this value before comparing it with Salt.
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "KeyValue", this.Salt + "\n"));
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "BcCountValue", this.Iterations.ToString()));
-				metadata.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "CloudCountValue", this.RetryDelay.ToString()));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "KeyValue", this.Salt + "\n"));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "BcCountValue", this.Iterations.ToString()));
+				xmlElement2.AppendChild(CryptorSettings.CreateTextElement(xmlDocument, "CloudCountValue", this.RetryDelay.ToString()));
 				xmlDocument.Save(xmlTextWriter);
 			}
 			finally
@@ -214,40 +214,40 @@ public sealed class CryptorSettings
 			xmlDocument.Load(fileStream);
 			// Indexing an empty node list gives null, so a file without Metadata falls back to
 			// BCMetaData.
-			XmlNode metadata = xmlDocument.DocumentElement.GetElementsByTagName("Metadata")[0];
-			if (metadata == null)
+			XmlNode xmlNode = xmlDocument.DocumentElement.GetElementsByTagName("Metadata")[0];
+			if (xmlNode == null)
 			{
-				metadata = xmlDocument.DocumentElement.GetElementsByTagName("BCMetaData")[0];
+				xmlNode = xmlDocument.DocumentElement.GetElementsByTagName("BCMetaData")[0];
 			}
-			if (metadata == null)
+			if (xmlNode == null)
 			{
 				throw new System.Exception(LocalizedResources.GetText69());
 			}
-			XmlNode keyEncryptionMethods = metadata["keyEncryptionMethods"];
-			if (keyEncryptionMethods == null)
+			XmlNode xmlNode2 = xmlNode["keyEncryptionMethods"];
+			if (xmlNode2 == null)
 			{
 				throw new System.Exception(LocalizedResources.GetText68());
 			}
 			// GetChildText returns null for a missing child, which never equals the expected text,
 			// so the file is rejected.
-			if (CryptorSettings.GetChildText(keyEncryptionMethods, "algorithm") != "RSA" || CryptorSettings.GetChildText(keyEncryptionMethods, "encoding") != "PKCS#1" || CryptorSettings.GetChildText(keyEncryptionMethods, "endian") != "BigEndian")
+			if (CryptorSettings.GetChildText(xmlNode2, "algorithm") != "RSA" || CryptorSettings.GetChildText(xmlNode2, "encoding") != "PKCS#1" || CryptorSettings.GetChildText(xmlNode2, "endian") != "BigEndian")
 			{
 				throw new System.Exception(LocalizedResources.GetText74());
 			}
-			XmlNode publicKeyEncryptionMethod = metadata["PublicKeyEncryptionMethod"];
-			if (publicKeyEncryptionMethod == null)
+			XmlNode xmlNode3 = xmlNode["PublicKeyEncryptionMethod"];
+			if (xmlNode3 == null)
 			{
 				throw new System.Exception(LocalizedResources.GetText67());
 			}
-			settings.DerivationMode = CryptorSettings.GetChildText(publicKeyEncryptionMethod, "algorithm");
+			settings.DerivationMode = CryptorSettings.GetChildText(xmlNode3, "algorithm");
 			if (settings.DerivationMode != "PKCS#1" && settings.DerivationMode != "PKCS#1.5")
 			{
 				throw new System.Exception(LocalizedResources.GetText71());
 			}
 			// Convert.ToInt32(null) yields 0, so a missing element reads as 0. Non-numeric text
 			// throws and is wrapped below.
-			settings.FormatMajor = System.Convert.ToInt32(CryptorSettings.GetChildText(publicKeyEncryptionMethod, "encoding"));
-			settings.FormatMinor = System.Convert.ToInt32(CryptorSettings.GetChildText(publicKeyEncryptionMethod, "endian"));
+			settings.FormatMajor = System.Convert.ToInt32(CryptorSettings.GetChildText(xmlNode3, "encoding"));
+			settings.FormatMinor = System.Convert.ToInt32(CryptorSettings.GetChildText(xmlNode3, "endian"));
 			if (settings.DerivationMode == "PKCS#1" && (settings.FormatMajor != 1 || settings.FormatMinor != 0))
 			{
 				throw new System.Exception(LocalizedResources.GetText72());
@@ -256,10 +256,10 @@ public sealed class CryptorSettings
 			{
 				throw new System.Exception(LocalizedResources.GetText72());
 			}
-			settings.KeySizeBits = System.Convert.ToInt32(CryptorSettings.GetChildText(metadata, "DkRounds"));
+			settings.KeySizeBits = System.Convert.ToInt32(CryptorSettings.GetChildText(xmlNode, "DkRounds"));
 			// Accepts 512, although KeySizeNames has no entry for it. A missing DkRounds reads as
 			// 0 and is rejected here.
-			if (System.Array.IndexOf(new int[]
+			if (System.Array.IndexOf<int>(new int[]
 			{
 				128,
 				192,
@@ -269,58 +269,58 @@ public sealed class CryptorSettings
 			{
 				throw new System.Exception(LocalizedResources.GetText75());
 			}
-			settings.ChunkSize = System.Convert.ToInt32(CryptorSettings.GetChildText(metadata, "IvRoundLength"));
+			settings.ChunkSize = System.Convert.ToInt32(CryptorSettings.GetChildText(xmlNode, "IvRoundLength"));
 			// Must be a multiple of 16. For example, 4096 % 16 = 0 passes, while 4100 % 16 = 4 is
 			// rejected.
 			if (settings.ChunkSize % 16 > 0)
 			{
 				throw new System.Exception(LocalizedResources.GetText73());
 			}
-			settings.CompressionEnabled = CryptorSettings.ParseFlag(CryptorSettings.GetChildText(metadata, "Compression"));
+			settings.CompressionEnabled = CryptorSettings.ParseFlag(CryptorSettings.GetChildText(xmlNode, "Compression"));
 			// Load refuses any file that enables compression, DupFileNames, FileId or nonzero
 			// SaltLength/IvLength. The defaults Save writes (0) always pass these checks.
 			if (settings.CompressionEnabled)
 			{
 				throw new System.Exception(LocalizedResources.GetText77());
 			}
-			settings.ChecksumEnabled = CryptorSettings.ParseFlag(CryptorSettings.GetChildText(metadata, "DupFileNames"));
+			settings.ChecksumEnabled = CryptorSettings.ParseFlag(CryptorSettings.GetChildText(xmlNode, "DupFileNames"));
 			if (settings.ChecksumEnabled)
 			{
 				throw new System.Exception(LocalizedResources.GetText64());
 			}
-			settings.LegacyModeEnabled = CryptorSettings.ParseFlag(CryptorSettings.GetChildText(metadata, "FileId"));
+			settings.LegacyModeEnabled = CryptorSettings.ParseFlag(CryptorSettings.GetChildText(xmlNode, "FileId"));
 			if (settings.LegacyModeEnabled)
 			{
 				throw new System.Exception(LocalizedResources.GetText66());
 			}
-			settings.ExtraBlockCount = System.Convert.ToInt32(CryptorSettings.GetChildText(metadata, "SaltLength"));
+			settings.ExtraBlockCount = System.Convert.ToInt32(CryptorSettings.GetChildText(xmlNode, "SaltLength"));
 			if (settings.ExtraBlockCount > 0)
 			{
 				throw new System.Exception(LocalizedResources.GetText62());
 			}
-			settings.ExtraBlockSize = System.Convert.ToInt32(CryptorSettings.GetChildText(metadata, "IvLength"));
+			settings.ExtraBlockSize = System.Convert.ToInt32(CryptorSettings.GetChildText(xmlNode, "IvLength"));
 			if (settings.ExtraBlockSize > 0)
 			{
 				throw new System.Exception(LocalizedResources.GetText63());
 			}
-			settings.VerifyOnSave = CryptorSettings.ParseFlag(CryptorSettings.GetChildText(metadata, "HmacEnabled"));
-			settings.KeyLengthBytes = System.Convert.ToInt32(CryptorSettings.GetChildText(metadata, "HmacLength"));
+			settings.VerifyOnSave = CryptorSettings.ParseFlag(CryptorSettings.GetChildText(xmlNode, "HmacEnabled"));
+			settings.KeyLengthBytes = System.Convert.ToInt32(CryptorSettings.GetChildText(xmlNode, "HmacLength"));
 			// Trim on a missing element (null) throws, and that is reported as a load failure.
-			settings.WrappedKey = CryptorSettings.GetChildText(metadata, "HmacValue").Trim();
+			settings.WrappedKey = CryptorSettings.GetChildText(xmlNode, "HmacValue").Trim();
 			// The decoded byte count must equal the declared length. For example, 44 Base64
 			// characters decode to 32 bytes, so HmacLength must be 32.
 			if (System.Convert.FromBase64String(settings.WrappedKey).Length != settings.KeyLengthBytes)
 			{
 				throw new System.Exception(LocalizedResources.GetText76());
 			}
-			settings.SaltLength = System.Convert.ToInt32(CryptorSettings.GetChildText(metadata, "KeyLength"));
-			settings.Salt = CryptorSettings.GetChildText(metadata, "KeyValue").Trim();
+			settings.SaltLength = System.Convert.ToInt32(CryptorSettings.GetChildText(xmlNode, "KeyLength"));
+			settings.Salt = CryptorSettings.GetChildText(xmlNode, "KeyValue").Trim();
 			if (System.Convert.FromBase64String(settings.Salt).Length != settings.SaltLength)
 			{
 				throw new System.Exception(LocalizedResources.GetText76());
 			}
-			settings.Iterations = System.Convert.ToInt32(CryptorSettings.GetChildText(metadata, "BcCountValue"));
-			settings.RetryDelay = System.Convert.ToInt32(CryptorSettings.GetChildText(metadata, "CloudCountValue"));
+			settings.Iterations = System.Convert.ToInt32(CryptorSettings.GetChildText(xmlNode, "BcCountValue"));
+			settings.RetryDelay = System.Convert.ToInt32(CryptorSettings.GetChildText(xmlNode, "CloudCountValue"));
 			return settings;
 		}
 		catch (System.Exception ex)
