@@ -3,8 +3,8 @@
 /// </summary>
 public static class PairFactory
 {
-    public static Pair<T1, T2> Create<T1, T2>(T1 first, T2 second)
+    public static Pair<T1, T2> Create<T1, T2>(T1 result1, T2 result2)
     {
-        return new Pair<T1, T2>(first, second);
+        return new Pair<T1, T2>(result1, result2);
     }
 }

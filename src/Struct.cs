@@ -5,10 +5,10 @@ public struct Pair<T0, T1>
 {
     public readonly T0 First;
     public readonly T1 Second;
-    public Pair(T0 first, T1 second)
+    public Pair(T0 v0, T1 v1)
     {
-        this.First = first;
-        this.Second = second;
+        this.First = v0;
+        this.Second = v1;
     }
 }
 
@@ -20,10 +20,10 @@ public struct Triple<T0, T1, T2>
     public readonly T0 First;
     public readonly T1 Second;
     public readonly T2 Third;
-    public Triple(T0 first, T1 second, T2 third)
+    public Triple(T0 v0, T1 v1, T2 v2)
     {
-        this.First = first;
-        this.Second = second;
-        this.Third = third;
+        this.First = v0;
+        this.Second = v1;
+        this.Third = v2;
     }
 }
