@@ -36,23 +36,23 @@ public sealed class PreferencesForm : Form
 		checkForUpdatesCheckBox.Checked = Settings.Default.checkForUpdates;
 		hideDotResourcesCheckBox.Checked = Settings.Default.hideDotResources;
 
-		List<CultureInfo> cultures = new List<CultureInfo>();
+		List<CultureInfo> cult = new List<CultureInfo>();
 
 		// The supported languages come as one '|'-separated list. Entries that do not resolve to a
 		// culture are logged and left out.
-		foreach (string name in LocalizedResources.GetText1().Split('|'))
+		foreach (string c in LocalizedResources.GetText1().Split('|'))
 		{
 			try
 			{
-				cultures.Add(CultureInfo.GetCultureInfo(name));
+				cult.Add(CultureInfo.GetCultureInfo(c));
 			}
-			catch (Exception ex)
+			catch (Exception ee)
 			{
-				AppHelper.LogDebug("Invalid language: " + name, ex);
+				AppHelper.LogDebug("Invalid language: " + c, ee);
 			}
 		}
 
-		languageComboBox.DataSource = cultures;
+		languageComboBox.DataSource = cult;
 		languageComboBox.DisplayMember = "DisplayName";
 
 		if (!string.IsNullOrEmpty(Settings.Default.lang))
@@ -61,9 +61,9 @@ public sealed class PreferencesForm : Form
 			{
 				languageComboBox.SelectedItem = CultureInfo.GetCultureInfo(Settings.Default.lang);
 			}
-			catch (Exception ex)
+			catch (Exception ee)
 			{
-				AppHelper.LogDebug("Invalid selected language: ", ex);
+				AppHelper.LogDebug("Invalid selected language: ", ee);
 			}
 		}
 
@@ -90,10 +90,10 @@ public sealed class PreferencesForm : Form
 			Settings.Default.Save();
 			Close();
 		}
-		catch (Exception ex)
+		catch (Exception ee)
 		{
-			AppHelper.LogError(ex.ToString());
-			MessageBox.Show(ex.Message);
+			AppHelper.LogError(ee.ToString());
+			MessageBox.Show(ee.Message);
 		}
 	}
 
@@ -136,10 +136,10 @@ public sealed class PreferencesForm : Form
 				passwordEnabledCheckBox.Checked = false;
 			}
 		}
-		catch (Exception ex)
+		catch (Exception ee)
 		{
-			AppHelper.LogError(ex.ToString());
-			MessageBox.Show(ex.Message);
+			AppHelper.LogError(ee.ToString());
+			MessageBox.Show(ee.Message);
 		}
 	}
 
@@ -154,10 +154,10 @@ public sealed class PreferencesForm : Form
 				VolumeRegistry.SetPasswordProvider(new StringProtector(changePw.NewPassword()));
 			}
 		}
-		catch (Exception ex)
+		catch (Exception ee)
 		{
-			AppHelper.LogError(ex.ToString());
-			MessageBox.Show(ex.Message);
+			AppHelper.LogError(ee.ToString());
+			MessageBox.Show(ee.Message);
 		}
 	}
 
@@ -167,10 +167,10 @@ public sealed class PreferencesForm : Form
 		{
 			VolumeManager.ToggleLinkLocal();
 		}
-		catch (Exception ex)
+		catch (Exception ee)
 		{
-			AppHelper.LogError(ex.ToString());
-			MessageBox.Show(ex.Message);
+			AppHelper.LogError(ee.ToString());
+			MessageBox.Show(ee.Message);
 		}
 	}
 
@@ -181,10 +181,10 @@ public sealed class PreferencesForm : Form
 			// Any click marks the language as changed, even if the same language is picked again.
 			languageChanged = true;
 		}
-		catch (Exception ex)
+		catch (Exception ee)
 		{
-			AppHelper.LogError(ex.ToString());
-			MessageBox.Show(ex.Message);
+			AppHelper.LogError(ee.ToString());
+			MessageBox.Show(ee.Message);
 		}
 	}
 
