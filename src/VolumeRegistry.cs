@@ -17,9 +17,9 @@ internal sealed class VolumeRegistry
 		return Settings.Default.advancedMode;
 	}
 
-	public static void SetAdvancedMode(bool advancedMode)
+	public static void SetAdvancedMode(bool adv)
 	{
-		Settings.Default.advancedMode = advancedMode;
+		Settings.Default.advancedMode = adv;
 		Settings.Default.Save();
 	}
 
@@ -32,9 +32,9 @@ internal sealed class VolumeRegistry
 	/// The volume list is re-saved whenever the provider changes, so the stored string always
 	/// matches the current encryption. The apw flag is true exactly when a provider is set.
 	/// </summary>
-	public static void SetPasswordProvider(StringProtector provider)
+	public static void SetPasswordProvider(StringProtector pwd)
 	{
-		passwordProvider = provider;
+		passwordProvider = pwd;
 
 		Settings.Default.apw = passwordProvider != null;
 		Settings.Default.Save();
@@ -80,12 +80,12 @@ internal sealed class VolumeRegistry
 					}
 				}
 
-				MemoryStream stream = new MemoryStream(Convert.FromBase64String(decompressedString));
+				MemoryStream myStream = new MemoryStream(Convert.FromBase64String(decompressedString));
 				XmlSerializer serializer = new XmlSerializer(typeof(List<SerializableDictionary<string, object>>));
 
 				AppHelper.LogInfo("Deserializing..");
 				List<SerializableDictionary<string, object>> serializedVols =
-					(List<SerializableDictionary<string, object>>)serializer.Deserialize(stream);
+					(List<SerializableDictionary<string, object>>)serializer.Deserialize(myStream);
 
 				List<CryptoMount> volumes = new List<CryptoMount>();
 				foreach (SerializableDictionary<string, object> serializedVolume in serializedVols)
@@ -95,9 +95,9 @@ internal sealed class VolumeRegistry
 
 				return volumes;
 			}
-			catch (Exception ex)
+			catch (Exception ee)
 			{
-				AppHelper.LogError(ex.ToString());
+				AppHelper.LogError(ee.ToString());
 				return new List<CryptoMount>();
 			}
 		}
@@ -115,11 +115,11 @@ internal sealed class VolumeRegistry
 			serializableVolumes.Add(volume.SaveSettings());
 		}
 
-		MemoryStream stream = new MemoryStream();
+		MemoryStream myStream = new MemoryStream();
 		XmlSerializer serializer = new XmlSerializer(typeof(List<SerializableDictionary<string, object>>));
-		serializer.Serialize(stream, serializableVolumes);
+		serializer.Serialize(myStream, serializableVolumes);
 
-		string base64Xml = Convert.ToBase64String(stream.ToArray());
+		string base64Xml = Convert.ToBase64String(myStream.ToArray());
 
 		if (GetPasswordProvider() != null)
 		{
