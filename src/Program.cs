@@ -275,24 +275,24 @@ internal sealed partial class Program
 				return;
 			}
 
-			FileInfo latestSettingsFile = null;
+			FileInfo lastestSettingsFile = null;
 			// The search is recursive across every "user_*" folder. The file with the latest
 			// LastWriteTime wins.
 			foreach (DirectoryInfo userDirectory in appDataParentDir.GetDirectories("user_*", SearchOption.AllDirectories))
 			{
 				foreach (FileInfo fileInfo in userDirectory.GetFiles("user.config", SearchOption.AllDirectories))
 				{
-					if (latestSettingsFile == null || fileInfo.LastWriteTime > latestSettingsFile.LastWriteTime)
+					if (lastestSettingsFile == null || fileInfo.LastWriteTime > lastestSettingsFile.LastWriteTime)
 					{
-						latestSettingsFile = fileInfo;
+						lastestSettingsFile = fileInfo;
 					}
 				}
 			}
 
-			if (latestSettingsFile != null)
+			if (lastestSettingsFile != null)
 			{
 				// Don't copy if it's the same file
-				if (settingsFilePath != latestSettingsFile.FullName)
+				if (settingsFilePath != lastestSettingsFile.FullName)
 				{
 					// Copy the config file to the new location
 					string directory = Path.GetDirectoryName(settingsFilePath);
@@ -301,7 +301,7 @@ internal sealed partial class Program
 						Directory.CreateDirectory(directory);
 					}
 
-					File.Copy(latestSettingsFile.FullName, settingsFilePath);
+					File.Copy(lastestSettingsFile.FullName, settingsFilePath);
 				}
 			}
 
