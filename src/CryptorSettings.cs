@@ -259,7 +259,7 @@ public sealed class CryptorSettings
 			settings.KeySizeBits = System.Convert.ToInt32(CryptorSettings.GetChildText(xmlNode, "DkRounds"));
 			// Accepts 512, although KeySizeNames has no entry for it. A missing DkRounds reads as
 			// 0 and is rejected here.
-			if (System.Array.IndexOf<int>(new int[]
+			if (System.Array.IndexOf(new int[]
 			{
 				128,
 				192,
